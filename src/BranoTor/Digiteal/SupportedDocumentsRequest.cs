@@ -1,0 +1,16 @@
+using TorlevikApi;
+using Newtonsoft.Json;
+
+namespace BranoTor.Digiteal
+{
+    public class SupportedDocumentsRequest
+    {
+        public SupportedDocumentsRequest()
+        {
+        }
+
+        public string[] PeppolIds { get; set; }
+
+        public ApiLangues Langue { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalvoRia.Classes;
+
+public class SqlFileResult
+{
+  public byte[] FileContent { get; set; }
+
+  public string Error { get; set; } = null;
+}

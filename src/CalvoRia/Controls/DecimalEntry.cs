@@ -1,0 +1,171 @@
+using MercatorApi;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Graphics;
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+
+namespace CalvoRia.Controls;
+
+public class DecimalEntry : Entry
+{
+    public static readonly BindableProperty ValueProperty;
+
+    private decimal _OldValue;
+
+    private int _Decimals;
+
+    private bool _LastMinus;
+
+    public decimal Value
+    {
+        get
+        {
+            return (decimal)GetValue(ValueProperty);
+        }
+        set
+        {
+            SetValue(ValueProperty, value);
+            _OldValue = value;
+        }
+    }
+
+    private static void OnValuePropertyChanged(BindableObject bindable, object? oldValue, object? newValue)
+    {
+        DecimalEntry entry = (DecimalEntry)bindable;
+        string text = Api.Transform((decimal)newValue, entry.Decimals);
+        if (text != entry.Text)
+        {
+            entry.Text = text;
+        }
+    }
+
+    public int Decimals
+    {
+        get
+        {
+            return _Decimals;
+        }
+        set
+        {
+            if (value != _Decimals)
+            {
+                _Decimals = value;
+                SetKeyboard(this, value);
+            }
+        }
+    }
+
+    public DecimalEntry()
+    {
+        _Decimals = 2;
+        _LastMinus = false;
+        ((VisualElement)(object)this).BackgroundColor = Colors.White;
+        ((InputView)(object)this).TextColor = Colors.Black;
+        SetKeyboard(this, Decimals);
+        ((VisualElement)(object)this).Unfocused += new EventHandler<FocusEventArgs>(DecimalEntry_Unfocused);
+        ((VisualElement)(object)this).Focused += new EventHandler<FocusEventArgs>(OnFocused);
+    }
+
+    private void DecimalEntry_Unfocused(object sender, FocusEventArgs e)
+    {
+        decimal num = Api.ValSafeDecimal(((InputView)(object)this).Text);
+        if (num != _OldValue || ((InputView)(object)this).Text == Api.Transform(num, Decimals))
+        {
+            Value = num;
+        }
+    }
+
+    protected override void OnPropertyChanged(string propertyName = null)
+    {
+        base.OnPropertyChanged(propertyName);
+        if (propertyName == "Text")
+        {
+            ChangeDecimalText(this, Decimals);
+        }
+    }
+
+    public static void ChangeDecimalText(Entry entry, int decimals)
+    {
+        string currencyDecimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+        string PostTextChange;
+        if (!((InputView)(object)entry).Text.StartsWith("-"))
+        {
+            PostTextChange = Regex.Replace(entry.Text, "[^0-9_]", currencyDecimalSeparator);
+        }
+        else
+        {
+            PostTextChange = "-" + Regex.Replace(((InputView)(object)entry).Text.Substring(1), "[^0-9_]", currencyDecimalSeparator);
+        }
+        if (PostTextChange != ((InputView)(object)entry).Text)
+        {
+            ((InputView)(object)entry).Text = PostTextChange;
+        }
+        else if (((InputView)(object)entry).Text != "-")
+        {
+            bool LastDecimalChar = PostTextChange.EndsWith(currencyDecimalSeparator) && decimals > 0;
+            decimal valSafeDecimal = Api.ValSafeDecimal(PostTextChange);
+            valSafeDecimal = Math.Round(valSafeDecimal, decimals);
+            if (PostTextChange != "" && ((InputView)(object)entry).Text != valSafeDecimal.ToString().Replace(".", currencyDecimalSeparator) + (LastDecimalChar ? currencyDecimalSeparator : ""))
+            {
+                ((InputView)(object)entry).Text = PostTextChange.Substring(0, PostTextChange.Length - 1);
+            }
+        }
+    }
+
+    public static void SetKeyboard(Entry entry, int decimals)
+    {
+        if (DalraLin.Platform == DevicePlatform.iOS || decimals == 0)
+        {
+            ((InputView)(object)entry).Keyboard = (Keyboard)(object)Keyboard.Numeric;
+        }
+        else
+        {
+            ((InputView)(object)entry).Keyboard = (Keyboard)(object)Keyboard.Telephone;
+        }
+    }
+
+    public void ApplyMinus()
+    {
+        if (!((InputView)(object)this).Text.StartsWith("-"))
+        {
+            ((InputView)(object)this).Text = "-" + ((InputView)(object)this).Text;
+            _LastMinus = true;
+            ((VisualElement)(object)this).Dispatcher.Dispatch((Action)delegate
+            {
+                ((Entry)this).CursorPosition = 1;
+                if (((InputView)(object)this).Text.Length > 1)
+                {
+                    base.SelectionLength = ((InputView)(object)this).Text.Length - 1;
+                }
+            });
+        }
+        else
+        {
+            ((VisualElement)(object)this).Focus();
+        }
+    }
+
+    private void OnFocused(object s, FocusEventArgs a)
+    {
+        if (_LastMinus)
+        {
+            _LastMinus = false;
+        }
+        else
+        {
+            ((VisualElement)(object)this).Dispatcher.Dispatch((Action)delegate
+            {
+                ((Entry)this).CursorPosition = 0;
+                base.SelectionLength = ((InputView)(object)this).Text?.Length ?? 0;
+            });
+        }
+    }
+
+    static DecimalEntry()
+    {
+        ValueProperty = BindableProperty.Create("Value", typeof(decimal), typeof(DecimalEntry), (object)decimal.Zero, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate)null, (BindableProperty.BindingPropertyChangedDelegate)OnValuePropertyChanged, (BindableProperty.BindingPropertyChangingDelegate)null, (BindableProperty.CoerceValueDelegate)null, (BindableProperty.CreateDefaultValueDelegate)null);
+    }
+}

@@ -1,0 +1,152 @@
+using BarcodeScanning;
+using CommunityToolkit.Maui.Extensions;
+using CommunityToolkit.Maui.Media;
+using CommunityToolkit.Maui.Views;
+using MauiIcons.Core;
+using MauiIcons.Fluent.Regular;
+using Microsoft.Maui.Controls.Shapes;
+using MercatorApi;
+using PelnoVik;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Layouts;
+using Microsoft.Maui.Media;
+using static MercatorApi.Api;
+using static CalvoRia.Controls.ProgressPopup;
+using static PenguinToTunnel.Communication;
+using static PenguinToTunnel.CoreDb;
+using PopupEventArgs = CommunityToolkit.Maui.Core.PopupEventArgs;
+using Colors = Microsoft.Maui.Graphics.Colors;
+using static PenguinToTunnel.Delegates;
+using CommunityToolkit.Maui.Storage;
+using static PenguinToTunnel.AboutCshtml;
+using System.Threading.Tasks;
+using MercatorAssorted;
+using System.Web;
+using CalvoRia.Controls;
+using static PenguinToTunnel.EditScript;
+using Android.Media;
+using static PenguinToTunnel.Da;
+#if ANDROID
+using MediaFile = Android.Media.MediaScannerConnection;
+using Android.Drawing;
+using ZXing.Common;
+using static Android.Icu.Text.CaseMap;
+using static CalvoRia.MainPage;
+using MercatorReadTags;
+using ZalvoVex.PlatformMaui;
+using ZXing.Aztec;
+#if IOS
+using Foundation;
+#endif
+#endif
+
+namespace CalvoRia;
+
+public static partial class Dialogs
+{
+    private partial class BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP
+    {
+        internal BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP(Page page, Button? b, string? file, string? title, bool cls, PenguinToTunnel.DelegateVoidNoParam? action, bool delete)
+        {
+            HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<bool>();
+            View v;
+            if (JustExt(file, caseIgnore: true).Equals("txt", StringComparison.InvariantCultureIgnoreCase))
+            {
+                v = new ScrollView
+                {
+                    Content = new Label
+                    {
+                        Text = FileToStr(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file), System.Text.Encoding.UTF8),
+                        Margin = new Thickness(10, 10, 10, 10),
+                        BackgroundColor = Colors.White,
+                        TextColor = Colors.Black
+                    },
+                    HorizontalOptions = LayoutOptions.Fill,
+                    VerticalOptions = LayoutOptions.Fill
+                };
+            }
+            else
+            {
+                v = new SqlFileWebView
+                {
+                    Uri = file,
+                    HorizontalOptions = LayoutOptions.Fill,
+                    VerticalOptions = LayoutOptions.Fill
+                };
+            }
+            var backButtonPage = new BackButtonPage
+            {
+                Content = v,
+                Title = title ?? file
+            };
+
+            backButtonPage.Disappearing += (_, _) =>
+            {
+                if (b != null) b.IsEnabled = true;
+                action?.Invoke();
+                if (delete) DeletePdfFiles();
+            };
+
+            var downloadToolbarItem = new ToolbarItem
+            {
+                IconImageSource = "download2.png"
+            };
+
+            downloadToolbarItem.Clicked += async (s, e) =>
+            {
+                await page.Navigation.PopModalAsync();
+                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+                var fileBytes = File.ReadAllBytes(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
+                var result = await FileSaver.Default.SaveAsync(file, new MemoryStream(fileBytes));
+
+                if (result.Exception != null) StopException(page,result.Exception);
+
+                if (delete) DLPGCBFNHPLBLGHHICBHCGIMBPJPKICLJNIN.Add(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
+                if (cls) await page.Navigation.PopAsync();
+            };
+
+            backButtonPage.ToolbarItems.Add(downloadToolbarItem);
+
+            var downloadToolbarItem2 = new ToolbarItem
+            {
+                IconImageSource = "download.png"
+            };
+
+            downloadToolbarItem2.Clicked += async (s, e) =>
+            {
+                await page.Navigation.PopModalAsync();
+                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+                if (delete) DownloadThenDelete(file);
+                if (cls) await page.Navigation.PopAsync();
+            };
+
+            backButtonPage.ToolbarItems.Add(downloadToolbarItem2);
+
+            var deleteToolbarItem = new ToolbarItem
+            {
+                IconImageSource = "clear.png"
+            };
+
+            async void del(object s, EventArgs e)
+            {
+                if (delete) DeleteFile(file);
+                if (cls) await page.Navigation.PopAsync();
+                await page.Navigation.PopModalAsync();
+                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+            }
+
+            backButtonPage.ToolbarItems.Add(deleteToolbarItem);
+            deleteToolbarItem.Clicked += del;
+            backButtonPage.BackButtonPressed+= del;
+
+
+            page.Navigation.PushModalAsync(new NavigationPage(backButtonPage)
+            {
+                BarTextColor = Colors.White,
+                BarBackgroundColor = Colors.Black
+            });
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using CommunityToolkit.Maui.Core.Views;
+using CommunityToolkit.Maui.Views;
+
+#pragma warning disable CA2229 // Implémenter les constructeurs de sérialisation
+
+namespace CalvoRia;
+
+public static partial class Dialogs {
+    private partial class KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK {
+        internal KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK(Page page, Button button, string? label) {
+            HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<byte[]>();
+            DrawingView drawingView = new() {
+                LineWidth = 3,
+                LineColor = Colors.DarkBlue,
+                BackgroundColor = Colors.White,
+                IsMultiLineModeEnabled = true,
+                ShouldClearOnFinish = false,
+                HorizontalOptions = LayoutOptions.Fill,
+                VerticalOptions = LayoutOptions.Fill
+            };
+            Label labelView = new() {
+                TextColor = BaseCustomPage.ThemeColor,
+                Margin = new Thickness(10),
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                LineBreakMode = LineBreakMode.WordWrap,
+                IsVisible = !string.IsNullOrWhiteSpace(label),
+                Text = label ?? ""
+            };
+            Controls.Button clearButton = new() {
+                TextColor = Colors.White,
+                BackgroundColor = BaseCustomPage.ThemeColor,
+                Text = Api.Iif_langue(Api.ApiLangue, "Löschen", "Clear", "Uitwissen", "Effacer")
+            };
+            clearButton.Clicked += (s, e) => {
+                drawingView.Clear();// Só efface le dessin , n'efface pas le bouton.
+            };
+            Grid grid = new() {
+                RowSpacing = 6,
+                RowDefinitions = new RowDefinitionCollection {
+                    new () {
+                         Height = GridLength.Auto
+                    },
+                    new () {
+                         Height = GridLength.Star
+                    },
+                    new () {
+                        Height = GridLength.Auto
+                    }
+                }
+            };
+            grid.Add(labelView, 0, 0);
+            grid.Add(drawingView, 0, 1);
+            grid.Add(clearButton, 0, 2);
+            ContentPage contentPage = new ContentPage {
+                Title = "Touch Pad",
+                Content = grid
+            };
+            if (button is not null) {
+                contentPage.Disappearing += (o, ee) => button.IsEnabled = true;// Réactiver le bouton.
+            }
+            contentPage.SetUseSafeArea();
+            ToolbarItem toolbarItemQuit = new() {
+                Text = Api.Iif_langue(Api.ApiLangue, IifLangueEnum.Cancel)
+            };
+            toolbarItemQuit.Clicked += async (s, e) => {
+                await page.Navigation.PopModalAsync(); // Fermer la feuille modale (Retirer du Stack)
+                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null!);
+            };
+            contentPage.ToolbarItems.Add(toolbarItemQuit);
+            ToolbarItem toolbarItemOK = new() {
+                Text = "OK"
+            };
+            toolbarItemOK.Clicked += async (s, e) => {
+                using Stream stream = await DrawingView.GetImageStream(ImageLineOptions.FullCanvas(drawingView.Lines, new Size(drawingView.Width, drawingView.Height), Colors.White.AsPaint(), new Size(drawingView.Width, drawingView.Height)));
+                if (stream is null) {
+                    await page.Navigation.PopModalAsync();
+                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null!);
+                } else {
+                    using MemoryStream memoryStream = new();
+                    stream.CopyTo(memoryStream);
+                    await page.Navigation.PopModalAsync();
+                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(memoryStream.ToArray());
+                }
+            };
+            contentPage.ToolbarItems.Add(toolbarItemOK);
+            _ = page.Navigation.PushModalAsync(new NavigationPage(contentPage) { // Push feuille modale sur le Stack
+                BarTextColor = Colors.White,
+                BarBackgroundColor = Colors.Black
+            });
+        }
+    }
+
+    private partial class BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP {
+        internal TaskCompletionSource<bool> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalvoRia {
+    public class DoInTorlevikInstanceDescriptor {
+        public string Assembly { get; set; } = null;
+        public string ClassName { get; set; }
+        public string MethodName { get; set; }
+        public string Parameter { get; set; } = null;
+    }
+}

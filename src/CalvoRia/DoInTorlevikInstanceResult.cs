@@ -1,0 +1,6 @@
+namespace CalvoRia {
+    public class DoInTorlevikInstanceResult {
+        public string Result { get; set; } = null;
+        public string Error { get; set; } = null;
+    }
+}
