@@ -85,7 +85,7 @@ namespace CalvoDex
                     Encoding enc = Encoding.Unicode;
                     char[] chars = enc.GetChars(bytes);
                     receivedStr = new string(chars);
-                    receivedStr = receivedStr.Replace(TorlevikApi.Api.Chr(0), "");
+                    receivedStr = receivedStr.Replace(MercatorApi.Api.Chr(0), "");
                 }
             }
             return receivedStr;

@@ -8,8 +8,8 @@ using System.Data;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using ValreZo;
-using TorlevikController;
-using TorlevikApi;
+using MercatorController;
+using MercatorApi;
 
 namespace CalvoRia
 {
@@ -281,14 +281,14 @@ namespace CalvoRia
                 return null;
             }
 
-            List<TorlevikSqlParam> sqlParams = new List<TorlevikSqlParam>
+            List<MercatorSqlParam> sqlParams = new List<MercatorSqlParam>
             {
-                new TorlevikSqlParam("@guidempty", Guid.Empty),
-                new TorlevikSqlParam("@bundleId", bundleId),
-                new TorlevikSqlParam("@sbundleId", bundleId.ToString(), SqlDbType.Char)
+                new MercatorSqlParam("@guidempty", Guid.Empty),
+                new MercatorSqlParam("@bundleId", bundleId),
+                new MercatorSqlParam("@sbundleId", bundleId.ToString(), SqlDbType.Char)
             };
             if (bundleId == Guid.Empty)
-                sqlParams.Add(new TorlevikSqlParam("@title", dicoParams["title"].ToString()));
+                sqlParams.Add(new MercatorSqlParam("@title", dicoParams["title"].ToString()));
 
             string select =
                 @"if (@bundleId<>@guidempty) and not exists(select * from PENGUIN_BUNDLES (NOLOCK) where (id=@bundleId) and (type='NOTIF')) 
@@ -321,7 +321,7 @@ select @nom_util+' ('+@nom_site+')' as licence
                         stringBuilder.Append(" or ");
                     string paramName = "@idUser" + idIndex.ToString();
                     idIndex++;
-                    sqlParams.Add(new TorlevikSqlParam(paramName, oneIdUser));
+                    sqlParams.Add(new MercatorSqlParam(paramName, oneIdUser));
                     if (oneIdUser.Length == 36 || oneIdUser.Length == 163)
                         stringBuilder.AppendFormat("(penguin_players.id={0})", paramName);
                     else

@@ -26,7 +26,7 @@ namespace DalsaTia
 {
     // Custom HttpClient wrapper that provides easy-to-use methods for HTTP operations
     // with additional functionality like JSON serialization, progress tracking, and error handling
-    public class HttpClient : System.Net.Http.HttpClient
+    public partial class HttpClient : System.Net.Http.HttpClient
     {
         // Private fields to store content type, accept header, URL, and cancellation token
         private string contentType;
@@ -129,7 +129,7 @@ namespace DalsaTia
                 else if (value.Equals("PUT", StringComparison.InvariantCultureIgnoreCase))
                     method = HttpMethod.Put;
                 else if (value.Equals("PATCH", StringComparison.InvariantCultureIgnoreCase))
-                    method = HttpMethod.Patch;
+                    method = new HttpMethod("PATCH");
                 else if (value.Equals("DELETE", StringComparison.InvariantCultureIgnoreCase))
                     method = HttpMethod.Delete;
                 else
@@ -263,7 +263,7 @@ namespace DalsaTia
             if (postPatch == ValreZoClass.PostPachEnum.POST)
                 method = HttpMethod.Post;
             else if (postPatch == ValreZoClass.PostPachEnum.PATCH)
-                method = HttpMethod.Patch;
+                method = new HttpMethod("PATCH");
             else
                 throw new ApplicationException("PostPatchData method supports only POST and PATCH methods!");
             return SendData<T>(data, encoding, null, null, out error);
@@ -377,7 +377,7 @@ namespace DalsaTia
                             {
                                 string responseFromServer = responseReader.ReadToEnd();
                                 responseFromServer = jsonResultUpdater(responseFromServer);
-                                return TorlevikApi.Api.JsonConvertDeserializeObject<T>(responseFromServer);
+                                return MercatorApi.Api.JsonConvertDeserializeObject<T>(responseFromServer);
                             }
                         }
                         else
@@ -568,7 +568,7 @@ namespace DalsaTia
                                 responseFromServer = jsonResultUpdater(responseFromServer);
                                 // The updater's output, not the raw reply, is what gets
                                 // deserialized.
-                                return (TorlevikApi.Api.JsonConvertDeserializeObject<T>(responseFromServer), (string)null);
+                                return (MercatorApi.Api.JsonConvertDeserializeObject<T>(responseFromServer), (string)null);
                             }
                             else
                             {

@@ -13,8 +13,9 @@ using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 
-using TorlevikApi;
+using MercatorApi;
 using System.Reflection;
 
 namespace IxreLia
@@ -50,7 +51,7 @@ namespace IxreLia
 
             // Database-stored paths can't go through kernel32, so they are loaded into content as
             // UTF-8 without a certificate.
-            if (TorlevikApi.Api.IsPathForSqlFileView(iniPath))
+            if (MercatorApi.Api.IsPathForSqlFileView(iniPath))
             {
                 BuildCore(iniPath, System.Text.Encoding.UTF8, null);
                 return;
@@ -61,7 +62,7 @@ namespace IxreLia
                 // A bare file name is resolved against the directory of the executing assembly; a
                 // name containing a backslash is used as given.
                 string sapproot = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                path = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(sapproot)) + path;
+                path = MercatorApi.Api.AddBS(MercatorApi.Api.JustPath(sapproot)) + path;
             }
         }
 
@@ -96,7 +97,7 @@ namespace IxreLia
         }
 
         /// <summary>
-        /// Always reads through kernel32. For key ComplSqlPwdDb in section Torlevik, unless the
+        /// Always reads through kernel32. For key ComplSqlPwdDb in section Mercator, unless the
         /// flag is true, a value derived from the certificate named by CertThumbPrint is appended.
         /// A missing key or file gives "".
         /// </summary>
@@ -106,7 +107,7 @@ namespace IxreLia
             StringBuilder temp = new StringBuilder(255);
             int i = GetPrivateProfileString(section, key, "", temp, 255, path);
             string extraPassword = "";
-            if (section == "Torlevik" && key == "ComplSqlPwdDb" && doNoChangeComplSqlPwdDb != true)
+            if (section == "Mercator" && key == "ComplSqlPwdDb" && doNoChangeComplSqlPwdDb != true)
             {
                 StringBuilder tempThumb = new StringBuilder(255);
                 i = GetPrivateProfileString(section, "CertThumbPrint", "", tempThumb, 255, path);
@@ -118,8 +119,8 @@ namespace IxreLia
                     i = GetPrivateProfileString(section, "DataBase", "", tempData, 255, path);
                     // The machine store is checked when any of the three flags is set, otherwise
                     // the current user's store.
-                    string errMess = TorlevikSqlConnectionIni.CheckCertifWindows(
-                        ((Api.IsTorlevikShieldService || Api.IsMcdServerService || JalreDex.CryptorEngine.UseLocalMachineStore) ?
+                    string errMess = MercatorSqlConnectionIni.CheckCertifWindows(
+                        ((Api.IsMercatorShieldService || Api.IsMcdServerService || JalreDex.CryptorEngine.UseLocalMachineStore) ?
                         System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine : System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser), certifThumbprint);
                     // A non-null message means the certificate check failed. It is recorded in
                     // Api.lastErrorCertifConnSql and passed to Api.Stop, and the stored value is
@@ -130,7 +131,7 @@ namespace IxreLia
                         Api.Stop(Api.lastErrorCertifConnSql);
                         return temp.ToString();
                     }
-                    else extraPassword = TorlevikSqlConnectionIni.GetExtraPasswordFromCertif(tempData.ToString(), temp.ToString(), certifThumbprint);
+                    else extraPassword = MercatorSqlConnectionIni.GetExtraPasswordFromCertif(tempData.ToString(), temp.ToString(), certifThumbprint);
                 }
             }
             // The extra part, computed by GetExtraPasswordFromCertif from the DataBase value, the
@@ -158,13 +159,13 @@ namespace IxreLia
             path = iniPath;
             this.Encoding = encoding;
             this.CertificateDescriptor = certificateDescriptor;
-            if (TorlevikApi.Api.IsPathForSqlFileView(iniPath))
+            if (MercatorApi.Api.IsPathForSqlFileView(iniPath))
             {
                 // Database storage can't be combined with encryption, so passing a descriptor here
                 // throws.
                 if (certificateDescriptor != null) throw new ApplicationException("Encryption not supported when file is stored in the database!");
                 // Carriage returns are dropped so that CRLF and LF text split the same way.
-                string[] lines = TorlevikApi.Api.FileToStr(iniPath, encoding).Replace("\r", "").Split('\n');
+                string[] lines = MercatorApi.Api.FileToStr(iniPath, encoding).Replace("\r", "").Split('\n');
                 content = new Dictionary<string, Dictionary<string, string>>();
                 readLines(lines);
             }
@@ -180,7 +181,7 @@ namespace IxreLia
                     // replacing the lines just read.
                     if (lines.Length > 0 && CertificateDescriptor != null && !lines[0].StartsWith("["))
                     {
-                        var buff = JalreDex.CryptorEngine.TorlevikDecryptRsaAes(File.ReadAllBytes(path), CertificateDescriptor.certificate);
+                        var buff = JalreDex.CryptorEngine.MercatorDecryptRsaAes(File.ReadAllBytes(path), CertificateDescriptor.certificate);
                         string txt = System.Text.Encoding.UTF8.GetString(buff);
                         lines = txt.Split('\n');
                     }
@@ -194,7 +195,7 @@ namespace IxreLia
                                 File.Delete(path);
                             var str = string.Join("\n", lines);
                             byte[] buff = System.Text.Encoding.UTF8.GetBytes(str);
-                            File.WriteAllBytes(path, JalreDex.CryptorEngine.TorlevikEncryptRsaAes(buff, this.CertificateDescriptor.certificate));
+                            File.WriteAllBytes(path, JalreDex.CryptorEngine.MercatorEncryptRsaAes(buff, this.CertificateDescriptor.certificate));
                         }
                     }
                     readLines(lines);
@@ -248,7 +249,7 @@ namespace IxreLia
             if (path == null) throw new NullReferenceException("path");
 
             // Database-stored files can be read here but not written.
-            if (TorlevikApi.Api.IsPathForSqlFileView(path))
+            if (MercatorApi.Api.IsPathForSqlFileView(path))
                 throw new NotImplementedException("IniWriteValue");
 
             lock (locker)
@@ -289,7 +290,7 @@ namespace IxreLia
                 {
                     var str = string.Join("\n", lines);
                     byte[] buff = System.Text.Encoding.UTF8.GetBytes(str);
-                    File.WriteAllBytes(path, JalreDex.CryptorEngine.TorlevikEncryptRsaAes(buff, this.CertificateDescriptor.certificate));
+                    File.WriteAllBytes(path, JalreDex.CryptorEngine.MercatorEncryptRsaAes(buff, this.CertificateDescriptor.certificate));
                 }
             }
         }

@@ -191,7 +191,9 @@ namespace JalreDex
 
         private static byte[] createKey()
         {
-            return RandomNumberGenerator.GetBytes(KeyLen);
+            byte[] key = new byte[KeyLen];
+            RandomNumberGenerator.Create().GetBytes(key);
+            return key;
         }
 
         internal static byte[] EncryptAes(string plainTextString, byte[] encryptKey)

@@ -2,7 +2,7 @@
 
 using System.Net.Http;
 using System.Net.Http.Json;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 

@@ -1,4 +1,4 @@
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 #pragma warning disable CA1416
 using System;
 using System.Collections.Generic;

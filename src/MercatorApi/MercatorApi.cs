@@ -27,7 +27,6 @@ using static MercatorApi.Api;
 using ValreZo;
 using Bevel;
 using System.Net.Mail;
-using GemBox.Spreadsheet;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;
 using System.DirectoryServices.AccountManagement;

@@ -21,4 +21,5 @@ public interface IMainMercatorUi
     /// </summary>
     public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f);
     public string SigStockFieldsListForSelectRtrimNoBytes { get; }
+    public System.Windows.Forms.Form StarterMainForm { get; }
 }

@@ -7,7 +7,6 @@
  * and digit runs in codes. Several Globals properties read values by reflection from the assembly
  * that called InitController and cache them.
  */
-using GemBox.Spreadsheet;
 using MercatorApi;
 using Newtonsoft.Json.Linq;
 using System;
@@ -603,8 +602,8 @@ namespace MercatorController
 
         public static MercatorApi.ApiLangues Langue = MercatorApi.ApiLangues.F;
 
-        internal static nint _screen_hwnd = nint.Zero;
-        internal static nint _screen_dotnet_hwnd = nint.Zero;
+        internal static nint _screen_hwnd = IntPtr.Zero;
+        internal static nint _screen_dotnet_hwnd = IntPtr.Zero;
 
         public static double EuroConversion { get => _euroConversion; }
 

@@ -243,7 +243,7 @@ DateTime d = new DateTime(Int32.Parse(s.Substring(0,4)),
       // Because of this, a null array or an all-blank array reads back as null. An entry that
       // contained splitChar comes back as several entries.
       if(s == "") return null;
-      return s.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
+      return s.Split(new[] { splitChar }, StringSplitOptions.RemoveEmptyEntries);
        }
 
     #endregion

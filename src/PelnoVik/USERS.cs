@@ -2,7 +2,7 @@ using System.Data;
 
 namespace PelnoVik
 {
-    public class USERS : Record
+    public partial class USERS : Record
     {
         public USERS(DataRow dataRow) : base(dataRow)
         {

@@ -1,4 +1,5 @@
-using Microsoft.Data.SqlClient;
+using System; using System.Collections.Generic; using System.Linq; using System.Threading.Tasks;
+using System.Data.SqlClient;
 
 namespace QuaraRio;
 

@@ -1,7 +1,8 @@
+using System; using System.Collections.Generic; using System.Linq; using System.Threading.Tasks;
 #pragma warning disable CS8618, CS8625, CS8602, CS8603
 
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace QuaraRio;
 
@@ -22,7 +23,7 @@ public partial class FirebaseNotificationClient
         if (devices == null) // empty is OK, null means we aren't authorized
             return new SendResult()
             {
-                Exception = new ApplicationException(TorlevikApi.Api.LastError)
+                Exception = new ApplicationException(MercatorApi.Api.LastError)
             };
 
         var extinctTokens = new List<string>();
@@ -42,7 +43,7 @@ public partial class FirebaseNotificationClient
             http.Headers.Add($"Sender: id={ini.SenderId}");
             http.ContentType = "application/json";
             var response = http.PostData<FirebaseResponse>(
-                TorlevikApi.Api.JsonConvertSerializeObject(payload, pretty:true), out string exception);
+                MercatorApi.Api.JsonConvertSerializeObject(payload, pretty:true), out string exception);
 
             if (exception != null)
                 sendResult.Results.Add((device, exception));
@@ -71,8 +72,8 @@ public partial class FirebaseNotificationClient
             );
             for (int i = 0; i < extinctTokens.Count; i++)
                 command.Parameters.AddWithValue(parameterNames[i], extinctTokens[i]);
-            bool ret = TorlevikApi.Api.SqlExec(
-                TorlevikApi.Api.GetServer(),
+            bool ret = MercatorApi.Api.SqlExec(
+                MercatorApi.Api.GetServer(),
                 command);
         }
 
@@ -88,7 +89,7 @@ public partial class FirebaseNotificationClient
         if (devices == null) // empty is OK, null means we aren't authorized
             return new SendResult()
             {
-                Exception = new ApplicationException(TorlevikApi.Api.LastError)
+                Exception = new ApplicationException(MercatorApi.Api.LastError)
             };
 
         var extinctTokens = new List<string>();
@@ -108,7 +109,7 @@ public partial class FirebaseNotificationClient
             http.Headers.Add($"Sender: id={ini.SenderId}");
             http.ContentType = "application/json";
             var response = await http.PostDataAsync<FirebaseResponse>(
-                TorlevikApi.Api.JsonConvertSerializeObject(payload, pretty:true));
+                MercatorApi.Api.JsonConvertSerializeObject(payload, pretty:true));
 
             if (response.Item2 != null)
                 sendResult.Results.Add((device, response.Item2));
@@ -137,9 +138,9 @@ public partial class FirebaseNotificationClient
             );
             for (int i = 0; i < extinctTokens.Count; i++)
                 command.Parameters.AddWithValue(parameterNames[i], extinctTokens[i]);
-            TorlevikApi.RetSqlExecAsync ret = 
-                await TorlevikApi.Api.SqlExecAsync(
-                    server:TorlevikApi.Api.GetServer()
+            MercatorApi.RetSqlExecAsync ret = 
+                await MercatorApi.Api.SqlExecAsync(
+                    server:MercatorApi.Api.GetServer()
                     , command);
         }
 

@@ -6,9 +6,9 @@ using System.Data.Common;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using TorlevikApi;
-using TorlevikController;
-using Microsoft.Data.SqlClient;
+using MercatorApi;
+using MercatorController;
+using System.Data.SqlClient;
 
 public class ApnsNotificationClient
 {

@@ -8,6 +8,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.IO;
 using DotRas.Internal;
 
 namespace DotRas.Design

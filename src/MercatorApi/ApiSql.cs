@@ -1,0 +1,315 @@
+/*
+ * Data functions of Api on SQL Server. The first argument names where the data is: a data folder
+ * (its mercator.connection, through MercatorSqlConnection), an open MercatorSqlConnection, or a
+ * plain connection string. Errors go through Zstoperror, which raises its event and, unless a
+ * handler took care of it, shows the message; the functions then return null or false.
+ */
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace MercatorApi
+{
+    public static partial class Api
+    {
+        #region errors
+
+        /// <summary>
+        /// Raised by Zstoperror before the message is shown; a handler sets Handled to show
+        /// nothing.
+        /// </summary>
+        public static event EventHandler<ZstoperrorEventArgs> OnZstoperror;
+
+        public static void Zstoperror(string title, SqlCommand command, SqlException exception, string localMsg)
+        {
+            string exceptionMsg = exception == null ? "" : "SqlException (" + exception.Number + ") : " + exception.Message;
+            string smartMsg = (string.IsNullOrEmpty(title) ? "" : title + "\r\n")
+                + (string.IsNullOrEmpty(localMsg) ? "" : localMsg + "\r\n")
+                + exceptionMsg
+                + (command == null ? "" : "\r\n\r\n" + command.CommandText);
+            SetLastError(smartMsg);
+            ZstoperrorEventArgs e = new ZstoperrorEventArgs(title, localMsg, exceptionMsg, smartMsg, command, exception, false);
+            OnZstoperror?.Invoke(null, e);
+            if (!e.Handled)
+                Stop(smartMsg);
+        }
+
+        #endregion
+
+        #region connections
+
+        /// <summary>
+        /// The data folder of the running session.
+        /// </summary>
+        public static string GetServer() => MercatorController.Globals.RepData;
+
+        /// <summary>
+        /// Asks the user for a SQL server, the last one used filled in.
+        /// </summary>
+        public static string GetSqlServer()
+        {
+            return AskString(Iif_langue(ApiLangue, "SQL server :", "SQL-server :", "Serveur SQL :"), MercatorSqlConnection.LastSqlServer);
+        }
+
+        /// <summary>
+        /// Name kept as written by its caller (WelmeVik/ApnsNotificationClient.cs); what it stands
+        /// for is hidden and is not decoded here.
+        /// </summary>
+        internal static string PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ() => throw new NotSupportedException("PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ");
+
+        private static bool isConnectionString(string s) => s.Contains("=") && s.Contains(";");
+
+        /// <summary>
+        /// Runs work on an open connection to where: a data folder or a connection string. When
+        /// no connection can be had, the error is kept in LastError and work does not run.
+        /// </summary>
+        private static T onConnection<T>(string where, Func<SqlConnection, string, T> work, T failed)
+        {
+            if (isConnectionString(where))
+            {
+                using (SqlConnection connection = new SqlConnection(where))
+                {
+                    try
+                    {
+                        connection.Open();
+                    }
+                    catch (SqlException ex)
+                    {
+                        Zstoperror("", null, ex, null);
+                        return failed;
+                    }
+                    return work(connection, MercatorSqlConnection.addContextInfoReqSql());
+                }
+            }
+            using (MercatorSqlConnection mercatorSqlConnection = new MercatorSqlConnection(where, !IsWeb))
+            {
+                if (mercatorSqlConnection.Connection == null)
+                {
+                    SetLastError(mercatorSqlConnection.LastError);
+                    return failed;
+                }
+                return work(mercatorSqlConnection.Connection, "");
+            }
+        }
+
+        private static SqlCommand prepare(SqlCommand command, SqlConnection connection, string prefix, MercatorSqlParam[] sqlParams)
+        {
+            command.Connection = connection;
+            command.CommandText = prefix + command.CommandText;
+            if (sqlParams != null)
+                foreach (MercatorSqlParam sqlParam in sqlParams)
+                    command.Parameters.Add(sqlParam.pSql);
+            return command;
+        }
+
+        #endregion
+
+        #region Zselect
+
+        public static DataSet Zselect(string where, string reqSql, params MercatorSqlParam[] sqlParams) => onConnection(where, (connection, prefix) => zselect(connection, prefix + reqSql, sqlParams), null);
+
+        public static DataSet Zselect(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams) => zselect(mercatorSqlConnection.Connection, reqSql, sqlParams);
+
+        private static DataSet zselect(SqlConnection connection, string reqSql, MercatorSqlParam[] sqlParams)
+        {
+            using (SqlCommand command = prepare(new SqlCommand(reqSql), connection, "", sqlParams))
+            using (SqlDataAdapter adapter = new SqlDataAdapter(command))
+            {
+                try
+                {
+                    DataSet ds = new DataSet();
+                    adapter.Fill(ds);
+                    JalreDex.CryptorEngine.decryptStringColumnsIfNecessary(ds);
+                    return ds;
+                }
+                catch (SqlException ex)
+                {
+                    Zstoperror("Zselect", command, ex, null);
+                    return null;
+                }
+                finally
+                {
+                    command.Parameters.Clear();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first column of the first row, or null when there is no row or an error.
+        /// </summary>
+        public static object ZselectDirect(string where, string reqSql, params MercatorSqlParam[] sqlParams) => onConnection(where, (connection, prefix) => zselectDirect(connection, prefix + reqSql, sqlParams), null);
+
+        public static object ZselectDirect(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams) => zselectDirect(mercatorSqlConnection.Connection, reqSql, sqlParams);
+
+        private static object zselectDirect(SqlConnection connection, string reqSql, MercatorSqlParam[] sqlParams)
+        {
+            using (SqlCommand command = prepare(new SqlCommand(reqSql), connection, "", sqlParams))
+            {
+                try
+                {
+                    return command.ExecuteScalar();
+                }
+                catch (SqlException ex)
+                {
+                    Zstoperror("ZselectDirect", command, ex, null);
+                    return null;
+                }
+                finally
+                {
+                    command.Parameters.Clear();
+                }
+            }
+        }
+
+        #endregion
+
+        #region SqlExec
+
+        public static bool SqlExec(string where, string reqSql, params MercatorSqlParam[] sqlParams)
+        {
+            using (SqlCommand command = new SqlCommand(reqSql))
+                return SqlExec(where, command, sqlParams);
+        }
+
+        public static bool SqlExec(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams)
+        {
+            using (SqlCommand command = new SqlCommand(reqSql))
+                return sqlExec(prepare(command, mercatorSqlConnection.Connection, "", sqlParams));
+        }
+
+        public static bool SqlExec(string where, SqlCommand command, params MercatorSqlParam[] sqlParams)
+        {
+            return onConnection(where, (connection, prefix) => sqlExec(prepare(command, connection, prefix, sqlParams)), false);
+        }
+
+        /// <summary>
+        /// Runs command on its own connection, or on the session's data folder when it has none.
+        /// </summary>
+        public static bool SqlExec(SqlCommand command)
+        {
+            if (command.Connection == null)
+                return SqlExec(GetServer(), command);
+            return sqlExec(command);
+        }
+
+        private static bool sqlExec(SqlCommand command)
+        {
+            try
+            {
+                command.ExecuteNonQuery();
+                return true;
+            }
+            catch (SqlException ex)
+            {
+                Zstoperror("SqlExec", command, ex, null);
+                return false;
+            }
+            finally
+            {
+                command.Parameters.Clear();
+            }
+        }
+
+        #endregion
+
+        #region async
+
+        /// <summary>
+        /// Opens its own connection to the data folder given by server, tagged like the
+        /// connections of MercatorSqlConnection; null with the reason in error when that fails.
+        /// </summary>
+        private static async Task<(SqlConnection connection, string error)> openAsync(string server)
+        {
+            MercatorSqlConnection mercatorSqlConnection = new MercatorSqlConnection(server, false, null, false, false, true);
+            if (mercatorSqlConnection.connString == null)
+                return (null, mercatorSqlConnection.LastError);
+            SqlConnection connection = new SqlConnection(mercatorSqlConnection.connString);
+            try
+            {
+                await connection.OpenAsync();
+            }
+            catch (SqlException ex)
+            {
+                connection.Dispose();
+                return (null, "SqlException (" + ex.Number + ") : " + ex.Message);
+            }
+            mercatorSqlConnection.addContextInfo(connection);
+            return (connection, null);
+        }
+
+        public static async Task<RetSqlExecAsync> SqlExecAsync(string server, SqlCommand command, params MercatorSqlParam[] sqlParams)
+        {
+            RetSqlExecAsync ret = new RetSqlExecAsync { Cmd = command };
+            var (connection, error) = await openAsync(server);
+            if (connection == null)
+            {
+                ret.Error = error;
+                return ret;
+            }
+            using (connection)
+            {
+                try
+                {
+                    ret.AffectedRecords = await prepare(command, connection, "", sqlParams).ExecuteNonQueryAsync();
+                    ret.Result = true;
+                }
+                catch (SqlException ex)
+                {
+                    ret.Exception = ex;
+                    ret.Error = ex.Message;
+                }
+                finally
+                {
+                    command.Parameters.Clear();
+                }
+            }
+            return ret;
+        }
+
+        #endregion
+
+        #region rows and SQL files
+
+        /// <summary>
+        /// Sets every column of row to the empty value of its type: "", 0, false, 1900-01-01, an
+        /// empty array or Guid.Empty; other types get DBNull.
+        /// </summary>
+        public static void DataRowResetContent(DataRow row)
+        {
+            foreach (DataColumn column in row.Table.Columns)
+            {
+                if (column.AutoIncrement || column.ReadOnly || column.Expression != "")
+                    continue;
+                Type type = column.DataType;
+                if (type == typeof(string))
+                    row[column] = "";
+                else if (type == typeof(bool))
+                    row[column] = false;
+                else if (type == typeof(DateTime))
+                    row[column] = new DateTime(1900, 1, 1);
+                else if (type == typeof(byte[]))
+                    row[column] = new byte[0];
+                else if (type == typeof(Guid))
+                    row[column] = Guid.Empty;
+                else if (type.IsPrimitive || type == typeof(decimal))
+                    row[column] = Convert.ChangeType(0, type);
+                else
+                    row[column] = DBNull.Value;
+            }
+        }
+
+        /// <summary>
+        /// The content of a file kept in table FILES, or null when it is not there.
+        /// </summary>
+        public static byte[] SqlFileToBytes(string path)
+        {
+            return ZselectDirect(GetServer(), "select filecontent from FILES (NOLOCK) where (filepath=@filepath) and (filename=@filename)",
+                new MercatorSqlParam("@filepath", AddBS(JustPath(path)), SqlDbType.Char),
+                new MercatorSqlParam("@filename", JustFName(path), SqlDbType.Char)) as byte[];
+        }
+
+        #endregion
+    }
+}

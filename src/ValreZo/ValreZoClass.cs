@@ -1,0 +1,78 @@
+/*
+ * Extension methods shared by the libraries: enumerating the rows and columns of a DataTable,
+ * joining and cutting byte arrays, adding or replacing a dictionary entry, and the HTTP verb and
+ * JSON hook types of DalsaTia.HttpClient.
+ */
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+namespace ValreZo
+{
+    public static class ValreZoClass
+    {
+        public enum PostPachEnum
+        {
+            POST,
+            PATCH,
+            PUT
+        }
+
+        /// <summary>
+        /// Takes the JSON text of a reply and returns the text to deserialize in its place.
+        /// </summary>
+        public delegate string JsonResultUpdater(string json);
+
+        public static IEnumerable<DataRow> RowsEnumerable(this DataTable dataTable, Func<DataRow, bool> predicate = null)
+        {
+            IEnumerable<DataRow> rows = dataTable.Rows.Cast<DataRow>();
+            return predicate == null ? rows : rows.Where(predicate);
+        }
+
+        public static IEnumerable<DataColumn> ColumnsEnumerable(this DataTable dataTable, Func<DataColumn, bool> predicate = null)
+        {
+            IEnumerable<DataColumn> columns = dataTable.Columns.Cast<DataColumn>();
+            return predicate == null ? columns : columns.Where(predicate);
+        }
+
+        /// <summary>
+        /// A new array holding bytes followed by each of the others in turn.
+        /// </summary>
+        public static byte[] Append(this byte[] bytes, params byte[][] others)
+        {
+            byte[] result = new byte[bytes.Length + others.Sum(o => o.Length)];
+            Buffer.BlockCopy(bytes, 0, result, 0, bytes.Length);
+            int position = bytes.Length;
+            foreach (byte[] other in others)
+            {
+                Buffer.BlockCopy(other, 0, result, position, other.Length);
+                position += other.Length;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// A copy of length elements from start.
+        /// </summary>
+        public static T[] Slice<T>(this T[] array, int start, int length)
+        {
+            T[] result = new T[length];
+            Array.Copy(array, start, result, 0, length);
+            return result;
+        }
+
+        public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            dictionary[key] = value;
+        }
+
+#if NETFRAMEWORK
+        public static Task<int> SendAsync(this Socket socket, byte[] buffer) => socket.SendAsync(new ArraySegment<byte>(buffer), SocketFlags.None);
+
+        public static Task<int> ReceiveAsync(this Socket socket, byte[] buffer) => socket.ReceiveAsync(new ArraySegment<byte>(buffer), SocketFlags.None);
+#endif
+    }
+}
