@@ -1,0 +1,73 @@
+/*
+ * The main window, and the user interface that the controller reads through IMainMercatorUi: the
+ * current user, the holidays, the SQL Server version and the column lists, read from the database
+ * of the data folder once it is open, empty before.
+ */
+using System;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using MercatorApi;
+using MercatorController;
+using ValreZo;
+
+namespace MercatorUi
+{
+    public class MainForm : Form, IMainMercatorUi
+    {
+        private readonly string repData;
+        private readonly Label statusLabel;
+        private DataTable piedvColumns, ligneVColumns;
+
+        public MainForm(string repData)
+        {
+            this.repData = repData;
+            Text = "Mercator - " + repData;
+            ClientSize = new Size(640, 400);
+            statusLabel = new Label { Dock = DockStyle.Bottom, Height = 24 };
+            Controls.Add(statusLabel);
+        }
+
+        public void Notify(string message) => statusLabel.Text = message;
+
+        /// <summary>
+        /// Opens the folder's database (its errors shown through Api.Stop) and reads what the
+        /// controller asks of the user interface.
+        /// </summary>
+        public void OpenDatabase(string userId)
+        {
+            using (MercatorSqlConnection connection = new MercatorSqlConnection(repData, true))
+            {
+                if (connection.Connection == null)
+                    return;
+                Globals.DatabaseName = connection.Connection.Database;
+                SqlServerMajorVersion = int.Parse(connection.Connection.ServerVersion.Split('.')[0]);
+                DataSet ds = Api.Zselect(connection, "select * from USERS (NOLOCK) where id=@id; select date from HOLIDAYS (NOLOCK); select top 0 * from PIEDS_V; select top 0 * from LIGNES_V; select top 0 * from STOCK",
+                    new MercatorSqlParam("@id", userId, SqlDbType.Char));
+                if (ds == null)
+                    return;
+                CurrentUser = ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0] : null;
+                Holidays = ds.Tables[1];
+                piedvColumns = ds.Tables[2];
+                ligneVColumns = ds.Tables[3];
+                SigStockFieldsListForSelectRtrimNoBytes = string.Join(",", ds.Tables[4].ColumnsEnumerable(c => c.DataType != typeof(byte[]))
+                    .Select(c => c.DataType == typeof(string) ? $"rtrim({c.ColumnName}) as {c.ColumnName}" : c.ColumnName));
+                Notify(Api.Iif_langue(Api.ApiLangue, IifLangueEnum.OpeningDatabase) + " " + connection.Connection.Database);
+            }
+        }
+
+        public DataRow CurrentUser { get; private set; }
+        public int SqlServerMajorVersion { get; private set; }
+        public DataTable Holidays { get; private set; }
+        public string SigStockFieldsListForSelectRtrimNoBytes { get; private set; }
+        public Form StarterMainForm => this;
+
+        public bool PiedvContains(string s) => piedvColumns?.Columns.Contains(s) == true;
+        public bool LigneVContains(string s) => ligneVColumns?.Columns.Contains(s) == true;
+
+        public string FieldsListForSelectNoMemoNoBytes(string module) => "*";
+        public DataTable InfoCollationLength(string table) => null;
+        public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f) { }
+    }
+}
