@@ -57,10 +57,10 @@ namespace IxreLia
                 return;
             }
 
-            else if (!path.Contains("\\"))
+            else if (!path.Contains("\\") && !path.Contains("/"))
             {
                 // A bare file name is resolved against the directory of the executing assembly; a
-                // name containing a backslash is used as given.
+                // name containing a directory separator is used as given.
                 string sapproot = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 path = MercatorApi.Api.AddBS(MercatorApi.Api.JustPath(sapproot)) + path;
             }
