@@ -114,7 +114,7 @@ namespace MercatorApi
 					// The engine's key is static state, so it is set only around the encrypt and
 					// decrypt calls. It is cleared in the finally block, which also runs on the
 					// early return below.
-					JalreDex.CryptorEngine.SecurityKey = "YOUR_SECURITY_KEY";
+					JalreDex.CryptorEngine.SecurityKey = "MercatorConnectionKey24!";
 					if (pwdEncrypted == "")
 					{
 						// A clear-text password is encrypted once and written back, and the clear

@@ -376,7 +376,7 @@ namespace MercatorApi
 					string strCryptedPassword = mercIni.IniReadValue("Mercator", "EncryptedPassword").Trim();
 					// The static CryptorEngine key is set only around the decrypt and reset to
 					// empty afterwards.
-					CryptorEngine.SecurityKey = "<connection-security-key>";
+					CryptorEngine.SecurityKey = "MercatorConnectionKey24!";
 					string strClearPassword = "";
 					try
 					{
@@ -640,7 +640,7 @@ namespace MercatorApi
 
 					// Encryption and the write-back happen only after the new password opened a
 					// connection, so a bad entry never overwrites the stored one.
-					CryptorEngine.SecurityKey = "<connection-security-key>";
+					CryptorEngine.SecurityKey = "MercatorConnectionKey24!";
 					string utf8Password = CryptorEngine.Encrypt(enteredPassword, false);
 					CryptorEngine.SecurityKey = "";
 

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using IxreLia;
+using JalreDex;
+using MercatorApi;
+using MercatorController;
+using PelnoVik;
+using Xunit;
+
+namespace Mercator.Tests
+{
+    [Collection("database")]
+    public class DatabaseTests
+    {
+        private readonly SqlServerFixture server;
+
+        public DatabaseTests(SqlServerFixture server)
+        {
+            this.server = server;
+            Api.IsWeb = false;
+        }
+
+        private void exec(string sql, params MercatorSqlParam[] sqlParams) => Assert.True(Api.SqlExec(server.ConnectionString, sql, sqlParams), Api.LastError);
+
+        [Fact]
+        public void Start_opens_the_database_and_reads_rate_user_and_holidays()
+        {
+            exec("delete from devises; delete from USERS; delete from HOLIDAYS");
+            exec("insert into devises (nom, cours, dec) values ('EUR', 40.3399, 2)");
+            exec("insert into USERS (id, nom, cashierid) values (@id, 'Anne', 'C1')", new MercatorSqlParam("@id", "U1", SqlDbType.Char));
+            exec("insert into HOLIDAYS (date) values (@d)", new MercatorSqlParam("@d", new DateTime(2026, 12, 24)));
+            using (var mainForm = MercatorUi.Program.Start(server.DataFolder(), ApiLangues.F, "U1", ""))
+            {
+                Assert.Equal(40.3399, MercatorController.Globals.EuroConversion);
+                Assert.Equal(2, MercatorController.Globals.DecEuro);
+                Assert.Equal("C1", mainForm.CurrentUser["cashierid"].ToString().Trim());
+                Assert.Equal(15, mainForm.SqlServerMajorVersion);
+                Assert.Equal("MERCDB", MercatorController.Globals.DatabaseName);
+                Assert.False(General.IsWorkingDay(new DateTime(2026, 12, 24)));
+                Assert.True(General.IsWorkingDay(new DateTime(2026, 12, 23)));
+            }
+        }
+
+        [Fact]
+        public void SqlExec_and_Zselect_carry_typed_parameters_both_ways()
+        {
+            exec("create table if not exists TYPED (i int, s smallint, b bit, f float, m decimal, d datetime, t varchar(20), y varbinary, g uniqueidentifier)");
+            exec("delete from TYPED");
+            Guid guid = Guid.NewGuid();
+            exec("insert into TYPED values (@i, @s, @b, @f, @m, @d, @t, @y, @g)",
+                new MercatorSqlParam("@i", 42), new MercatorSqlParam("@s", (short)7, SqlDbType.SmallInt), new MercatorSqlParam("@b", true),
+                new MercatorSqlParam("@f", 1.5), new MercatorSqlParam("@m", 12.34m), new MercatorSqlParam("@d", new DateTime(2026, 12, 18, 10, 20, 30)),
+                new MercatorSqlParam("@t", "Zoé", SqlDbType.VarChar), new MercatorSqlParam("@y", new byte[] { 1, 2, 3 }), new MercatorSqlParam("@g", guid));
+            DataSet ds = Api.Zselect(server.ConnectionString, "select * from TYPED (NOLOCK) where i=@i and t=@t", new MercatorSqlParam("@i", 42), new MercatorSqlParam("@t", "Zoé"));
+            DataRow row = ds.Tables[0].Rows[0];
+            Assert.Equal(42, row["i"]);
+            Assert.Equal((short)7, row["s"]);
+            Assert.Equal(true, row["b"]);
+            Assert.Equal(1.5, row["f"]);
+            Assert.Equal(12.34m, row["m"]);
+            Assert.Equal(new DateTime(2026, 12, 18, 10, 20, 30), row["d"]);
+            Assert.Equal("Zoé", row["t"]);
+            Assert.Equal(new byte[] { 1, 2, 3 }, row["y"]);
+            Assert.Equal(guid, row["g"]);
+            Assert.Equal(1, Convert.ToInt32(Api.ZselectDirect(server.ConnectionString, "select top 1 count(*) from TYPED")));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task SqlExecAsync_runs_on_its_own_connection_to_the_data_folder()
+        {
+            string folder = server.DataFolder();
+            RetSqlExecAsync ret = await Api.SqlExecAsync(folder, new SqlCommand("update STOCK set lib = @lib where s_id = 'nothing'"), new MercatorSqlParam("@lib", "x"));
+            Assert.True(ret.Result, ret.Error);
+            Assert.Equal(0, ret.AffectedRecords);
+            ret = await Api.SqlExecAsync(folder, new SqlCommand("delete from NOSUCHTABLE"));
+            Assert.False(ret.Result);
+            Assert.Equal(208, ret.Exception.Number);
+        }
+
+        [Fact]
+        public void Zstoperror_raises_its_event_with_the_sql_error()
+        {
+            ZstoperrorEventArgs seen = null;
+            EventHandler<ZstoperrorEventArgs> handler = (s, e) => { seen = e; e.Handled = true; };
+            Api.OnZstoperror += handler;
+            try
+            {
+                Assert.Null(Api.Zselect(server.ConnectionString, "select * from NOSUCHTABLE"));
+                Assert.False(Api.SqlExec(server.ConnectionString, "update devises set nosuchcolumn = 1"));
+            }
+            finally
+            {
+                Api.OnZstoperror -= handler;
+            }
+            Assert.Equal(207, seen.Exception.Number);
+            Assert.Equal("update devises set nosuchcolumn = 1", seen.Command.CommandText);
+        }
+
+        [Fact]
+        public void TestFieldsInTable_reports_missing_fields()
+        {
+            using (MercatorUi.Program.Start(server.DataFolder(), ApiLangues.E, "", ""))
+            {
+                Assert.True(General.TestFieldsInTable(new List<FieldInTable> { new FieldInTable("devises", "cours", "N"), new FieldInTable("STOCK", "s_id", "C") }));
+                Api.IsWeb = true;
+                Assert.False(General.TestFieldsInTable(new List<FieldInTable> { new FieldInTable("devises", "cours", "N"), new FieldInTable("devises", "taux", "N") }));
+                Assert.Contains("devises.taux : N", Api.LastError);
+                Assert.DoesNotContain("cours", Api.LastError);
+            }
+        }
+
+        [Fact]
+        public void STOCK_Collection_finds_a_code_in_the_database_and_remembers_a_missing_one()
+        {
+            exec("delete from STOCK");
+            exec("insert into STOCK (s_id, lib) values ('A1', 'Apple')");
+            using (MercatorUi.Program.Start(server.DataFolder(), ApiLangues.F, "", ""))
+            {
+                DataTable table = Api.Zselect(server.ConnectionString, "select top 0 * from STOCK").Tables[0];
+                var stock = new STOCK_Collection(table);
+                Assert.Equal("A1", stock["a1  "].S_ID);
+                Assert.Equal(1, table.Rows.Count);
+                Assert.Equal("", stock["B2"].S_ID);
+                exec("insert into STOCK (s_id, lib) values ('B2', 'Banana')");
+                Assert.Equal("", stock["B2"].S_ID);
+            }
+        }
+
+        [Fact]
+        public void SmartDictionary_takes_the_logo_from_PARAMSMEMO_or_the_error_image()
+        {
+            exec("delete from PARAMSMEMO");
+            exec("insert into PARAMSMEMO (type, valeur) values ('IDT1LOGO', 'bG9nbw==')");
+            using (MercatorUi.Program.Start(server.DataFolder(), ApiLangues.F, "", ""))
+            {
+                Assert.Equal("bG9nbw==", new SmartDictionary<string, string>("ParamIdentif")["IDT_LOGO"]);
+                byte[] png = Convert.FromBase64String(new SmartDictionary<string, string>("ParamIdentif2")["IDT_LOGO"]);
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
+                Assert.Throws<KeyNotFoundException>(() => new SmartDictionary<string, string>("Params")["NOKEY"]);
+            }
+        }
+
+        [Fact]
+        public void A_plain_password_is_written_back_encrypted()
+        {
+            string folder = server.DataFolder($"ConnectionString=Server=127.0.0.1,{server.Port};Database=MERCDB;Uid=MERCDB", "Password=secret");
+            var ini = new MercatorSqlConnectionIni(new IniFile(Path.Combine(folder, "mercator.connection")));
+            using (var connection = new MercatorSqlConnection(ini))
+                Assert.NotNull(connection.Connection);
+            IniFile written = new IniFile(Path.Combine(folder, "mercator.connection"));
+            Assert.Equal("xxxxxxxx", written.IniReadValue("Mercator", "Password"));
+            CryptorEngine.SecurityKey = "MercatorConnectionKey24!";
+            Assert.Equal("secret", CryptorEngine.Decrypt(written.IniReadValue("Mercator", "EncryptedPassword"), false));
+            CryptorEngine.SecurityKey = "";
+        }
+
+        [Fact]
+        public void A_refused_login_asks_the_password_and_keeps_it_encrypted()
+        {
+            exec("create table if not exists logins (name varchar(40), password varchar(40))");
+            exec("delete from logins where name = 'PAYDB'");
+            exec("insert into logins values ('PAYDB', 'right-one')");
+            string folder = server.DataFolder($"ConnectionString=Server=127.0.0.1,{server.Port};Database=PAYDB;Uid=PAYDB", "EncryptedPassword=");
+            bool asked = false;
+            EventHandler before = (s, e) =>
+            {
+                asked = true;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s2, e2) =>
+                {
+                    var dialog = Application.OpenForms.OfType<ZalvoVex.SqlDialogs.AskSqlPassword>().FirstOrDefault();
+                    if (dialog == null) return;
+                    timer.Stop();
+                    dialog.textBoxPassword.Text = "right-one";
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+            };
+            MercatorSqlConnection.BeforeRepairOrAskPassword += before;
+            try
+            {
+                using (var connection = new MercatorSqlConnection(folder, false))
+                {
+                    Assert.True(asked);
+                    Assert.NotNull(connection.Connection);
+                }
+            }
+            finally
+            {
+                MercatorSqlConnection.BeforeRepairOrAskPassword -= before;
+            }
+            CryptorEngine.SecurityKey = "MercatorConnectionKey24!";
+            Assert.Equal("right-one", CryptorEngine.Decrypt(new IniFile(Path.Combine(folder, "mercator.connection")).IniReadValue("Mercator", "EncryptedPassword"), false));
+            CryptorEngine.SecurityKey = "";
+        }
+    }
+}
