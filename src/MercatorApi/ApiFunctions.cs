@@ -337,13 +337,14 @@ namespace MercatorApi
         #region paths and files
 
         /// <summary>
-        /// path with a closing directory separator; "" stays "".
+        /// path with a closing directory separator: a backslash when path is written with
+        /// backslashes only, else the system's separator; "" stays "".
         /// </summary>
         public static string AddBS(string path)
         {
             if (string.IsNullOrEmpty(path) || path.EndsWith("\\") || path.EndsWith("/"))
                 return path ?? "";
-            return path + Path.DirectorySeparatorChar;
+            return path + (path.Contains("\\") && !path.Contains("/") ? '\\' : Path.DirectorySeparatorChar);
         }
 
         private static int lastSeparator(string path) => Math.Max(path.LastIndexOf('\\'), path.LastIndexOf('/'));
@@ -386,6 +387,46 @@ namespace MercatorApi
                 return bytes == null ? "" : encoding.GetString(bytes);
             }
             return File.ReadAllText(path, encoding);
+        }
+
+        /// <summary>
+        /// A path in the temporary folder, new each call, with extension ext.
+        /// </summary>
+        public static string TmpFilename(string ext = "tmp") => Path.Combine(Path.GetTempPath(), Ident() + "." + ext);
+
+        public static byte[] ReadAllBytesFromStream(Stream stream)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Copies a file from and to the file system or the FILES table, replacing the
+        /// destination; false when the source can't be read or the destination written.
+        /// </summary>
+        public static bool FileCopyOrReplace(string source, string destination)
+        {
+            byte[] bytes = IsPathForSqlFileView(source) ? SqlFileToBytes(source) : File.Exists(source) ? File.ReadAllBytes(source) : null;
+            if (bytes == null)
+                return false;
+            if (!IsPathForSqlFileView(destination))
+            {
+                File.WriteAllBytes(destination, bytes);
+                return true;
+            }
+            return SqlFileFromBytes(destination, bytes);
+        }
+
+        /// <summary>
+        /// FileCopyOrReplace that throws when the copy can't be made.
+        /// </summary>
+        public static void FileCopy(string source, string destination)
+        {
+            if (!FileCopyOrReplace(source, destination))
+                throw new IOException("FileCopy \"" + source + "\" -> \"" + destination + "\" : " + GetLastError());
         }
 
         #endregion

@@ -310,6 +310,33 @@ namespace MercatorApi
                 new MercatorSqlParam("@filename", JustFName(path), SqlDbType.Char)) as byte[];
         }
 
+        /// <summary>
+        /// Stores bytes as the file path of table FILES, replacing the row that is there.
+        /// </summary>
+        private static bool SqlFileFromBytes(string path, byte[] bytes)
+        {
+            using (SqlCommand command = new SqlCommand(ReqSqlForDirectories(path)
+                .AppendLine("delete from FILES where (filepath=@filepath) and (filename=@filename)")
+                .AppendLine("insert into FILES (filepath,filename,filecontent,modif) values (@filepath,@filename,@filecontent,getdate())").ToString()))
+            {
+                command.Parameters.AddWithValue("@filepath", AddBS(JustPath(path))).SqlDbType = SqlDbType.Char;
+                command.Parameters.AddWithValue("@filename", JustFName(path)).SqlDbType = SqlDbType.Char;
+                command.Parameters.AddWithValue("@filecontent", bytes).SqlDbType = SqlDbType.VarBinary;
+                return SqlExec(GetServer(), command);
+            }
+        }
+
+        /// <summary>
+        /// The start of a batch that writes a file of table FILES: it makes the row of its
+        /// directory (@filepath, empty filename) when there is none yet.
+        /// </summary>
+        public static StringBuilder ReqSqlForDirectories(string path)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("if not exists(select * from FILES (NOLOCK) where (filepath=@filepath) and (filename='')) insert into FILES (filepath,filename,modif) values (@filepath,'',getdate())");
+            return sb;
+        }
+
         #endregion
     }
 }

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ionic.Zip;
 using System.IO;
-using TorlevikApi;
+using MercatorApi;
 
 namespace SolneTro
 {

@@ -40,6 +40,7 @@ namespace Mercator.Tests
         {
             Assert.Equal("/data/rep/", Api.AddBS("/data/rep"));
             Assert.Equal(@"C:\rep\", Api.AddBS(@"C:\rep\"));
+            Assert.Equal(@"sql:\docs\", Api.AddBS(@"sql:\docs"));
             Assert.Equal(@"C:\rep\sub", Api.JustPath(@"C:\rep\sub\file.tar.gz"));
             Assert.Equal("file.tar.gz", Api.JustFName("/rep/file.tar.gz"));
             Assert.Equal("gz", Api.JustExt("/rep/file.tar.gz"));

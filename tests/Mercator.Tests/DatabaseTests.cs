@@ -146,6 +146,24 @@ namespace Mercator.Tests
         }
 
         [Fact]
+        public void A_file_copied_to_a_sql_path_is_kept_in_table_FILES()
+        {
+            string local = Path.Combine(ControllerTests.EmptyDataFolder(), "note.txt");
+            File.WriteAllText(local, "kept in the database");
+            using (MercatorUi.Program.Start(server.DataFolder(), ApiLangues.F, "", ""))
+            {
+                Api.FileCopy(local, @"sql:\docs\note.txt");
+                Api.FileCopy(local, @"sql:\docs\note.txt");
+                Assert.Equal("kept in the database", Api.FileToStr(@"sql:\docs\note.txt"));
+                Assert.Equal(1, Convert.ToInt32(Api.ZselectDirect(server.ConnectionString, "select count(*) from FILES where filepath=@p and filename=''", new MercatorSqlParam("@p", @"sql:\docs\"))));
+                string back = Path.Combine(ControllerTests.EmptyDataFolder(), "back.txt");
+                Assert.True(Api.FileCopyOrReplace(@"sql:\docs\note.txt", back));
+                Assert.Equal("kept in the database", File.ReadAllText(back));
+                Assert.False(Api.FileCopyOrReplace(@"sql:\docs\none.txt", back));
+            }
+        }
+
+        [Fact]
         public void A_plain_password_is_written_back_encrypted()
         {
             string folder = server.DataFolder($"ConnectionString=Server=127.0.0.1,{server.Port};Database=MERCDB;Uid=MERCDB", "Password=secret");
