@@ -283,16 +283,13 @@ namespace JalmeTro
       {
         using(Stream stream = response.GetResponseStream())
         {
-            // For an ordinary path the download is read as text and written to disk with
-            // StreamWriter. Otherwise the raw bytes are stored as a row in the FILES table.
+            // For an ordinary path the download is copied to disk byte for byte. Otherwise the
+            // raw bytes are stored as a row in the FILES table.
             if (!Api.IsPathForSqlFileView(localFile))
             {
-            using(StreamReader streamReader = new StreamReader(stream))
+            using(FileStream fileStream = File.Create(localFile))
             {
-              using(StreamWriter streamWriter = new StreamWriter(localFile))
-              {
-                  streamWriter.Write(streamReader.ReadToEnd());
-              }
+              stream.CopyTo(fileStream);
             }
             }
             else
