@@ -284,6 +284,25 @@ namespace MercatorApi
         }
 
         /// <summary>
+        /// The text of an HTML fragment: line breaks for br and paragraph ends, tags dropped,
+        /// entities decoded.
+        /// </summary>
+        public static string RemoveHtmlTags(string html)
+        {
+            string text = System.Text.RegularExpressions.Regex.Replace(html ?? "", @"<\s*br\s*/?\s*>|<\s*/\s*p\s*>", "\r\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            text = System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", "");
+            return System.Net.WebUtility.HtmlDecode(text);
+        }
+
+        public static string GetGuid() => Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// The MIME type of a file extension (without its point); application/octet-stream when
+        /// unknown.
+        /// </summary>
+        public static string MimeTypeFromExt(string ext) => System.Web.MimeMapping.GetMimeMapping("file." + ext);
+
+        /// <summary>
         /// Doubles single quotes so that s fits in a T-SQL string literal.
         /// </summary>
         public static string UnquoteSql(string s) => (s ?? "").Replace("'", "''");
