@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using JalmeTro;
 using Xunit;
@@ -21,17 +19,8 @@ namespace Mercator.Tests
 
         public FtpTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {port} -w -d \"{root}\" -u user -P secret") { UseShellExecute = false, RedirectStandardError = true });
+            server = LocalServer.Start("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {{0}} -w -d \"{root}\" -u user -P secret", out int port);
             host = "127.0.0.1:" + port;
-            for (int i = 0; i < 50; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) break; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
         }
 
         public void Dispose()

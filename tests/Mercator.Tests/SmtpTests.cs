@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using DravaNix;
 using Xunit;
 
@@ -22,16 +19,7 @@ namespace Mercator.Tests
 
         public SmtpTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{port} -c aiosmtpd.handlers.Mailbox \"{maildir}\"") { UseShellExecute = false, RedirectStandardError = true });
-            for (int i = 0; i < 50; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) break; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
+            server = LocalServer.Start("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{{0}} -c aiosmtpd.handlers.Mailbox \"{maildir}\"", out port);
         }
 
         public void Dispose()
