@@ -1,4 +1,7 @@
+using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -23,6 +26,29 @@ namespace Mercator.Tests
                 try { using (new TcpClient("127.0.0.1", port)) break; }
                 catch (SocketException) { Thread.Sleep(100); }
             }
+            return process;
+        }
+
+        /// <summary>
+        /// The project's root folder (where Mercator.sln is).
+        /// </summary>
+        internal static string Root()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Mercator.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            return root;
+        }
+
+        /// <summary>
+        /// Starts the stand-in stubs/name (built with the solution) with arguments, and reads the
+        /// port from its "listening port" line.
+        /// </summary>
+        internal static Process StartStub(string name, string arguments, out int port)
+        {
+            string dll = Directory.GetFiles(Path.Combine(Root(), "stubs", name, "bin"), name + ".dll", SearchOption.AllDirectories).OrderByDescending(File.GetLastWriteTime).First();
+            Process process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}") { UseShellExecute = false, RedirectStandardOutput = true });
+            port = int.Parse(process.StandardOutput.ReadLine().Split(' ')[1]);
             return process;
         }
     }

@@ -18,14 +18,10 @@ namespace Mercator.Tests
 
         public SqlServerFixture()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Mercator.sln")))
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            string stub = Path.Combine(root, "stubs", "SqlServer");
-            string dll = Directory.GetFiles(Path.Combine(stub, "bin"), "SqlServer.dll", SearchOption.AllDirectories).OrderByDescending(File.GetLastWriteTime).First();
+            string stub = Path.Combine(LocalServer.Root(), "stubs", "SqlServer");
             string db = Path.Combine(ControllerTests.EmptyDataFolder(), "mercator.db");
-            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" 0 \"{db}\" \"{Path.Combine(stub, "schema.sql")}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            Port = int.Parse(process.StandardOutput.ReadLine().Split(' ')[1]);
+            process = LocalServer.StartStub("SqlServer", $"0 \"{db}\" \"{Path.Combine(stub, "schema.sql")}\"", out int port);
+            Port = port;
         }
 
         /// <summary>
