@@ -1,0 +1,145 @@
+/*
+ * Stand-in for the Microsoft identity platform token endpoint and Microsoft Graph mail, which the
+ * code reaches at its own https addresses (login.microsoftonline.com, graph.microsoft.com). It is
+ * an HTTP proxy on 127.0.0.1: a client whose proxy points here opens CONNECT tunnels, which this
+ * program answers itself over TLS with a certificate it makes at start (self-signed, for the
+ * tunnel's host name), so nothing leaves the machine.
+ *   POST /{tenant}/oauth2/v2.0/token      client credentials: a bearer token for the registered
+ *                                         client and secret, else 401 invalid_client
+ *   POST /v1.0/users/{user}/sendMail      with a valid token: the message is kept as sent (202)
+ *   POST /v1.0/users/{user}/messages      with a valid token: a draft, answered with its id (201)
+ *   GET  /v1.0/users/{user}/mailFolders/{sentitems|drafts}/messages   what was kept
+ * The certificate (for login.microsoftonline.com and graph.microsoft.com) is its own authority;
+ * with a fourth argument it is written there as PEM, for the client to trust.
+ * Usage: Graph <port> <client id> <client secret> [certificate file]   (port 0: a free one);
+ * prints "listening <port>".
+ */
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.Json.Nodes;
+
+var graph = new GraphStandIn(args[1], args[2]);
+if (args.Length > 3)
+    File.WriteAllText(args[3], GraphStandIn.Certificate.ExportCertificatePem());
+var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
+listener.Start();
+Console.WriteLine("listening " + ((IPEndPoint)listener.LocalEndpoint).Port);
+while (true)
+{
+    TcpClient client = await listener.AcceptTcpClientAsync();
+    _ = Task.Run(() => graph.Serve(client));
+}
+
+class GraphStandIn(string clientId, string clientSecret)
+{
+    readonly ConcurrentDictionary<string, bool> tokens = new();
+    readonly ConcurrentDictionary<string, ConcurrentQueue<JsonNode>> folders = new();
+
+    public async Task Serve(TcpClient client)
+    {
+        using (client)
+        {
+            try
+            {
+                Stream stream = client.GetStream();
+                var (method, target, _, _) = await ReadRequest(stream);
+                if (method != "CONNECT") return;
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                using var tls = new SslStream(stream);
+                await tls.AuthenticateAsServerAsync(Certificate);
+                while (true)
+                {
+                    var (m, path, headers, body) = await ReadRequest(tls);
+                    if (m == null) return;
+                    var (status, answer) = Answer(m, path, headers, body);
+                    byte[] content = Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "");
+                    string head = $"HTTP/1.1 {status} {(HttpStatusCode)status}\r\nContent-Type: application/json\r\nContent-Length: {content.Length}\r\n\r\n";
+                    await tls.WriteAsync(Encoding.ASCII.GetBytes(head));
+                    await tls.WriteAsync(content);
+                }
+            }
+            catch (IOException) { }
+            catch (System.Security.Authentication.AuthenticationException) { }
+        }
+    }
+
+    (int, JsonNode) Answer(string method, string path, Dictionary<string, string> headers, string body)
+    {
+        string[] parts = path.Split('?')[0].Trim('/').Split('/');
+        if (method == "POST" && parts.Length == 4 && parts[1] == "oauth2" && parts[3] == "token")
+        {
+            var form = body.Split('&').Select(p => p.Split('=')).ToDictionary(p => p[0], p => Uri.UnescapeDataString(p.Length > 1 ? p[1] : ""));
+            if (form.GetValueOrDefault("client_id") != clientId || form.GetValueOrDefault("client_secret") != clientSecret || form.GetValueOrDefault("grant_type") != "client_credentials")
+                return (401, new JsonObject { ["error"] = "invalid_client", ["error_description"] = "Invalid client secret provided." });
+            string token = Guid.NewGuid().ToString("N");
+            tokens[token] = true;
+            return (200, new JsonObject { ["token_type"] = "Bearer", ["expires_in"] = 3599, ["access_token"] = token });
+        }
+        if (parts.Length < 3 || parts[0] != "v1.0" || parts[1] != "users")
+            return (404, GraphError("ResourceNotFound", "Resource not found."));
+        if (!headers.TryGetValue("authorization", out string authorization) || !tokens.ContainsKey(authorization.Replace("Bearer ", "")))
+            return (401, GraphError("InvalidAuthenticationToken", "Access token is empty or invalid."));
+        string user = parts[2];
+        if (method == "POST" && parts.Length == 4 && parts[3] == "sendMail")
+        {
+            JsonNode message = JsonNode.Parse(body)["message"];
+            if (message?["toRecipients"] is not JsonArray { Count: > 0 })
+                return (400, GraphError("ErrorInvalidRecipients", "At least one recipient is not valid."));
+            Folder(user, "sentitems").Enqueue(message.DeepClone());
+            return (202, null);
+        }
+        if (method == "POST" && parts.Length == 4 && parts[3] == "messages")
+        {
+            JsonNode draft = JsonNode.Parse(body);
+            draft["id"] = Guid.NewGuid().ToString("N");
+            draft["isDraft"] = true;
+            Folder(user, "drafts").Enqueue(draft.DeepClone());
+            return (201, draft);
+        }
+        if (method == "GET" && parts.Length == 6 && parts[3] == "mailFolders" && parts[5] == "messages")
+            return (200, new JsonObject { ["value"] = new JsonArray(Folder(user, parts[4].ToLowerInvariant()).Select(m => m.DeepClone()).ToArray()) });
+        return (404, GraphError("ResourceNotFound", "Resource not found."));
+    }
+
+    ConcurrentQueue<JsonNode> Folder(string user, string folder) => folders.GetOrAdd(user.ToLowerInvariant() + "/" + folder, _ => new ConcurrentQueue<JsonNode>());
+
+    static JsonObject GraphError(string code, string message) => new() { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
+
+    static async Task<(string method, string target, Dictionary<string, string> headers, string body)> ReadRequest(Stream stream)
+    {
+        var head = new StringBuilder();
+        var one = new byte[1];
+        while (!head.ToString().EndsWith("\r\n\r\n"))
+        {
+            if (await stream.ReadAsync(one) == 0) return (null, null, null, null);
+            head.Append((char)one[0]);
+        }
+        string[] lines = head.ToString().Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
+        string[] first = lines[0].Split(' ');
+        var headers = lines.Skip(1).Select(l => l.Split(':', 2)).ToDictionary(h => h[0].Trim().ToLowerInvariant(), h => h[1].Trim());
+        byte[] body = new byte[headers.TryGetValue("content-length", out string length) ? int.Parse(length) : 0];
+        for (int read = 0; read < body.Length;)
+            read += await stream.ReadAsync(body.AsMemory(read));
+        return (first[0], first[1], headers, Encoding.UTF8.GetString(body));
+    }
+
+    public static readonly X509Certificate2 Certificate = MakeCertificate();
+
+    static X509Certificate2 MakeCertificate()
+    {
+        using RSA rsa = RSA.Create(2048);
+        var request = new CertificateRequest("CN=Graph stand-in", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        var names = new SubjectAlternativeNameBuilder();
+        names.AddDnsName("login.microsoftonline.com");
+        names.AddDnsName("graph.microsoft.com");
+        request.CertificateExtensions.Add(names.Build());
+        request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+        using X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30));
+        return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
+    }
+}
