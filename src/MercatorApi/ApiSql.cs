@@ -116,24 +116,13 @@ namespace MercatorApi
         {
             using (SqlCommand command = prepare(new SqlCommand(reqSql), connection, "", sqlParams))
             using (SqlDataAdapter adapter = new SqlDataAdapter(command))
-            {
-                try
+                return run("Zselect", command, c =>
                 {
                     DataSet ds = new DataSet();
                     adapter.Fill(ds);
                     JalreDex.CryptorEngine.decryptStringColumnsIfNecessary(ds);
                     return ds;
-                }
-                catch (SqlException ex)
-                {
-                    Zstoperror("Zselect", command, ex, null);
-                    return null;
-                }
-                finally
-                {
-                    command.Parameters.Clear();
-                }
-            }
+                }, null);
         }
 
         /// <summary>
@@ -146,21 +135,7 @@ namespace MercatorApi
         private static object zselectDirect(SqlConnection connection, string reqSql, MercatorSqlParam[] sqlParams)
         {
             using (SqlCommand command = prepare(new SqlCommand(reqSql), connection, "", sqlParams))
-            {
-                try
-                {
-                    return command.ExecuteScalar();
-                }
-                catch (SqlException ex)
-                {
-                    Zstoperror("ZselectDirect", command, ex, null);
-                    return null;
-                }
-                finally
-                {
-                    command.Parameters.Clear();
-                }
-            }
+                return run("ZselectDirect", command, c => c.ExecuteScalar(), null);
         }
 
         #endregion
@@ -194,17 +169,22 @@ namespace MercatorApi
             return sqlExec(command);
         }
 
-        private static bool sqlExec(SqlCommand command)
+        private static bool sqlExec(SqlCommand command) => run("SqlExec", command, c => { c.ExecuteNonQuery(); return true; }, false);
+
+        /// <summary>
+        /// Runs work on command; a SqlException goes through Zstoperror and gives failed. The
+        /// parameters are taken off the command afterwards, so that they can serve again.
+        /// </summary>
+        private static T run<T>(string title, SqlCommand command, Func<SqlCommand, T> work, T failed)
         {
             try
             {
-                command.ExecuteNonQuery();
-                return true;
+                return work(command);
             }
             catch (SqlException ex)
             {
-                Zstoperror("SqlExec", command, ex, null);
-                return false;
+                Zstoperror(title, command, ex, null);
+                return failed;
             }
             finally
             {
