@@ -390,6 +390,27 @@ namespace MercatorApi
         }
 
         /// <summary>
+        /// A path rooted at a single backslash (not a network path) names a file of the OneDrive
+        /// folder of OneDrive365.
+        /// </summary>
+        public static bool IsPathForOneDriveFileView(string path) => path != null && path.StartsWith("\\") && !path.StartsWith("\\\\");
+
+        /// <summary>
+        /// Does name fit mask, where * stands for any run of characters and ? for one, whatever
+        /// the case? Several masks may be separated by ; or ,.
+        /// </summary>
+        public static bool MatchWildCards(string name, string mask)
+        {
+            foreach (string one in mask.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(one.Trim()).Replace("\\*", ".*").Replace("\\?", ".") + "$";
+                if (System.Text.RegularExpressions.Regex.IsMatch(name ?? "", pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Paths starting with "sql:" name a file kept in the FILES table (filepath, filename,
         /// filecontent) of the database instead of the file system.
         /// </summary>

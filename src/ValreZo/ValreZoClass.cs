@@ -18,8 +18,15 @@ namespace ValreZo
         {
             POST,
             PATCH,
-            PUT
+            PUT,
+            Post = POST,
+            Patch = PATCH,
+            post = POST,
+            patch = PATCH
         }
+
+        public static System.Net.Http.HttpMethod ToHttpMethod(PostPachEnum postPatch) =>
+            postPatch == PostPachEnum.PATCH ? new System.Net.Http.HttpMethod("PATCH") : postPatch == PostPachEnum.PUT ? System.Net.Http.HttpMethod.Put : System.Net.Http.HttpMethod.Post;
 
         /// <summary>
         /// Takes the JSON text of a reply and returns the text to deserialize in its place.

@@ -6,7 +6,7 @@ using DravaNix;
 using System.Threading.Tasks;
 namespace ZenvaVia
 {
-	public class Contact365 : BaseClass365
+	public partial class Contact365 : BaseClass365
 	{
 		public string id { get; set; }
 		public string givenName { get; set; }
@@ -51,7 +51,7 @@ namespace ZenvaVia
 			string url = $@"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/{parentFolderId}contacts";
 			if (!string.IsNullOrEmpty(id)) url += "/" + id;
 
-			DalsaTia.HttpClient cl = OutlookStatic.CreateHttpClient(url, token);
+			DalsaTia.HttpClient cl = OutlookStatic.CreateRequest365(url, token);
 			string serializedData = JsonConvert.SerializeObject(this, Newtonsoft.Json.Formatting.None, new JsonSerializerSettings()
 			{
 				NullValueHandling = NullValueHandling.Ignore
@@ -85,7 +85,7 @@ namespace ZenvaVia
 			string url = $@"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/{parentFolderId}contacts";
 			if (!string.IsNullOrEmpty(id)) url += "/" + id;
 
-			DalsaTia.HttpClient cl = OutlookStatic.CreateHttpClient(url, token);
+			DalsaTia.HttpClient cl = OutlookStatic.CreateRequest365(url, token);
 			string serializedData = JsonConvert.SerializeObject(this, Newtonsoft.Json.Formatting.None, new JsonSerializerSettings()
 			{
 				NullValueHandling = NullValueHandling.Ignore
@@ -104,7 +104,7 @@ namespace ZenvaVia
 		{
 			if (string.IsNullOrWhiteSpace(mercatorid)) throw new System.ArgumentNullException("MercatorId is null or empty!");
 
-			Check();
+			CheckParams();
 
 			Smtp Smtp = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -117,7 +117,7 @@ namespace ZenvaVia
 			if (!string.IsNullOrEmpty(parentFolderId)) parentFolderId = "contactFolders/" + parentFolderId + "/";
 			string url = $@"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/{parentFolderId}contacts?$" +
 				string.Format("filter=singleValueExtendedProperties%2FAny(ep%3A%20ep%2Fid%20eq%20'{0}'%20and%20ep%2Fvalue%20eq%20'{1}')", idPropMercatorId.Replace(" ", "%20"), System.Web.HttpUtility.UrlPathEncode(mercatorid.TrimEnd()));
-			DalsaTia.HttpClient cl = OutlookStatic.CreateHttpClient(url, token);
+			DalsaTia.HttpClient cl = OutlookStatic.CreateRequest365(url, token);
 
 			Contact365Collection Contact365Collection = cl.GetData<Contact365Collection>(out error);
 			if (error != null) return null;
@@ -128,7 +128,7 @@ namespace ZenvaVia
 		public static async Task<(Contact365 data, string error)> FindByMercatorIdAsync(string mercatorid, string parentFolderId = null)
 		{
 			if (string.IsNullOrWhiteSpace(mercatorid)) throw new System.ArgumentNullException("MercatorId is null or empty!");
-			Check();
+			CheckParams();
 
 			Smtp Smtp = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -144,7 +144,7 @@ namespace ZenvaVia
 			if (!string.IsNullOrEmpty(parentFolderId)) parentFolderId = "contactFolders/" + parentFolderId + "/";
 			string url = $@"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/{parentFolderId}contacts?$" +
 				string.Format("filter=singleValueExtendedProperties%2FAny(ep%3A%20ep%2Fid%20eq%20'{0}'%20and%20ep%2Fvalue%20eq%20'{1}')", idPropMercatorId.Replace(" ", "%20"), System.Web.HttpUtility.UrlPathEncode(mercatorid.TrimEnd()));
-			DalsaTia.HttpClient cl = OutlookStatic.CreateHttpClient(url, token);
+			DalsaTia.HttpClient cl = OutlookStatic.CreateRequest365(url, token);
 
 			var res2 = await cl.GetDataAsync<Contact365Collection>();
 			error = res2.Item2;
@@ -155,7 +155,7 @@ namespace ZenvaVia
 		}
 		public static Folder365Collection ListFolders(out string error)
 		{
-			Check();
+			CheckParams();
 
 			Smtp Smtp = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -166,7 +166,7 @@ namespace ZenvaVia
 				return null;
 			}
 			string url = @"https://graph.microsoft.com/v1.0/users/" + OutlookStatic.Office365GraphParams.UserId + "/contactFolders";
-			DalsaTia.HttpClient cl = OutlookStatic.CreateHttpClient(url, token);
+			DalsaTia.HttpClient cl = OutlookStatic.CreateRequest365(url, token);
 
 			Folder365Collection Folder365Collection = cl.GetData<Folder365Collection>(out error);
 			if (error != null) return null;

@@ -78,7 +78,7 @@ namespace ZenvaVia
                 endpoint += "/" + id;
 
 
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"" + TimeZoneInfo.Local.StandardName + "\"");
 
             string json = JsonConvert.SerializeObject(this, Formatting.None,
@@ -118,7 +118,7 @@ namespace ZenvaVia
                 endpoint += "/" + id;
 
   
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
 
             string json = JsonConvert.SerializeObject(this, Formatting.None, 
@@ -141,7 +141,7 @@ namespace ZenvaVia
         {
             if (string.IsNullOrWhiteSpace(mercatorid)) throw new ArgumentNullException("MercatorId is null or empty!");
 
-            CheckOffice365GraphParameters();
+            CheckParams();
 
             Smtp smtpOffice365GraphClient = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -161,7 +161,7 @@ namespace ZenvaVia
                         string.Format("filter=singleValueExtendedProperties%2FAny(ep%3A%20ep%2Fid%20eq%20'{0}'%20and%20ep%2Fvalue%20eq%20'{1}')",
                                idPropMercatorId.Replace(" ", "%20"), System.Web.HttpUtility.UrlPathEncode(mercatorid.TrimEnd().Replace("'", "''")));
 
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var te = request.GetData<Event365Collection>(out error);
             if (error != null) return null;
@@ -180,7 +180,7 @@ namespace ZenvaVia
         {
             if (string.IsNullOrWhiteSpace(mercatorid)) throw new ArgumentNullException("MercatorId is null or empty!");
 
-            CheckOffice365GraphParameters();
+            CheckParams();
 
             Smtp smtpOffice365GraphClient = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams};
 
@@ -200,7 +200,7 @@ namespace ZenvaVia
 
 
 
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var (te, erreur2) = await request.GetDataAsync<Event365Collection>();
             if (erreur2 != null) return (null, erreur2);
@@ -217,7 +217,7 @@ namespace ZenvaVia
 
         public static Event365Collection ListEvents(out string error)
         {
-            CheckOffice365GraphParameters();
+            CheckParams();
 
             Smtp smtpOffice365GraphClient = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -231,7 +231,7 @@ namespace ZenvaVia
 
             string endpoint = "https://graph.microsoft.com/v1.0/users/" + OutlookStatic.Office365GraphParams.UserId + "/events";
 
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var te = request.GetData<Event365Collection>(out error);
             if (error != null) return null;
@@ -242,7 +242,7 @@ namespace ZenvaVia
 
         public static async Task<(Event365Collection, string ) > ListEventsAsync()
         {
-            CheckOffice365GraphParameters();
+            CheckParams();
 
             Smtp smtpOffice365GraphClient = new Smtp() { SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams };
 
@@ -255,7 +255,7 @@ namespace ZenvaVia
 
             string endpoint = "https://graph.microsoft.com/v1.0/users/" + OutlookStatic.Office365GraphParams.UserId + "/events";
 
-            var request = OutlookStatic.GetHttpClient(endpoint, tkn);
+            var request = OutlookStatic.CreateRequest365(endpoint, tkn);
             request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var (te, erreur2) = await request.GetDataAsync<Event365Collection>();
             if (erreur2 != null) return (null, erreur2);

@@ -1,21 +1,12 @@
-using BarcodeScanning;
-using CommunityToolkit.Maui.Media;
-using CommunityToolkit.Maui.Storage;
-using CommunityToolkit.Maui.Views;
-using Java.Net;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using MercatorApi;
 using PelnoVik;
 using ValreZo;
-using MercatorGUI;
 using DalsaTia;
-using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.ApplicationModel.Communication;
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Devices.Sensors;
-using Microsoft.Maui.Devices;
-using Microsoft.Maui.Graphics.Text;
-using Microsoft.Maui.Networking;
-using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using System.Net.Sockets;
 using System.Net.WebSockets;
@@ -185,7 +176,7 @@ namespace ZenvaVia
                 return null;
             }
 
-            var http = OutlookStatic.GetHttpClientOffice365Graph("https://graph.microsoft.com/v1.0/sites", token);
+            var http = OutlookStatic.CreateRequest365("https://graph.microsoft.com/v1.0/sites", token);
             var sites = http.GetData<SiteCollection>(out error);
             return sites?.value.ToArray();
         }
@@ -365,7 +356,7 @@ namespace ZenvaVia
             }
 
             string requestUrl = "https://graph.microsoft.com/v1.0/sites/" + siteId + "/drives";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             var drive = http.GetData<DriveCollection>(out error);
 
             return drive?.value.ToArray();
@@ -381,7 +372,7 @@ namespace ZenvaVia
             }
 
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/root/children";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             var folderData = new FolderData
             {
                 name = folderName,
@@ -404,7 +395,7 @@ namespace ZenvaVia
 
             if (!nestedFolders.StartsWith("/")) nestedFolders = "/" + nestedFolders;
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/root:" + nestedFolders;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             var json = "{ \"folder\": {} }";
             var folder = http.PostPatchData<FolderReponse>(ValreZoClass.PostPachEnum.PATCH, json, out error);
             return folder;
@@ -421,7 +412,7 @@ namespace ZenvaVia
 
             if (!fileNameAndPath.StartsWith("/")) fileNameAndPath = "/" + fileNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{fileNameAndPath}:/content";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             http.ContentType = "application/octet-stream";
             var response = http.PostPatchData<UploadResponse>(ValreZoClass.PostPachEnum.PUT, fileContent, out error);
             return response;
@@ -437,7 +428,7 @@ namespace ZenvaVia
 
             if (!fileNameAndPath.StartsWith("/")) fileNameAndPath = "/" + fileNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{fileNameAndPath}:/content";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             http.ContentType = "application/octet-stream";
             return await http.PostPatchDataAsync<UploadResponse>(ValreZoClass.PostPachEnum.PUT, fileContent);
         }
@@ -453,7 +444,7 @@ namespace ZenvaVia
 
             if (!fileNameAndPath.StartsWith("/")) fileNameAndPath = "/" + fileNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{fileNameAndPath}:/content";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
 
             return http.GetData<BytesContainer>(out error)?.Bytes;
         }
@@ -468,7 +459,7 @@ namespace ZenvaVia
 
             if (!fileNameAndPath.StartsWith("/")) fileNameAndPath = "/" + fileNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{fileNameAndPath}:/content";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
 
             var (bytesContainer,error) = await http.GetDataAsync<BytesContainer>();
             return (bytesContainer?.Bytes,error);
@@ -485,7 +476,7 @@ namespace ZenvaVia
 
             if (!fileNameAndPath.StartsWith("/")) fileNameAndPath = "/" + fileNameAndPath;
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/root:" + fileNameAndPath;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
 
             return http.GetData<FileProperties>(out error);
         }
@@ -500,7 +491,7 @@ namespace ZenvaVia
             }
 
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/items/" + itemId;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             _ = http.DeleteData<StringContainer>(out error);
             return error == null;
         }
@@ -514,7 +505,7 @@ namespace ZenvaVia
             }
 
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/items/" + itemId;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             var (_,error) = await http.DeleteDataAsync<StringContainer>();
             return (error==null,error);
         }
@@ -529,7 +520,7 @@ namespace ZenvaVia
             }
 
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/items/" + itemId;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             _ = http.PostPatchData<StringContainer>(ValreZoClass.PostPachEnum.PATCH, Api.JsonConvertSerializeObject(new ChangeRequest() { name = newName }, true), out error);
             return error == null;
         }
@@ -543,7 +534,7 @@ namespace ZenvaVia
                 return false;
             }
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/items/" + itemId;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             _ = http.PostPatchData<StringContainer>(ValreZoClass.PostPachEnum.PATCH, Api.JsonConvertSerializeObject(changeRequest, true), out error);
             return error == null;
         }
@@ -557,7 +548,7 @@ namespace ZenvaVia
                 return false;
             }
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/items/{itemId}/copy";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             _ = http.PostData<StringContainer>(Api.JsonConvertSerializeObject(targetInfo, true), out error);
             return error == null;
         }
@@ -572,7 +563,7 @@ namespace ZenvaVia
                 return false;
             }
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/items/" + itemId;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             _ = http.PostPatchData<StringContainer>(ValreZoClass.PostPachEnum.PATCH, Api.JsonConvertSerializeObject(new ChangeRequest(newParentId), true), out error);
             return error == null;
         }
@@ -586,7 +577,7 @@ namespace ZenvaVia
                 return false;
             }
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/items/{itemId}/content";
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             http.ContentType = "application/octet-stream";
             _ = http.PostPatchData<StringContainer>(ValreZoClass.PostPachEnum.PUT, fileContent, out error);
             return error == null;
@@ -613,7 +604,7 @@ namespace ZenvaVia
 
             if (!folderNameAndPath.StartsWith("/")) folderNameAndPath = "/" + folderNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{folderNameAndPath}:/children";
-            DalsaTia.HttpClient http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(requestUrl, token);
             FolderContent fc = null;
             FolderContent fcnext = null;
             bool isFirst = true;
@@ -634,7 +625,7 @@ namespace ZenvaVia
 
                 if (string.IsNullOrEmpty(fcnext.odatanextlink))
                     break;
-                http = OutlookStatic.GetHttpClientOffice365Graph(fcnext.odatanextlink, token);
+                http = OutlookStatic.CreateRequest365(fcnext.odatanextlink, token);
             }
 
             if (onlydir)
@@ -664,7 +655,7 @@ namespace ZenvaVia
 
             if (!folderNameAndPath.StartsWith("/")) folderNameAndPath = "/" + folderNameAndPath;
             string requestUrl = $"https://graph.microsoft.com/v1.0/drives/{driveId}/root:{folderNameAndPath}:/children";
-            DalsaTia.HttpClient http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(requestUrl, token);
             (FolderContent Result, string Error) fc = (null, null);
             (FolderContent Result, string Error) fcnext = (null, null);
             bool isFirst = true;
@@ -686,7 +677,7 @@ namespace ZenvaVia
 
                 if (string.IsNullOrEmpty(fcnext.Result.odatanextlink))
                     break;
-                http = OutlookStatic.GetHttpClientOffice365Graph(fcnext.Result.odatanextlink, token);
+                http = OutlookStatic.CreateRequest365(fcnext.Result.odatanextlink, token);
             }
 
             return fc;
@@ -702,7 +693,7 @@ namespace ZenvaVia
 
             if (!nestedFolders.StartsWith("/")) nestedFolders = "/" + nestedFolders;
             string requestUrl = "https://graph.microsoft.com/v1.0/drives/" + driveId + "/root:" + nestedFolders;
-            var http = OutlookStatic.GetHttpClientOffice365Graph(requestUrl, token);
+            var http = OutlookStatic.CreateRequest365(requestUrl, token);
             var json = "{ \"folder\": {} }";
             return await http.PostPatchDataAsync<FolderReponse>(ValreZoClass.PostPachEnum.PATCH, json);
         }

@@ -65,7 +65,7 @@ namespace ZenvaVia
                     smtp.Filenames = String.Join(",", attachments);
                 try
                 {
-                    if (smtp.SendMailGraphApi365(true))
+                    if (smtp.SendOffice365GraphMessage(true))
                         Api.Stop(Api.Iif_langue(Api.ApiLangue, "Ein E-Mail-Entwurf wurde erstellt!", "A draft email has been created!", "Een concept e-mail is aangemaakt!", "Un brouillon de mail a été créé !"));
                     else
                         Api.Stop(Api.Iif_langue(Api.ApiLangue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ").Replace(":", "365 :") + smtp.Error);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using static ValreZo.ValreZoClass;
-using static ZenvaVia.Task365;
+using static ZenvaVia.TodoTask365;
 
 namespace ZenvaVia;
 
@@ -71,7 +71,7 @@ public class TodoTask365 : BaseClass365
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks";
         if( !string.IsNullOrEmpty(id))
             url += "/" + id;
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, token);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             string content = Newtonsoft.Json.JsonConvert.SerializeObject(this,
@@ -105,16 +105,16 @@ public class TodoTask365 : BaseClass365
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
         };
         var tokenTask = await ims.GetTokenOffice365GraphAsync();
-        if (tokenTask.Token is null)
+        if (tokenTask.accessToken is null)
         {
-            LastError = "GetTokenOffice365Graph : " + tokenTask.Error;
+            LastError = "GetTokenOffice365Graph : " + tokenTask.error;
             return null;
         }
 
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks";
         if (!string.IsNullOrEmpty(id))
             url += "/" + id;
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, tokenTask.Token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, tokenTask.accessToken);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             string content = Newtonsoft.Json.JsonConvert.SerializeObject(this,
@@ -129,7 +129,7 @@ public class TodoTask365 : BaseClass365
                 LastError = responseData.Error;
                 return null;
             }
-            return responseData.Data;
+            return responseData.Result;
         }
     }
 
@@ -145,7 +145,7 @@ public class TodoTask365 : BaseClass365
         if (string.IsNullOrWhiteSpace(taskId))
             throw new ArgumentNullException("TaskId is null or empty!");
 
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
@@ -157,7 +157,7 @@ public class TodoTask365 : BaseClass365
             return null;
         }
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks/{taskId}";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, token);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             TodoTask365 todo = http.GetData<TodoTask365>(out error);
@@ -177,28 +177,28 @@ public class TodoTask365 : BaseClass365
         if (string.IsNullOrWhiteSpace(taskId))
             throw new ArgumentNullException("TaskId is null or empty!");
 
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
         };
         var tokenTask = await ims.GetTokenOffice365GraphAsync();
-        if (tokenTask.Token is null)
+        if (tokenTask.accessToken is null)
         {
-            return (null as TodoTask365, "GetTokenOffice365Graph : " + tokenTask.Error);
+            return (null as TodoTask365, "GetTokenOffice365Graph : " + tokenTask.error);
         }
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks/{taskId}";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, tokenTask.Token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, tokenTask.accessToken);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var todoTask = await http.GetDataAsync<TodoTask365>();
-            return (todoTask.Data, todoTask.Error);
+            return (todoTask.Result, todoTask.Error);
         }
     }
 
     public static TodoTasks365FolderCollection ListTodoTasksFolders(out string error)
     {
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
@@ -211,7 +211,7 @@ public class TodoTask365 : BaseClass365
             return null;
         }
         string url = "https://graph.microsoft.com/v1.0/users/" + OutlookStatic.Office365GraphParams.UserId + "/todo/lists";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, token);
         {
             TodoTasks365FolderCollection responseData = http.GetData<TodoTasks365FolderCollection>(out error);
             if (error != null)
@@ -221,29 +221,29 @@ public class TodoTask365 : BaseClass365
     }
     public static async Task<(TodoTasks365FolderCollection, string)> ListTodoTasksFoldersAsync()
     {
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
         };
         var tokenTask = await ims.GetTokenOffice365GraphAsync();
-        if (tokenTask.Token is null)
+        if (tokenTask.accessToken is null)
         {
-            return (null as TodoTasks365FolderCollection, "GetTokenOffice365Graph : " + tokenTask.Error);
+            return (null as TodoTasks365FolderCollection, "GetTokenOffice365Graph : " + tokenTask.error);
         }
         string url = "https://graph.microsoft.com/v1.0/users/" + OutlookStatic.Office365GraphParams.UserId + "/todo/lists";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, tokenTask.Token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, tokenTask.accessToken);
         {
             var responseData = await http.GetDataAsync<TodoTasks365FolderCollection>();
             if (responseData.Error != null)
                 return (null as TodoTasks365FolderCollection, responseData.Error) ;
-            return (responseData.Data, null);
+            return (responseData.Result, null);
         }
     }
 
     public static TodoTask365Collection ListTodoTasks(out string error, string todoTaskListId = "Tasks")
     {
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
@@ -256,7 +256,7 @@ public class TodoTask365 : BaseClass365
             return null;
         }
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, token);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             TodoTask365Collection responseData = http.GetData<TodoTask365Collection>(out error);
@@ -272,25 +272,25 @@ public class TodoTask365 : BaseClass365
     /// <returns>TodoTask365Collection/error message</returns>
     public static async Task<(TodoTask365Collection, string)> ListTodoTasksAsync(string todoTaskListId = "Tasks")
     {
-        CheckCallerToDefineAsStart();
+        CheckParams();
         DravaNix.Smtp ims = new()
         {
             SendMailOffice365GraphParams = OutlookStatic.Office365GraphParams
         };
         var tokenTask = await ims.GetTokenOffice365GraphAsync();
-        if (tokenTask.Token is null)
+        if (tokenTask.accessToken is null)
         {
-            return (null as TodoTask365Collection, "GetTokenOffice365Graph : " + tokenTask.Error);
+            return (null as TodoTask365Collection, "GetTokenOffice365Graph : " + tokenTask.error);
         }
 
         string url = $"https://graph.microsoft.com/v1.0/users/{OutlookStatic.Office365GraphParams.UserId}/todo/lists/{todoTaskListId}/tasks";
-        DalsaTia.HttpClient http = OutlookStatic.GetHttpClient(url, tokenTask.Token);
+        DalsaTia.HttpClient http = OutlookStatic.CreateRequest365(url, tokenTask.accessToken);
         {
             http.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
             var responseData = await http.GetDataAsync<TodoTask365Collection>();
             if (responseData.Error != null)
                 return (null as TodoTask365Collection, responseData.Error);
-            return (responseData.Data, null);
+            return (responseData.Result, null);
         }
     }
 
