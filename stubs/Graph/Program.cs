@@ -1,6 +1,6 @@
 /*
- * Stand-in for the Microsoft identity platform token endpoint and Microsoft Graph mail, which the
- * code reaches at its own https addresses (login.microsoftonline.com, graph.microsoft.com). It is
+ * Stand-in for the Microsoft identity platform token endpoint and Microsoft Graph (mail, contacts,
+ * calendar, to-do, OneDrive files), which the code reaches at its own https addresses (login.microsoftonline.com, graph.microsoft.com). It is
  * an HTTP proxy on 127.0.0.1: a client whose proxy points here opens CONNECT tunnels, which this
  * program answers itself over TLS with a certificate it makes at start (self-signed, for the
  * tunnel's host name), so nothing leaves the machine.
@@ -9,6 +9,11 @@
  *   POST /v1.0/users/{user}/sendMail      with a valid token: the message is kept as sent (202)
  *   POST /v1.0/users/{user}/messages      with a valid token: a draft, answered with its id (201)
  *   GET  /v1.0/users/{user}/mailFolders/{sentitems|drafts}/messages   what was kept
+ *   /v1.0/users/{user}/...: contacts, contactFolders, events, calendars, todo/lists and their
+ *        tasks kept in memory: GET lists them ({"value":[...]}, $filter on a single-value
+ *        extended property id and value), POST creates with an id, GET/PATCH/PUT/DELETE
+ *        /{id} reads, merges, replaces or removes one (404 when unknown)
+ *   /v1.0/drives/{drive}/root:{path}:/content   PUT stores a file, GET gives its bytes back
  * The certificate (for login.microsoftonline.com and graph.microsoft.com) is its own authority;
  * with a fourth argument it is written there as PEM, for the client to trust.
  * Usage: Graph <port> <client id> <client secret> [certificate file]   (port 0: a free one);
@@ -37,7 +42,11 @@ while (true)
 
 class GraphStandIn(string clientId, string clientSecret)
 {
-    readonly ConcurrentDictionary<string, bool> tokens = new();
+    /// <summary>
+    /// The bearer token of the registered client, derived from its id and secret, so that a
+    /// token stays good for a client that keeps it across restarts of the stand-in.
+    /// </summary>
+    readonly string token = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(clientId + "|" + clientSecret)));
     readonly ConcurrentDictionary<string, ConcurrentQueue<JsonNode>> folders = new();
 
     public async Task Serve(TcpClient client)
@@ -57,8 +66,9 @@ class GraphStandIn(string clientId, string clientSecret)
                     var (m, path, headers, body) = await ReadRequest(tls);
                     if (m == null) return;
                     var (status, answer) = Answer(m, path, headers, body);
-                    byte[] content = Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "");
-                    string head = $"HTTP/1.1 {status} {(HttpStatusCode)status}\r\nContent-Type: application/json\r\nContent-Length: {content.Length}\r\n\r\n";
+                    byte[] content = answer is JsonValue raw && raw.TryGetValue(out byte[] bytes) ? bytes : Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "");
+                    string type = answer is JsonValue ? "application/octet-stream" : "application/json";
+                    string head = $"HTTP/1.1 {status} {(HttpStatusCode)status}\r\nContent-Type: {type}\r\nContent-Length: {content.Length}\r\n\r\n";
                     await tls.WriteAsync(Encoding.ASCII.GetBytes(head));
                     await tls.WriteAsync(content);
                 }
@@ -68,22 +78,24 @@ class GraphStandIn(string clientId, string clientSecret)
         }
     }
 
-    (int, JsonNode) Answer(string method, string path, Dictionary<string, string> headers, string body)
+    (int, JsonNode) Answer(string method, string path, Dictionary<string, string> headers, byte[] bodyBytes)
     {
-        string[] parts = path.Split('?')[0].Trim('/').Split('/');
+        string body = Encoding.UTF8.GetString(bodyBytes);
+        string query = path.Contains('?') ? Uri.UnescapeDataString(path.Substring(path.IndexOf('?') + 1)) : "";
+        string[] parts = Uri.UnescapeDataString(path.Split('?')[0]).Trim('/').Split('/');
         if (method == "POST" && parts.Length == 4 && parts[1] == "oauth2" && parts[3] == "token")
         {
             var form = body.Split('&').Select(p => p.Split('=')).ToDictionary(p => p[0], p => Uri.UnescapeDataString(p.Length > 1 ? p[1] : ""));
             if (form.GetValueOrDefault("client_id") != clientId || form.GetValueOrDefault("client_secret") != clientSecret || form.GetValueOrDefault("grant_type") != "client_credentials")
                 return (401, new JsonObject { ["error"] = "invalid_client", ["error_description"] = "Invalid client secret provided." });
-            string token = Guid.NewGuid().ToString("N");
-            tokens[token] = true;
             return (200, new JsonObject { ["token_type"] = "Bearer", ["expires_in"] = 3599, ["access_token"] = token });
         }
-        if (parts.Length < 3 || parts[0] != "v1.0" || parts[1] != "users")
+        if (parts.Length < 3 || parts[0] != "v1.0" || (parts[1] != "users" && parts[1] != "drives"))
             return (404, GraphError("ResourceNotFound", "Resource not found."));
-        if (!headers.TryGetValue("authorization", out string authorization) || !tokens.ContainsKey(authorization.Replace("Bearer ", "")))
+        if (!headers.TryGetValue("authorization", out string authorization) || authorization.Replace("Bearer ", "") != token)
             return (401, GraphError("InvalidAuthenticationToken", "Access token is empty or invalid."));
+        if (parts[1] == "drives")
+            return DriveFile(method, string.Join("/", parts.Skip(2)), bodyBytes);
         string user = parts[2];
         if (method == "POST" && parts.Length == 4 && parts[3] == "sendMail")
         {
@@ -103,14 +115,69 @@ class GraphStandIn(string clientId, string clientSecret)
         }
         if (method == "GET" && parts.Length == 6 && parts[3] == "mailFolders" && parts[5] == "messages")
             return (200, new JsonObject { ["value"] = new JsonArray(Folder(user, parts[4].ToLowerInvariant()).Select(m => m.DeepClone()).ToArray()) });
-        return (404, GraphError("ResourceNotFound", "Resource not found."));
+        return Resource(method, user.ToLowerInvariant() + "/" + string.Join("/", parts.Skip(3)), query, body);
+    }
+
+    static readonly HashSet<string> collections = new() { "contacts", "contactFolders", "events", "calendars", "lists", "tasks" };
+    readonly ConcurrentDictionary<string, ConcurrentDictionary<string, JsonObject>> resources = new();
+    readonly ConcurrentDictionary<string, byte[]> files = new();
+
+    (int, JsonNode) Resource(string method, string path, string query, string body)
+    {
+        string last = path.Substring(path.LastIndexOf('/') + 1);
+        bool isCollection = collections.Contains(last);
+        var items = resources.GetOrAdd(isCollection ? path : path.Substring(0, path.LastIndexOf('/')), _ => new());
+        JsonObject sent = body == "" ? null : JsonNode.Parse(body).AsObject();
+        if (isCollection && method == "GET")
+        {
+            var filter = System.Text.RegularExpressions.Regex.Match(query, @"ep/id eq '(.*?)' and ep/value eq '(.*?)'\)");
+            var found = items.Values.Where(item => !filter.Success || (item["singleValueExtendedProperties"] as JsonArray ?? new JsonArray())
+                .Any(p => (string)p["id"] == filter.Groups[1].Value && (string)p["value"] == filter.Groups[2].Value.Replace("''", "'")));
+            return (200, new JsonObject { ["value"] = new JsonArray(found.Select(i => i.DeepClone()).ToArray()) });
+        }
+        if (isCollection && method == "POST")
+        {
+            sent["id"] = Guid.NewGuid().ToString("N");
+            items[(string)sent["id"]] = sent;
+            return (201, sent.DeepClone());
+        }
+        if (!items.TryGetValue(last, out JsonObject item))
+            return (404, GraphError("ErrorItemNotFound", "The specified object was not found in the store."));
+        switch (method)
+        {
+            case "GET": return (200, item.DeepClone());
+            case "DELETE": items.TryRemove(last, out _); return (204, null);
+            case "PUT": sent["id"] = last; items[last] = sent; return (200, sent.DeepClone());
+            case "PATCH":
+                foreach (var change in sent) item[change.Key] = change.Value?.DeepClone();
+                return (200, item.DeepClone());
+        }
+        return (405, GraphError("MethodNotAllowed", method));
+    }
+
+    /// <summary>
+    /// drives/{drive}/root:{path}:/content — PUT keeps the bytes, GET gives them back.
+    /// </summary>
+    (int, JsonNode) DriveFile(string method, string path, byte[] content)
+    {
+        var m = System.Text.RegularExpressions.Regex.Match(path, @"^([^/]+)/root:(.+):/content$");
+        if (!m.Success)
+            return (404, GraphError("itemNotFound", "The resource could not be found."));
+        string key = m.Groups[1].Value + m.Groups[2].Value.ToLowerInvariant();
+        if (method == "PUT")
+        {
+            files[key] = content;
+            string name = m.Groups[2].Value.Substring(m.Groups[2].Value.LastIndexOf('/') + 1);
+            return (201, new JsonObject { ["id"] = Guid.NewGuid().ToString("N"), ["name"] = name, ["size"] = content.Length, ["webUrl"] = "https://drive.example/" + name });
+        }
+        return files.TryGetValue(key, out byte[] bytes) ? (200, JsonValue.Create(bytes)) : (404, GraphError("itemNotFound", "The resource could not be found."));
     }
 
     ConcurrentQueue<JsonNode> Folder(string user, string folder) => folders.GetOrAdd(user.ToLowerInvariant() + "/" + folder, _ => new ConcurrentQueue<JsonNode>());
 
     static JsonObject GraphError(string code, string message) => new() { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
 
-    static async Task<(string method, string target, Dictionary<string, string> headers, string body)> ReadRequest(Stream stream)
+    static async Task<(string method, string target, Dictionary<string, string> headers, byte[] body)> ReadRequest(Stream stream)
     {
         var head = new StringBuilder();
         var one = new byte[1];
@@ -125,7 +192,7 @@ class GraphStandIn(string clientId, string clientSecret)
         byte[] body = new byte[headers.TryGetValue("content-length", out string length) ? int.Parse(length) : 0];
         for (int read = 0; read < body.Length;)
             read += await stream.ReadAsync(body.AsMemory(read));
-        return (first[0], first[1], headers, Encoding.UTF8.GetString(body));
+        return (first[0], first[1], headers, body);
     }
 
     public static readonly X509Certificate2 Certificate = MakeCertificate();

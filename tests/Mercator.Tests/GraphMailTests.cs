@@ -9,17 +9,17 @@ using Xunit;
 namespace Mercator.Tests
 {
     /// <summary>
-    /// The Graph path of Smtp against stubs/Graph. The code keeps its own https addresses: this
-    /// test process sends them through the stand-in as its proxy, and trusts the stand-in's
-    /// certificate in the user's Mono store while it runs.
+    /// Starts stubs/Graph. The code keeps its own https addresses: this test process sends them
+    /// through the stand-in as its proxy, and trusts the stand-in's certificate in the user's Mono
+    /// store while it runs.
     /// </summary>
-    public sealed class GraphMailTests : IDisposable
+    public abstract class GraphStandInTests : IDisposable
     {
         private readonly Process server;
         private readonly IWebProxy previousProxy = WebRequest.DefaultWebProxy;
         private readonly string trusted;
 
-        public GraphMailTests()
+        protected GraphStandInTests()
         {
             string pem = Path.Combine(ControllerTests.EmptyDataFolder(), "graph.pem");
             server = LocalServer.StartStub("Graph", $"0 client-1 secret-1 \"{pem}\"", out int port);
@@ -40,7 +40,13 @@ namespace Mercator.Tests
             if (!server.HasExited) server.Kill();
             server.Dispose();
         }
+    }
 
+    /// <summary>
+    /// The Graph path of Smtp against stubs/Graph.
+    /// </summary>
+    public sealed class GraphMailTests : GraphStandInTests
+    {
         private static Smtp mail(string secret) => new Smtp
         {
             SenderEmail = "shop@example.org",
