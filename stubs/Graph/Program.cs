@@ -14,6 +14,8 @@
  *        extended property id and value), POST creates with an id, GET/PATCH/PUT/DELETE
  *        /{id} reads, merges, replaces or removes one (404 when unknown)
  *   /v1.0/drives/{drive}/root:{path}:/content   PUT stores a file, GET gives its bytes back
+ *   GET /v1.0/drives/{drive}/root:{folder}:/children   its files and subfolders, two a page,
+ *        the next page named by @odata.nextLink
  * The certificate (for login.microsoftonline.com and graph.microsoft.com) is its own authority;
  * with a fourth argument it is written there as PEM, for the client to trust.
  * Usage: Graph <port> <client id> <client secret> [certificate file]   (port 0: a free one);
@@ -95,7 +97,7 @@ class GraphStandIn(string clientId, string clientSecret)
         if (!headers.TryGetValue("authorization", out string authorization) || authorization.Replace("Bearer ", "") != token)
             return (401, GraphError("InvalidAuthenticationToken", "Access token is empty or invalid."));
         if (parts[1] == "drives")
-            return DriveFile(method, string.Join("/", parts.Skip(2)), bodyBytes);
+            return DriveFile(method, string.Join("/", parts.Skip(2)), query, bodyBytes);
         string user = parts[2];
         if (method == "POST" && parts.Length == 4 && parts[3] == "sendMail")
         {
@@ -120,7 +122,7 @@ class GraphStandIn(string clientId, string clientSecret)
 
     static readonly HashSet<string> collections = new() { "contacts", "contactFolders", "events", "calendars", "lists", "tasks" };
     readonly ConcurrentDictionary<string, ConcurrentDictionary<string, JsonObject>> resources = new();
-    readonly ConcurrentDictionary<string, byte[]> files = new();
+    readonly ConcurrentDictionary<string, byte[]> files = new(StringComparer.OrdinalIgnoreCase);
 
     (int, JsonNode) Resource(string method, string path, string query, string body)
     {
@@ -158,12 +160,15 @@ class GraphStandIn(string clientId, string clientSecret)
     /// <summary>
     /// drives/{drive}/root:{path}:/content — PUT keeps the bytes, GET gives them back.
     /// </summary>
-    (int, JsonNode) DriveFile(string method, string path, byte[] content)
+    (int, JsonNode) DriveFile(string method, string path, string query, byte[] content)
     {
+        var children = System.Text.RegularExpressions.Regex.Match(path, @"^([^/]+)/root:(.+):/children$");
+        if (method == "GET" && children.Success)
+            return (200, Children(children.Groups[1].Value, children.Groups[2].Value.TrimEnd('/'), query));
         var m = System.Text.RegularExpressions.Regex.Match(path, @"^([^/]+)/root:(.+):/content$");
         if (!m.Success)
             return (404, GraphError("itemNotFound", "The resource could not be found."));
-        string key = m.Groups[1].Value + m.Groups[2].Value.ToLowerInvariant();
+        string key = m.Groups[1].Value + m.Groups[2].Value;
         if (method == "PUT")
         {
             files[key] = content;
@@ -174,6 +179,29 @@ class GraphStandIn(string clientId, string clientSecret)
     }
 
     ConcurrentQueue<JsonNode> Folder(string user, string folder) => folders.GetOrAdd(user.ToLowerInvariant() + "/" + folder, _ => new ConcurrentQueue<JsonNode>());
+
+    /// <summary>
+    /// The files right in folder and its direct subfolders, two a page from $skiptoken.
+    /// </summary>
+    JsonObject Children(string drive, string folder, string query)
+    {
+        var names = files.Keys.Where(k => k.StartsWith(drive + folder + "/", StringComparison.OrdinalIgnoreCase)).Select(k => k.Substring(drive.Length + folder.Length + 1))
+            .Select(rest => rest.Contains('/') ? (name: rest.Substring(0, rest.IndexOf('/')), isFile: false) : (name: rest, isFile: true))
+            .Distinct().OrderBy(n => n.name).ToList();
+        int skip = int.TryParse(System.Text.RegularExpressions.Regex.Match(query, @"\$skiptoken=(\d+)").Groups[1].Value, out int n) ? n : 0;
+        var page = new JsonObject
+        {
+            ["value"] = new JsonArray(names.Skip(skip).Take(2).Select(c => (JsonNode)new JsonObject
+            {
+                ["id"] = drive + folder + "/" + c.name,
+                ["name"] = c.name,
+                [c.isFile ? "file" : "folder"] = new JsonObject(),
+            }).ToArray())
+        };
+        if (skip + 2 < names.Count)
+            page["@odata.nextLink"] = $"https://graph.microsoft.com/v1.0/drives/{drive}/root:{folder}:/children?$skiptoken={skip + 2}";
+        return page;
+    }
 
     static JsonObject GraphError(string code, string message) => new() { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
 

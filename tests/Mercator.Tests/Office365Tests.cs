@@ -63,6 +63,18 @@ namespace Mercator.Tests
         }
 
         [Fact]
+        public void A_folder_listing_follows_every_page_and_filters_by_mask()
+        {
+            foreach (string name in new[] { "a.pdf", "b.txt", "c.pdf", "d.PDF", "sub/e.pdf" })
+                Assert.NotNull(OneDrive365.UploadFile("drive-2", "Docs/" + name, new byte[] { 1 }, out string uploadError));
+            var all = OneDrive365.GetFolderContent("drive-2", "Docs", out string error);
+            Assert.Null(error);
+            Assert.Equal(new[] { "a.pdf", "b.txt", "c.pdf", "d.PDF", "sub" }, all.value.Select(v => v.name).ToArray());
+            Assert.Equal(new[] { "a.pdf", "c.pdf", "d.PDF", "sub" }, OneDrive365.GetFolderContent("drive-2", "Docs", "*.pdf", out error).value.Select(v => v.name).ToArray());
+            Assert.Equal(new[] { "sub" }, OneDrive365.GetFolderContent("drive-2", "Docs", true, out error).value.Select(v => v.name).ToArray());
+        }
+
+        [Fact]
         public void Outlook_over_com_reports_that_it_is_not_there()
         {
             MercatorApi.Api.IsWeb = true;
