@@ -249,11 +249,7 @@ namespace MercatorApi
             return sb.ToString();
         }
 
-        public static string Left(string s, int length) => LeftInternal(s, length);
-
         internal static string LeftInternal(string s, int length) => length <= 0 ? "" : length >= s.Length ? s : s.Substring(0, length);
-
-        public static string Right(string s, int length) => RightInternal(s, length);
 
         internal static string RightInternal(string s, int length) => length <= 0 ? "" : length >= s.Length ? s : s.Substring(s.Length - length);
 

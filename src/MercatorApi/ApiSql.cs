@@ -130,8 +130,6 @@ namespace MercatorApi
         /// </summary>
         public static object ZselectDirect(string where, string reqSql, params MercatorSqlParam[] sqlParams) => onConnection(where, (connection, prefix) => zselectDirect(connection, prefix + reqSql, sqlParams), null);
 
-        public static object ZselectDirect(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams) => zselectDirect(mercatorSqlConnection.Connection, reqSql, sqlParams);
-
         private static object zselectDirect(SqlConnection connection, string reqSql, MercatorSqlParam[] sqlParams)
         {
             using (SqlCommand command = prepare(new SqlCommand(reqSql), connection, "", sqlParams))
@@ -146,12 +144,6 @@ namespace MercatorApi
         {
             using (SqlCommand command = new SqlCommand(reqSql))
                 return SqlExec(where, command, sqlParams);
-        }
-
-        public static bool SqlExec(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams)
-        {
-            using (SqlCommand command = new SqlCommand(reqSql))
-                return sqlExec(prepare(command, mercatorSqlConnection.Connection, "", sqlParams));
         }
 
         public static bool SqlExec(string where, SqlCommand command, params MercatorSqlParam[] sqlParams)
