@@ -5,7 +5,7 @@ namespace EidNative
 {
     /// <exception cref="ReaderException" />
     /// <exception cref="NoCardException" />
-    public class EidCard : IDisposable
+    public partial class EidCard : IDisposable
     {
         /// <summary>
         /// Card handle from SCardConnect. It is the only resource this class releases; the context

@@ -20,10 +20,9 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using Net.Sf.Pkcs11;
-using GemBox.Spreadsheet.Tables;
 using System.Runtime.InteropServices;
 using MercatorController;
-using ZenmeRio.PayTermCzam;
+using static ZenmeRio.PayTermCzam;
 
 namespace GalviLix
 {
@@ -73,8 +72,8 @@ namespace GalviLix
         /// was found.
         /// </summary>
         private GalviLix.EidSdk.ReadData sdkData = null; // SDK
-        private GalviLix.EidNative.Readers nativeReaders = null; // native SDK
-        private GalviLix.EidNative.EidCard nativeEidCard = null;
+        private EidNative.Readers nativeReaders = null; // native SDK
+        private EidNative.EidCard nativeEidCard = null;
         /// <summary>
         /// Last raw files read by DataFile and AddressFile; overwritten on each access and cleared
         /// in Dispose.
@@ -125,10 +124,10 @@ namespace GalviLix
                     // reports no card; it is set back to true only after a card object is
                     // obtained.
                     isCardInserted = false; // wait for card insertion, no timeout
-                    nativeReaders = new GalviLix.EidNative.Readers(GalviLix.EidNative.ReaderScope.User);
+                    nativeReaders = new EidNative.Readers(EidNative.ReaderScope.User);
                     // Waits up to three seconds. The result is cast to EidCard, which is the
                     // object every native property reads from.
-                    nativeEidCard = (GalviLix.EidNative.EidCard)nativeReaders.WaitForEid(new TimeSpan(0, 0, 3));
+                    nativeEidCard = (EidNative.EidCard)nativeReaders.WaitForEid(new TimeSpan(0, 0, 3));
                     isCardInserted = true;
                 }
                 catch (Exception e)
@@ -895,7 +894,7 @@ namespace GalviLix
             {
                 if (nativeEidCard != null)
                 {
-                    nativeFileData = nativeEidCard.ReadRaw(GalviLix.EidNative.EidFile.Id);
+                    nativeFileData = nativeEidCard.ReadRaw(EidNative.EidFile.Id);
                     return nativeFileData;
                 }
                 else if (sdkData != null) return sdkData.GetFile("DATA_FILE");
@@ -912,7 +911,7 @@ namespace GalviLix
             {
                 if (nativeEidCard != null)
                 {
-                    nativeFileAddress = nativeEidCard.ReadRaw(GalviLix.EidNative.EidFile.Address);
+                    nativeFileAddress = nativeEidCard.ReadRaw(EidNative.EidFile.Address);
                     return nativeFileAddress;
                 }
                 else if (sdkData != null) return sdkData.GetFile("ADDRESS_FILE");

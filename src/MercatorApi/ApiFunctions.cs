@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
@@ -347,6 +348,17 @@ namespace MercatorApi
 
         private static long identCounter = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
 
+        /// <summary>
+        /// Text whose UTF-8 bytes were taken one per character: the characters as bytes, read as
+        /// UTF-8.
+        /// </summary>
+        public static string DecodeFromUtf8(string s) => Encoding.UTF8.GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(s));
+
+        /// <summary>
+        /// The bytes in upper-case hexadecimal.
+        /// </summary>
+        public static string BytesToString(byte[] bytes) => bytes == null ? "" : BitConverter.ToString(bytes).Replace("-", "");
+
         #endregion
 
         #region paths and files
@@ -423,6 +435,35 @@ namespace MercatorApi
                 return bytes == null ? "" : encoding.GetString(bytes);
             }
             return File.ReadAllText(path, encoding);
+        }
+
+        /// <summary>
+        /// Writes text to file, replacing it, or appending when additive.
+        /// </summary>
+        public static void StrToFile(string text, string file, bool additive = false)
+        {
+            if (additive) File.AppendAllText(file, text, Encoding.Default); else File.WriteAllText(file, text, Encoding.Default);
+        }
+
+        public static void StrToFile(string text, string file, Encoding encoding) => File.WriteAllText(file, text, encoding);
+
+        /// <summary>
+        /// The data set an XML file holds (schema inline or inferred); null, with LastError set,
+        /// when it can't be read.
+        /// </summary>
+        public static DataSet DataSetFromXmlFile(string file)
+        {
+            try
+            {
+                DataSet ds = new DataSet();
+                ds.ReadXml(file);
+                return ds;
+            }
+            catch (Exception e)
+            {
+                SetLastError(e.Message);
+                return null;
+            }
         }
 
         /// <summary>

@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using GalviLix;
+using Xunit;
+
+namespace Mercator.Tests
+{
+    /// <summary>
+    /// pcscd with the virtual reader vpcd (port 35963 in /etc/reader.conf.d/vpcd); started here
+    /// when the machine doesn't run it, and stopped after.
+    /// </summary>
+    public sealed class PcscdFixture : IDisposable
+    {
+        private readonly Process pcscd;
+
+        public PcscdFixture()
+        {
+            if (Process.GetProcessesByName("pcscd").Length > 0) return;
+            pcscd = Process.Start(new ProcessStartInfo("pcscd", "--foreground") { UseShellExecute = false });
+            for (int i = 0; i < 50 && !File.Exists("/run/pcscd/pcscd.comm"); i++) Thread.Sleep(100);
+        }
+
+        public void Dispose()
+        {
+            if (pcscd != null && !pcscd.HasExited) pcscd.Kill();
+        }
+    }
+
+    public class EidTests : IClassFixture<PcscdFixture>
+    {
+        static byte[] Tlv(params object[] tagsAndValues)
+        {
+            var file = new MemoryStream();
+            for (int i = 0; i < tagsAndValues.Length; i += 2)
+            {
+                byte[] value = tagsAndValues[i + 1] as byte[] ?? Encoding.UTF8.GetBytes((string)tagsAndValues[i + 1]);
+                file.WriteByte((byte)(int)tagsAndValues[i]);
+                file.WriteByte((byte)value.Length);
+                file.Write(value, 0, value.Length);
+            }
+            return file.ToArray();
+        }
+
+        /// <summary>Inserts a card holding the three files into the virtual reader.</summary>
+        static Process InsertCard(byte[] identity, byte[] address, byte[] photo)
+        {
+            string folder = ControllerTests.EmptyDataFolder();
+            string[] files = new[] { "4031", "4033", "4035" }.Select(f => Path.Combine(folder, f)).ToArray();
+            File.WriteAllBytes(files[0], identity);
+            File.WriteAllBytes(files[1], address);
+            File.WriteAllBytes(files[2], photo);
+            string script = Path.Combine(LocalServer.Root(), "tests", "Mercator.Tests", "data", "eid_card.py");
+            Process card = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"\"{script}\" 35963 {string.Join(" ", files)}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            Assert.Equal("card ready", card.StandardOutput.ReadLine());
+            return card;
+        }
+
+        [Fact]
+        public void Native_reader_reads_identity_address_and_photo_from_the_card()
+        {
+            byte[] chip = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            byte[] identity = Tlv(1, "592123456789", 2, chip, 3, "01.02.2020", 4, "01.02.2030", 5, "Gent", 6, "80051512345",
+                7, "Peeters", 8, "Jan Pieter", 9, "K", 10, "Belg", 11, "Brugge", 12, "15 MEI 1980", 13, "M");
+            byte[] address = Tlv(1, "Kerkstraat 12", 2, "9000", 3, "Gent");
+            byte[] photo;
+            using (var image = new Bitmap(40, 50))
+            using (var ms = new MemoryStream())
+            {
+                using (Graphics g = Graphics.FromImage(image)) g.DrawEllipse(Pens.Navy, 5, 5, 30, 40);
+                image.Save(ms, ImageFormat.Jpeg);
+                photo = ms.ToArray();
+            }
+            Assert.True(photo.Length > 256); // read in several pieces
+
+            Process card = InsertCard(identity, address, photo);
+            try
+            {
+                using (var eid = new eId("NATIVE"))
+                {
+                    Assert.True(eid.IsCardInserted);
+                    Assert.Equal("Peeters", eid.Name);
+                    Assert.Equal("Jan", eid.FirstName1);
+                    Assert.Equal("Pieter", eid.FirstName2);
+                    Assert.Equal("592123456789", eid.CardNumber);
+                    Assert.Equal("0102030405060708090A0B0C0D0E0F10", eid.ChipNumber);
+                    Assert.Equal(new DateTime(1980, 5, 15), eid.BirthDate);
+                    Assert.Equal(new DateTime(2030, 2, 1), eid.EndValidityDate);
+                    Assert.Equal("M", eid.Gender);
+                    Assert.Equal("9000", eid.ZIPCode);
+                    Assert.Equal(photo, eid.Picture);
+                    Assert.Equal(identity, eid.DataFile);
+                    Assert.Equal(address, eid.AddressFile);
+#pragma warning disable CS0618
+                    string[] lines = eid.ReadEidLegacy().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+#pragma warning restore CS0618
+                    Assert.Contains("<NationalNumber>80051512345</NationalNumber>", lines);
+                    Assert.Contains("<BeginValidityDate>20200201</BeginValidityDate>", lines);
+                    Assert.Contains("<Street>Kerkstraat 12</Street>", lines);
+                    Assert.Contains("<Municipality>Gent</Municipality>", lines);
+                    Assert.Equal(18, lines.Length);
+                }
+            }
+            finally
+            {
+                card.Kill();
+                card.WaitForExit();
+                Thread.Sleep(1000); // pcscd sees the card leave
+            }
+        }
+
+        [Fact]
+        public void Native_reader_without_a_card_reports_none()
+        {
+            using (var eid = new eId("NATIVE", true))
+            {
+                Assert.False(eid.IsCardInserted);
+                Assert.Null(eid.DataFile);
+#pragma warning disable CS0618
+                Assert.Equal("", eid.ReadEidLegacy());
+#pragma warning restore CS0618
+            }
+        }
+    }
+}
