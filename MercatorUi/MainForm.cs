@@ -62,6 +62,8 @@ namespace MercatorUi
         public DataTable Holidays { get; private set; }
         public string SigStockFieldsListForSelectRtrimNoBytes { get; private set; }
         public Form StarterMainForm => this;
+        /// <summary>The identity-card reader: PC/SC ("NATIVE").</summary>
+        public string SmartCardName { get; set; } = "NATIVE";
 
         public bool PiedvContains(string s) => piedvColumns?.Columns.Contains(s) == true;
         public bool LigneVContains(string s) => ligneVColumns?.Columns.Contains(s) == true;

@@ -1,6 +1,7 @@
 /*
  * The synchronous members of System.Net.Http that .NET Framework lacks and HttpClient.cs calls:
- * Send(request) and HttpContent.ReadAsStream().
+ * Send(request) and HttpContent.ReadAsStream(); GetResponseStream(), which Freedelity reads replies
+ * with, is the reply's content as a stream.
  */
 #if NETFRAMEWORK
 using System.IO;
@@ -16,6 +17,7 @@ namespace DalsaTia
     internal static class HttpContentExtensions
     {
         internal static Stream ReadAsStream(this HttpContent content) => content.ReadAsStreamAsync().GetAwaiter().GetResult();
+        internal static Stream GetResponseStream(this HttpResponseMessage response) => response.Content.ReadAsStream();
     }
 }
 #endif

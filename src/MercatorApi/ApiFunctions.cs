@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -504,6 +505,93 @@ namespace MercatorApi
         {
             if (!FileCopyOrReplace(source, destination))
                 throw new IOException("FileCopy \"" + source + "\" -> \"" + destination + "\" : " + GetLastError());
+        }
+
+        #endregion
+
+        #region values and data tables
+
+        /// <summary>
+        /// "" for null or DBNull, otherwise the value as text.
+        /// </summary>
+        public static string IsNull(object value) => value == null || value == DBNull.Value ? "" : value.ToString();
+
+        /// <summary>
+        /// 0 for null, DBNull or text that is no whole number.
+        /// </summary>
+        public static long ConvertToInt64(object value)
+        {
+            if (value == null || value == DBNull.Value) return 0;
+            if (value is string s) return long.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out long n) ? n : 0;
+            return Convert.ToInt64(value, CultureInfo.InvariantCulture);
+        }
+
+        public static int ConvertToInt32(object value) => (int)ConvertToInt64(value);
+
+        public static bool TypeIsNumeric(Type type) => type == typeof(byte) || type == typeof(sbyte) || type == typeof(short) || type == typeof(ushort) || type == typeof(int) || type == typeof(uint)
+            || type == typeof(long) || type == typeof(ulong) || type == typeof(float) || type == typeof(double) || type == typeof(decimal);
+
+        public static int DataTableColumnIndex(DataTable table, string columnName) => table.Columns.IndexOf(columnName);
+
+        /// <summary>
+        /// Sets the column only when the value differs, so an unchanged row stays unmodified.
+        /// </summary>
+        public static void SmartReplace(DataRow row, string column, object value)
+        {
+            value = value ?? DBNull.Value;
+            if (!row[column].Equals(value)) row[column] = value;
+        }
+
+        /// <summary>
+        /// A copy of the table without its byte[] columns.
+        /// </summary>
+        public static DataTable DataTableRemoveBytes(DataTable table)
+        {
+            DataTable copy = table.Copy();
+            foreach (DataColumn column in table.Columns)
+                if (column.DataType == typeof(byte[])) copy.Columns.Remove(column.ColumnName);
+            return copy;
+        }
+
+        /// <summary>
+        /// The table with its columns of type from retyped to to, values converted; the table itself
+        /// when it has none.
+        /// </summary>
+        public static DataTable DataTableChangeColumnType(DataTable table, Type from, Type to)
+        {
+            if (!table.Columns.Cast<DataColumn>().Any(c => c.DataType == from)) return table;
+            DataTable copy = table.Clone();
+            foreach (DataColumn column in copy.Columns)
+                if (column.DataType == from) column.DataType = to;
+            foreach (DataRow row in table.Rows)
+                copy.Rows.Add(row.ItemArray.Select((v, i) => v == DBNull.Value || copy.Columns[i].DataType != to ? v : Convert.ChangeType(v is IConvertible ? v : v.ToString(), to, CultureInfo.InvariantCulture)).ToArray());
+            return copy;
+        }
+
+        /// <summary>
+        /// The data set as XML with its schema inline, as DataSetFromXmlFile reads it back.
+        /// </summary>
+        public static string DataSetToXmlString(DataSet ds)
+        {
+            using (StringWriter sw = new StringWriter())
+            {
+                ds.WriteXml(sw, XmlWriteMode.WriteSchema);
+                return sw.ToString();
+            }
+        }
+
+        public static string DataTableToXmlString(DataTable table)
+        {
+            if (table.TableName == "")
+            {
+                table = table.Copy();
+                table.TableName = "Table";
+            }
+            using (StringWriter sw = new StringWriter())
+            {
+                table.WriteXml(sw, XmlWriteMode.WriteSchema);
+                return sw.ToString();
+            }
         }
 
         #endregion

@@ -22,4 +22,5 @@ public interface IMainMercatorUi
     public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f);
     public string SigStockFieldsListForSelectRtrimNoBytes { get; }
     public System.Windows.Forms.Form StarterMainForm { get; }
+    public string SmartCardName { get; }
 }

@@ -67,7 +67,7 @@ namespace QualaLor
         /// </summary>
         public Freedelity(string key, string groupId, string storeId)
         {
-            TorlevikController.General.TestDll(0);
+            MercatorController.General.TestDll(0);
             _key = key;
             _groupid = groupId;
             _storeId = storeId;
@@ -157,10 +157,10 @@ namespace QualaLor
             string smartName;
             // Without a UI object the native reader is assumed; otherwise the UI's configured
             // reader name is used, and only the two names tested next are accepted.
-            if (TorlevikController.Globals.TorlevikUi == null)
+            if (MercatorController.Globals.MercatorUi == null)
                 smartName = "NATIVE";
             else
-                smartName = TorlevikController.Globals.TorlevikUi.SmartCardName;
+                smartName = MercatorController.Globals.MercatorUi.SmartCardName;
 
             if (smartName != "SDK" && smartName != "NATIVE") throw new ApplicationException("SmartCardName should be SDK or NATIVE !");
             // The reader object is disposed when the block ends, so the card data must be copied
@@ -198,7 +198,7 @@ namespace QualaLor
                             // firstname, customfield and isnew attributes are read without null
                             // checks, so all of them must be present.
                             var customerNode = xmlDocument.GetElementsByTagName("customer").Item(0);
-                            retVal.Id = TorlevikApi.Api.ConvertToInt64(customerNode.Attributes["id"].Value);
+                            retVal.Id = MercatorApi.Api.ConvertToInt64(customerNode.Attributes["id"].Value);
                             retVal.Name = customerNode.Attributes["name"].Value;
                             retVal.FirstName = customerNode.Attributes["firstname"].Value;
                             retVal.CustomField1 = customerNode.Attributes["customfield1"].Value;
@@ -275,7 +275,7 @@ namespace QualaLor
                         var xmlDocument = new System.Xml.XmlDocument();
                         xmlDocument.Load(httpResp.GetResponseStream());
                         var customerNode = xmlDocument.GetElementsByTagName("customer").Item(0);
-                        ret.Id = TorlevikApi.Api.ConvertToInt64(customerNode.Attributes["id"]?.Value);
+                        ret.Id = MercatorApi.Api.ConvertToInt64(customerNode.Attributes["id"]?.Value);
                         ret.Name = customerNode.Attributes["name"]?.Value;
                         ret.FirstName = customerNode.Attributes["firstname"]?.Value;
                         ret.CustomField1 = customerNode.Attributes["customfield1"]?.Value;
@@ -432,7 +432,7 @@ namespace QualaLor
             {
                 var fc = ShearchCustomerWithFreedelityId(Convert.ToInt64(dr[letter + "_ID_FREED"]));
                 if (fc != null)
-                    TorlevikApi.Api.SmartReplace(dr, letter + "_POINTS", fc.Points);
+                    MercatorApi.Api.SmartReplace(dr, letter + "_POINTS", fc.Points);
                 else
                     return false;
             }
@@ -506,8 +506,8 @@ namespace QualaLor
             sBody.AppendFormat("storeid={0}", _storeId);
             sBody.AppendFormat("&userid={0}", cli["C_ID_FREED"]);
             //le montant du point doit etre le montant du HT
-            sBody.AppendFormat("&total={0}", TorlevikApi.Api.Transform(point, "##########0.00").Replace(".", ",")); //montant sur le quel seront calculer les points
-            sBody.AppendFormat("&totalpaid={0}", TorlevikApi.Api.Transform(Convert.ToDouble(pied["TOT_TTC_DV"]), "##########0.00").Replace(".", ",")); // montant total de la facture sur le quel observer si il n'y a pas eu de réduction
+            sBody.AppendFormat("&total={0}", MercatorApi.Api.Transform(point, "##########0.00").Replace(".", ",")); //montant sur le quel seront calculer les points
+            sBody.AppendFormat("&totalpaid={0}", MercatorApi.Api.Transform(Convert.ToDouble(pied["TOT_TTC_DV"]), "##########0.00").Replace(".", ",")); // montant total de la facture sur le quel observer si il n'y a pas eu de réduction
             sBody.AppendFormat("&remarks={0}", Uri.EscapeDataString(pied["REFERENCE"].ToString()));
             sBody.AppendFormat("&items={0}", 1); // Number of articles 
             //Reference of the sale, must be unique, or data will be overwritten.
@@ -533,8 +533,8 @@ namespace QualaLor
                     sBody.AppendFormat("&product_prodfamily_{0}={1}", cptArt, Uri.EscapeDataString(lig["FAMILLE"].ToString()));
                     sBody.AppendFormat("&product_prodfamilyref_{0}={1}", cptArt, Uri.EscapeDataString(lig["ID_FAMIL"].ToString()));
                 }
-                sBody.AppendFormat("&product_price_{0}={1}", cptArt, TorlevikApi.Api.Transform(Convert.ToDouble(lig["PU"]), "##########0.00").Replace(".", ","));
-                sBody.AppendFormat("&product_quantity_{0}={1}", cptArt, TorlevikApi.Api.Transform(Convert.ToDouble(lig["Q"]), "##########0.00").Replace(".", ","));
+                sBody.AppendFormat("&product_price_{0}={1}", cptArt, MercatorApi.Api.Transform(Convert.ToDouble(lig["PU"]), "##########0.00").Replace(".", ","));
+                sBody.AppendFormat("&product_quantity_{0}={1}", cptArt, MercatorApi.Api.Transform(Convert.ToDouble(lig["Q"]), "##########0.00").Replace(".", ","));
                 if (ligne.Columns.Contains("MARQUE") && !string.IsNullOrWhiteSpace(lig["MARQUE"].ToString()))
                 {
                     // The brand value is sent both as the brand name and as the brand reference.
@@ -606,7 +606,7 @@ namespace QualaLor
                 sBody.AppendFormat("&name={0}", Uri.EscapeDataString(reward.Description));
                 // Uses the same two-decimal, comma-separated format as the sale amounts, for
                 // example 5 becomes 5,00.
-                sBody.AppendFormat("&value={0}", TorlevikApi.Api.Transform(reward.Valeur, "##########0.00").Replace(".", ","));
+                sBody.AppendFormat("&value={0}", MercatorApi.Api.Transform(reward.Valeur, "##########0.00").Replace(".", ","));
                 sBody.AppendFormat("&boughtby={0}", id_freedelity);
                 using (var httpResp = SendRequest(urlAdd, "POST", sBody.ToString(), true))
                 {
@@ -677,7 +677,7 @@ namespace QualaLor
             StringBuilder sBody = new StringBuilder();
             sBody.AppendFormat("voucherid={0}", id);
             sBody.AppendFormat("&store={0}", _storeId);
-            sBody.AppendFormat("&value={0}", TorlevikApi.Api.Transform(valeur, "##########0.00").Replace(".", ","));
+            sBody.AppendFormat("&value={0}", MercatorApi.Api.Transform(valeur, "##########0.00").Replace(".", ","));
             using (var httpResp = SendRequest(urlAdd, "POST", sBody.ToString(), true))
             {
                 return httpResp != null;
@@ -756,7 +756,7 @@ namespace QualaLor
         private retFreedelityCustomer DecodeResponseShearch(XmlNode node)
         {
             retFreedelityCustomer ret = new retFreedelityCustomer();
-            ret.Id = TorlevikApi.Api.ConvertToInt64(node.Attributes["id"]?.Value);
+            ret.Id = MercatorApi.Api.ConvertToInt64(node.Attributes["id"]?.Value);
             ret.Name = node.Attributes["name"]?.Value;
             ret.FirstName = node.Attributes["firstname"]?.Value;
             ret.Sex = node.Attributes["sex"]?.Value;
@@ -775,7 +775,7 @@ namespace QualaLor
                 ret.Email = wk.Value;
                 // The email error count is read only when an email attribute exists, so customers
                 // without email keep the default count.
-                ret.EmailErrors = TorlevikApi.Api.ConvertToInt32(node.Attributes["emailerrors"]?.Value);
+                ret.EmailErrors = MercatorApi.Api.ConvertToInt32(node.Attributes["emailerrors"]?.Value);
             }
             ret.City = node.Attributes["city"]?.Value;
             ret.Postal = node.Attributes["postal"]?.Value;
@@ -803,10 +803,10 @@ namespace QualaLor
             ret.Country = node.Attributes["country"]?.Value;
             wk = node.Attributes["parent"];
             if (wk != null)
-                ret.Parent = TorlevikApi.Api.ConvertToInt64(node.Attributes["parent"].Value);
+                ret.Parent = MercatorApi.Api.ConvertToInt64(node.Attributes["parent"].Value);
             // Points go through ConvertToInt32, so this value is what
             // UpdateCustomerPointWithFreedId writes into the POS row.
-            ret.Points = TorlevikApi.Api.ConvertToInt32(node.Attributes["points"]?.Value);
+            ret.Points = MercatorApi.Api.ConvertToInt32(node.Attributes["points"]?.Value);
             ret.SendEmail = node.Attributes["sendemail"]?.Value == "Y";
             ret.SendSms = node.Attributes["sendsms"]?.Value == "Y";
             ret.SendMail = node.Attributes["sendmail"]?.Value == "Y";
@@ -830,7 +830,7 @@ namespace QualaLor
                 if (!Enum.TryParse(rewardNode.Attributes["langacronym"].Value.ToUpper(), out lang)) lang = langue.XX;
                 fr.Lang = lang;
                 fr.Description = rewardNode.Attributes["description"].Value;
-                fr.Points = TorlevikApi.Api.ConvertToInt32(rewardNode.Attributes["points"].Value);
+                fr.Points = MercatorApi.Api.ConvertToInt32(rewardNode.Attributes["points"].Value);
                 Double wk;
                 // Only digits and a decimal point are accepted in invariant culture, so 12.5 gives
                 // 12.5, while a negative sign or a thousands separator makes the parse fail and
@@ -858,12 +858,12 @@ namespace QualaLor
             xmlDocument.Load(ClientResp.GetResponseStream());
             var voucherNode = xmlDocument.GetElementsByTagName("voucher").Item(0);
             retFreedelityVoucher ret = new retFreedelityVoucher();
-            ret.Id = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["id"].Value);
+            ret.Id = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["id"].Value);
             ret.Name = voucherNode.Attributes["name"].Value;
-            ret.Storeissueer = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["storeissuer"].Value);
-            ret.Boughtby = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["boughtby"].Value);
-            ret.Owner = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["owner"].Value);
-            ret.Template = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["template"].Value);
+            ret.Storeissueer = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["storeissuer"].Value);
+            ret.Boughtby = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["boughtby"].Value);
+            ret.Owner = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["owner"].Value);
+            ret.Template = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["template"].Value);
             // Dates are converted with Convert.ToDateTime, which follows the current culture's
             // date format.
             ret.Created = Convert.ToDateTime(voucherNode.Attributes["created"].Value);
@@ -897,12 +897,12 @@ namespace QualaLor
             foreach (XmlNode voucherNode in vouchersNode)
             {
                 retFreedelityVoucher ret = new retFreedelityVoucher();
-                ret.Id = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["id"].Value);
+                ret.Id = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["id"].Value);
                 ret.Name = voucherNode.Attributes["name"].Value;
-                ret.Storeissueer = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["storeissuer"].Value);
-                ret.Boughtby = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["boughtby"].Value);
-                ret.Owner = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["owner"].Value);
-                ret.Template = TorlevikApi.Api.ConvertToInt64(voucherNode.Attributes["template"].Value);
+                ret.Storeissueer = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["storeissuer"].Value);
+                ret.Boughtby = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["boughtby"].Value);
+                ret.Owner = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["owner"].Value);
+                ret.Template = MercatorApi.Api.ConvertToInt64(voucherNode.Attributes["template"].Value);
                 ret.Created = Convert.ToDateTime(voucherNode.Attributes["created"].Value);
                 ret.Validitybegin = Convert.ToDateTime(voucherNode.Attributes["validitybegin"].Value);
                 ret.Validityend = Convert.ToDateTime(voucherNode.Attributes["validityend"].Value);
@@ -941,11 +941,11 @@ namespace QualaLor
             // An optional FREEDTO setting gives the timeout in seconds, and it is applied only
             // when it parses as a positive integer. For example, 30 gives 30 * 1000 = 30000, while
             // 0 or text keeps the client's default.
-            if (TorlevikController.Globals._params != null)
+            if (MercatorController.Globals._params != null)
             {
-                if (TorlevikController.Globals._params.ContainsKey("FREEDTO"))
+                if (MercatorController.Globals._params.ContainsKey("FREEDTO"))
                 {
-                    if (Int32.TryParse(TorlevikController.Globals._params["FREEDTO"], out freedTo) && freedTo > 0)
+                    if (Int32.TryParse(MercatorController.Globals._params["FREEDTO"], out freedTo) && freedTo > 0)
                         client.Timeout = freedTo * 1000;
                 }
             }
@@ -991,7 +991,7 @@ namespace QualaLor
                 // cannot-connect message chosen for the current UI language is stored instead.
                 if (httpResponse == null && string.IsNullOrEmpty(lastError))
                 {
-                    lastError = string.Format(TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, "Impossible to connect to \"{0}\" server!", "Onmogelijk een verbinding te maken met \"{0}\" server!", "Impossible de se connecter au serveur \"{0}\" !"), "Freedelity");
+                    lastError = string.Format(MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, "Impossible to connect to \"{0}\" server!", "Onmogelijk een verbinding te maken met \"{0}\" server!", "Impossible de se connecter au serveur \"{0}\" !"), "Freedelity");
                     return null;
                 }
                 return httpResponse;

@@ -1,5 +1,5 @@
 using System;
-using Freedelity;
+using static QualaLor.Freedelity;
 
 namespace QualaLor
 {
@@ -282,6 +282,10 @@ namespace QualaLor
             get { return points; }
             set { points = value; }
         }
+
+        public bool SendEmail { get; set; }
+        public bool SendSms { get; set; }
+        public bool SendMail { get; set; }
 
     }
 }

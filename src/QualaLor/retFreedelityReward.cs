@@ -1,5 +1,5 @@
 using System;
-using Freedelity;
+using static QualaLor.Freedelity;
 
 namespace QualaLor
 {

@@ -9,11 +9,15 @@
  * become decimal, and text lines are split on the delimiter, with quoted literals allowed to span
  * lines.
  */
+using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Text;
-using TorlevikApi;
+using MercatorApi;
 using GemBox.Spreadsheet;
-using TorlevikController;
+using MercatorController;
 
 namespace TelveVio;
 
@@ -75,7 +79,7 @@ internal class ExcelHelper
 			int sel = -1;
 			// The dialog is looked up by name at run time. If the assembly, type or method is
 			// absent, sel stays -1 and the first sheet is used.
-			var type = Globals.torlevikUiAssembly?.GetType("TorlevikUi.Dialogs");
+			var type = Globals.mercatorUiAssembly?.GetType("MercatorUi.Dialogs");
 			if (type != null)
 			{
 				// Only a public static AskWorksheet that takes a string array of sheet names
@@ -349,7 +353,7 @@ public static class Importer
         }
         catch (System.Exception ex)
         {
-            Api.Stop("TorlevikXlsx.Import : " + ex.Message);
+            Api.Stop("MercatorXlsx.Import : " + ex.Message);
             return null;
         }
     }

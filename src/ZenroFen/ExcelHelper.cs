@@ -10,7 +10,7 @@
 using System;
 using System.Data;
 using GemBox.Spreadsheet;
-using TorlevikApi;
+using MercatorApi;
 using ZenroFen.ExcelFormatters;
 
 namespace ZenroFen

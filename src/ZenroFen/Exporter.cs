@@ -13,8 +13,8 @@ using System.Windows.Forms;
 using System.Data;
 using System.Text;
 using GemBox.Spreadsheet;
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 
 namespace ZenroFen
 {
@@ -314,7 +314,7 @@ namespace ZenroFen
             }
             catch (Exception error)
             {
-                Api.Stop("TorlevikXlsx.Export : " + error.Message);
+                Api.Stop("MercatorXlsx.Export : " + error.Message);
                 return false;
             }
         }
@@ -380,7 +380,7 @@ namespace ZenroFen
             }
             catch (Exception error)
             {
-                Api.Stop("TorlevikXlsx.Export : " + error.Message);
+                Api.Stop("MercatorXlsx.Export : " + error.Message);
                 return false;
             }
         }

@@ -32,8 +32,11 @@ namespace Mercator.Tests
         }
     }
 
-    public class EidTests : IClassFixture<PcscdFixture>
+    public class EidTests : IClassFixture<PcscdFixture>, IClassFixture<FreedelityFixture>
     {
+        private readonly FreedelityFixture freedelity;
+        public EidTests(FreedelityFixture freedelity) { this.freedelity = freedelity; }
+
         static byte[] Tlv(params object[] tagsAndValues)
         {
             var file = new MemoryStream();
@@ -61,21 +64,33 @@ namespace Mercator.Tests
             return card;
         }
 
-        [Fact]
-        public void Native_reader_reads_identity_address_and_photo_from_the_card()
+        static readonly byte[] chip = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+        static readonly byte[] identity = Tlv(1, "592123456789", 2, chip, 3, "01.02.2020", 4, "01.02.2030", 5, "Gent", 6, "80051512345",
+            7, "Peeters", 8, "Jan Pieter", 9, "K", 10, "Belg", 11, "Brugge", 12, "15 MEI 1980", 13, "M");
+        static readonly byte[] address = Tlv(1, "Kerkstraat 12", 2, "9000", 3, "Gent");
+
+        static byte[] Photo()
         {
-            byte[] chip = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
-            byte[] identity = Tlv(1, "592123456789", 2, chip, 3, "01.02.2020", 4, "01.02.2030", 5, "Gent", 6, "80051512345",
-                7, "Peeters", 8, "Jan Pieter", 9, "K", 10, "Belg", 11, "Brugge", 12, "15 MEI 1980", 13, "M");
-            byte[] address = Tlv(1, "Kerkstraat 12", 2, "9000", 3, "Gent");
-            byte[] photo;
             using (var image = new Bitmap(40, 50))
             using (var ms = new MemoryStream())
             {
                 using (Graphics g = Graphics.FromImage(image)) g.DrawEllipse(Pens.Navy, 5, 5, 30, 40);
                 image.Save(ms, ImageFormat.Jpeg);
-                photo = ms.ToArray();
+                return ms.ToArray();
             }
+        }
+
+        static void Remove(Process card)
+        {
+            card.Kill();
+            card.WaitForExit();
+            Thread.Sleep(1000); // pcscd sees the card leave
+        }
+
+        [Fact]
+        public void Native_reader_reads_identity_address_and_photo_from_the_card()
+        {
+            byte[] photo = Photo();
             Assert.True(photo.Length > 256); // read in several pieces
 
             Process card = InsertCard(identity, address, photo);
@@ -108,9 +123,28 @@ namespace Mercator.Tests
             }
             finally
             {
-                card.Kill();
-                card.WaitForExit();
-                Thread.Sleep(1000); // pcscd sees the card leave
+                Remove(card);
+            }
+        }
+
+        [Fact]
+        public void Freedelity_registers_the_customer_of_the_inserted_card_once()
+        {
+            Process card = InsertCard(identity, address, Photo());
+            try
+            {
+                QualaLor.Freedelity client = freedelity.Client();
+                QualaLor.retFreedelityCustomer customer = client.CreateOrUpdateCustomerWithEid();
+                Assert.NotNull(customer);
+                Assert.True(customer.IsNew);
+                Assert.Equal("Peeters", customer.Name);
+                Assert.Equal("Jan", customer.FirstName);
+                Assert.False(client.CreateOrUpdateCustomerWithEid().IsNew);
+                Assert.Equal("Kerkstraat 12", client.ShearchCustomerWithFreedelityId(customer.Id).Street);
+            }
+            finally
+            {
+                Remove(card);
             }
         }
 

@@ -41,12 +41,17 @@ namespace Mercator.Tests
         }
 
         /// <summary>
+        /// The stand-in stubs/name, as the solution built it.
+        /// </summary>
+        internal static string StubDll(string name) => Directory.GetFiles(Path.Combine(Root(), "stubs", name, "bin"), name + ".dll", SearchOption.AllDirectories).OrderByDescending(File.GetLastWriteTime).First();
+
+        /// <summary>
         /// Starts the stand-in stubs/name (built with the solution) with arguments, and reads the
         /// port from its "listening port" line.
         /// </summary>
         internal static Process StartStub(string name, string arguments, out int port)
         {
-            string dll = Directory.GetFiles(Path.Combine(Root(), "stubs", name, "bin"), name + ".dll", SearchOption.AllDirectories).OrderByDescending(File.GetLastWriteTime).First();
+            string dll = StubDll(name);
             Process process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}") { UseShellExecute = false, RedirectStandardOutput = true });
             port = int.Parse(process.StandardOutput.ReadLine().Split(' ')[1]);
             return process;

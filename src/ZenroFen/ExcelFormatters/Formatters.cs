@@ -10,8 +10,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Text;
 using GemBox.Spreadsheet;
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 
 namespace ZenroFen.ExcelFormatters
 {
