@@ -1,9 +1,12 @@
 /*
  * The main window, and the user interface that the controller reads through IMainMercatorUi: the
  * current user, the holidays, the SQL Server version and the column lists, read from the database
- * of the data folder once it is open, empty before.
+ * of the data folder once it is open, empty before. After the user's login it starts the payment
+ * terminals the licence allows, adds their entries to the Tools menu, and logs them off and
+ * disposes of them when it closes.
  */
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -11,6 +14,7 @@ using System.Windows.Forms;
 using MercatorApi;
 using MercatorController;
 using ValreZo;
+using ZenmeRio;
 
 namespace MercatorUi
 {
@@ -19,6 +23,8 @@ namespace MercatorUi
         private readonly string repData;
         private readonly Label statusLabel;
         private DataTable piedvColumns, ligneVColumns;
+        internal readonly ToolStripMenuItem ToolsMenu;
+        internal List<PayTerm> PayTerms { get; private set; } = new List<PayTerm>();
 
         public MainForm(string repData)
         {
@@ -27,6 +33,11 @@ namespace MercatorUi
             ClientSize = new Size(640, 400);
             statusLabel = new Label { Dock = DockStyle.Bottom, Height = 24 };
             Controls.Add(statusLabel);
+            ToolsMenu = new ToolStripMenuItem(Api.Iif_langue(Api.ApiLangue, "Tools", "Extra", "Outils"));
+            MenuStrip menu = new MenuStrip();
+            menu.Items.Add(ToolsMenu);
+            Controls.Add(menu);
+            MainMenuStrip = menu;
         }
 
         public void Notify(string message) => statusLabel.Text = message;
@@ -55,6 +66,32 @@ namespace MercatorUi
                     .Select(c => c.DataType == typeof(string) ? $"rtrim({c.ColumnName}) as {c.ColumnName}" : c.ColumnName));
                 Notify(Api.Iif_langue(Api.ApiLangue, IifLangueEnum.OpeningDatabase) + " " + connection.Connection.Database);
             }
+            if (CurrentUser != null)
+                StartPayTerms();
+        }
+
+        private void StartPayTerms()
+        {
+            PayTerms = (PayTerm.InitAllPayTerm() ?? new List<PayTerm>()).Where(p => p != null).ToList();
+            foreach (PayTerm payTerm in PayTerms)
+            {
+                payTerm.AfterLogin();
+                payTerm.ToolsMenu(new MenuElement(ToolsMenu));
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                foreach (PayTerm payTerm in PayTerms)
+                {
+                    payTerm.AfterLogoff();
+                    payTerm.Dispose();
+                }
+                PayTerms.Clear();
+            }
+            base.Dispose(disposing);
         }
 
         public DataRow CurrentUser { get; private set; }
@@ -71,5 +108,40 @@ namespace MercatorUi
         public string FieldsListForSelectNoMemoNoBytes(string module) => "*";
         public DataTable InfoCollationLength(string table) => null;
         public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f) { }
+    }
+
+    /// <summary>
+    /// A menu entry that the payment terminals add theirs under.
+    /// </summary>
+    internal class MenuElement : IMenuElement
+    {
+        private readonly ToolStripMenuItem item;
+
+        public MenuElement(ToolStripMenuItem item)
+        {
+            this.item = item;
+        }
+
+        public IMenuElement Add(string text, EventHandler clickHandler, bool enabled)
+        {
+            ToolStripMenuItem child = new ToolStripMenuItem(text, null, clickHandler) { Enabled = enabled };
+            item.DropDownItems.Add(child);
+            return new MenuElement(child);
+        }
+
+        public IMenuElement AddWithBeginGroup(string text, EventHandler clickHandler, bool enabled)
+        {
+            if (item.DropDownItems.Count > 0)
+                item.DropDownItems.Add(new ToolStripSeparator());
+            return Add(text, clickHandler, enabled);
+        }
+
+        public string Text => item.Text;
+
+        public bool Enabled
+        {
+            get => item.Enabled;
+            set => item.Enabled = value;
+        }
     }
 }

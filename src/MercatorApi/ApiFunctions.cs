@@ -509,6 +509,38 @@ namespace MercatorApi
 
         #endregion
 
+        #region serial ports
+
+        /// <summary>
+        /// Settings of a serial port, as StringToComPortConfig reads them.
+        /// </summary>
+        public class ComPortConfig
+        {
+            public int BaudRate = 9600;
+            public int DataBits = 8;
+            public System.IO.Ports.Parity Parity = System.IO.Ports.Parity.None;
+            public System.IO.Ports.StopBits StopBits = System.IO.Ports.StopBits.One;
+            public System.IO.Ports.Handshake FlowControl = System.IO.Ports.Handshake.None;
+        }
+
+        /// <summary>
+        /// "baud rate/data bits/parity/stop bits/flow control", e.g.
+        /// "115200/8/None/One/RequestToSend"; a part left out or unreadable keeps its default.
+        /// </summary>
+        public static ComPortConfig StringToComPortConfig(string text)
+        {
+            ComPortConfig config = new ComPortConfig();
+            string[] parts = (text ?? "").Split('/');
+            if (parts.Length > 0 && int.TryParse(parts[0], out int baudRate)) config.BaudRate = baudRate;
+            if (parts.Length > 1 && int.TryParse(parts[1], out int dataBits)) config.DataBits = dataBits;
+            if (parts.Length > 2 && Enum.TryParse(parts[2], true, out System.IO.Ports.Parity parity)) config.Parity = parity;
+            if (parts.Length > 3 && Enum.TryParse(parts[3], true, out System.IO.Ports.StopBits stopBits)) config.StopBits = stopBits;
+            if (parts.Length > 4 && Enum.TryParse(parts[4], true, out System.IO.Ports.Handshake handshake)) config.FlowControl = handshake;
+            return config;
+        }
+
+        #endregion
+
         #region values and data tables
 
         /// <summary>
@@ -527,6 +559,26 @@ namespace MercatorApi
         }
 
         public static int ConvertToInt32(object value) => (int)ConvertToInt64(value);
+
+        public static int Max(int value, int other) => Math.Max(value, other);
+
+        /// <summary>
+        /// A new unique identifier (a GUID) as text.
+        /// </summary>
+        public static string NewId() => Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// Removes the trailing spaces of every text of the data set (SQL Server char columns come
+        /// padded).
+        /// </summary>
+        public static void TrimEndDataSet(DataSet ds)
+        {
+            foreach (DataTable table in ds.Tables)
+                foreach (DataColumn column in table.Columns)
+                    if (column.DataType == typeof(string) && !column.ReadOnly)
+                        foreach (DataRow row in table.Rows)
+                            if (row[column] is string s && s.Length > 0 && s[s.Length - 1] == ' ') row[column] = s.TrimEnd();
+        }
 
         public static bool TypeIsNumeric(Type type) => type == typeof(byte) || type == typeof(sbyte) || type == typeof(short) || type == typeof(ushort) || type == typeof(int) || type == typeof(uint)
             || type == typeof(long) || type == typeof(ulong) || type == typeof(float) || type == typeof(double) || type == typeof(decimal);

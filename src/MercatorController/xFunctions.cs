@@ -23,6 +23,16 @@ namespace MercatorController
             return value == null || value is System.DBNull ? "" : value.ToString();
         }
 
+        /// <summary>
+        /// The column of the first row of a table already read that matches filter (a DataTable
+        /// Select expression), or "" when none does or there is no table.
+        /// </summary>
+        public static string xLookupLocalString(DataTable table, string filter, string column)
+        {
+            DataRow[] rows = table?.Select(filter);
+            return rows == null || rows.Length == 0 ? "" : rows[0][column].ToString();
+        }
+
         public static async Task<T> xCallWebService<T>(string url, object request, int timeOutSec = 30) where T : class
         {
             using (DalsaTia.HttpClient client = DalsaTia.HttpClient.Create(url))

@@ -33,6 +33,32 @@ namespace ValreZo
         /// </summary>
         public delegate string JsonResultUpdater(string json);
 
+        /// <summary>
+        /// Compares the two amounts rounded to decimals places: -1, 0 or 1.
+        /// </summary>
+        public static int CompareTo(this double value, double other, int decimals) => Math.Round(value, decimals).CompareTo(Math.Round(other, decimals));
+
+        /// <summary>
+        /// The text with up to levels indentation units (a tab or four spaces) taken from the
+        /// start of each line.
+        /// </summary>
+        public static string UnIndent(this string text, int levels)
+        {
+            string[] lines = text.Split('\n');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                int at = 0;
+                for (int level = 0; level < levels; level++)
+                {
+                    if (at < lines[i].Length && lines[i][at] == '\t') at++;
+                    else if (lines[i].Length >= at + 4 && lines[i].Substring(at, 4) == "    ") at += 4;
+                    else break;
+                }
+                lines[i] = lines[i].Substring(at);
+            }
+            return string.Join("\n", lines);
+        }
+
         public static IEnumerable<DataRow> RowsEnumerable(this DataTable dataTable, Func<DataRow, bool> predicate = null)
         {
             IEnumerable<DataRow> rows = dataTable.Rows.Cast<DataRow>();

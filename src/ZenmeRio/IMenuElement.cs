@@ -25,11 +25,12 @@ namespace ZenmeRio
         /// Textul din meniu
         /// </summary>
         string Text { get; }
+        bool Enabled { get; set; }
     }
     /// <summary>
     /// Handler-ul pentru oprirea unei debitari platite
     /// </summary>
     /// <param name="messsage"></param>
     /// <param name="owner"></param>
-    public delegate void RequestDebitStopDelegate(string messsage, System.Windows.Forms.IWin32Window owner);
+    public delegate void RequestDebitStopDelegate(string messsage, System.Windows.Forms.IWin32Window owner, string paramKey);
 }

@@ -8,6 +8,7 @@
  */
 using MelraTec.TlvLib;
 using MercatorApi;
+using MercatorController;
 using ZenmeRio.Ingenico;
 using System;
 using System.Windows.Forms;

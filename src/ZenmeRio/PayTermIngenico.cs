@@ -33,6 +33,7 @@ using System.Windows.Forms;
 using MelraTec.TlvCashRegisterLib;
 using MelraTec.TlvLib;
 using MelraTec.Utilities;
+using ApplicationId = MelraTec.TlvLib.ApplicationId;
 
 namespace ZenmeRio {
     /// <summary>
@@ -706,7 +707,7 @@ namespace ZenmeRio {
         /// </summary>
         bool IMessageHandler.HandleTransactionResponse(TlvConstructed tlvResponseMessage) {
             var TTA = tlvResponseMessage.FindTlvConstructed(166); // transaction action
-            foreach (var item in TTA.FindAll((uint)Tag.DataGroup)) { //239
+            foreach (TlvConstructed item in TTA.FindAll((uint)Tag.DataGroup)) { //239
                 switch ((TicketType)item.FindTlv((uint)Tag.TicketType).GetValueUInt8FromHex()) { //74
                     case TicketType.CardHolder:
                         ingenicoForm.cardholderTicket = item.FindTlv((uint)Tag.Ticket).GetValueFromString(); //76
@@ -864,7 +865,7 @@ namespace ZenmeRio {
 
             // find transaction tickets
             TlvConstructed tlvTransactionAction = tlvResponseMessage.FindTlvConstructed(166); // transaction_action
-            foreach (var item in tlvTransactionAction.FindAll((uint)Tag.DataGroup)) {
+            foreach (TlvConstructed item in tlvTransactionAction.FindAll((uint)Tag.DataGroup)) {
                 // Every data group is counted, whatever its ticket type.
                 numValidTickets++;
                 switch ((TicketType)item.FindTlv((uint)Tag.TicketType).GetValueUInt8FromHex()) {
@@ -910,13 +911,13 @@ namespace ZenmeRio {
             // count nr of security schemes
             int numSecuritySchemes = 0;
             if (hasSecuritySchemeList)
-                foreach (var item in tlvSecuritySchemeList.FindAll((uint)Tag.DataGroup)) {
+                foreach (TlvConstructed item in tlvSecuritySchemeList.FindAll((uint)Tag.DataGroup)) {
                     numSecuritySchemes++;
                 }
 
             List<SecurityScheme> securitySchemeList = new List<SecurityScheme>(numSecuritySchemes);
             if (hasSecuritySchemeList)
-                foreach (var item in tlvSecuritySchemeList.FindAll((uint)Tag.DataGroup)) {
+                foreach (TlvConstructed item in tlvSecuritySchemeList.FindAll((uint)Tag.DataGroup)) {
                     uint securityId = item.FindTlv(0xDF8204).GetValueUInt32FromHex();
                     SecurityScheme securitySchemeInfo = new SecurityScheme();
                     securitySchemeInfo.SecurityId = (int)securityId;
@@ -952,14 +953,14 @@ namespace ZenmeRio {
             // count nr of acquirers
             int numAcquirers = 0;
             if (hasAcquirerList)
-                foreach (var item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) { //239
+                foreach (TlvConstructed item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) { //239
                     numAcquirers++;
                 }
 
             // look for changed terminal configuration
             List<Acquirer> acquirerChange_List = new List<Acquirer>(numAcquirers);
             if (hasAcquirerList)
-                foreach (var item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) {
+                foreach (TlvConstructed item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) {
                     Acquirer acquirerInfo = new Acquirer();
                     acquirerInfo.AcquirerId = (int)item.FindTlv((uint)Tag.AcquirerIdCode).GetValueUInt32FromHex(); //57192
                     acquirerInfo.Name = item.FindTlv((uint)Tag.AcquirerLabel).GetValueFromString(); //57193
@@ -994,14 +995,14 @@ namespace ZenmeRio {
             // count nr of acquirers
             int numAcquirers = 0;
             if (hasAcquirerList)
-                foreach (var item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) { //239
+                foreach (TlvConstructed item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) { //239
                     numAcquirers++;
                 }
 
             // look for changed terminal configuration
             List<Acquirer> acquirerChange_List = new List<Acquirer>(numAcquirers);
             if (hasAcquirerList)
-                foreach (var item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) {
+                foreach (TlvConstructed item in tlvAcquirerList.FindAll((uint)Tag.DataGroup)) {
                     Acquirer acquirerInfo = new Acquirer();
                     acquirerInfo.AcquirerId = (int)item.FindTlv((uint)Tag.AcquirerIdCode).GetValueUInt32FromHex(); //57192
                     acquirerInfo.Name = item.FindTlv((uint)Tag.AcquirerLabel).GetValueFromString(); //57193
@@ -1049,7 +1050,7 @@ namespace ZenmeRio {
             // show additional information
             var itemLibrariesInfo = tlvResponseMessage.FindTlvConstructed((uint)Tag.LibrariesInfo); // libraries_info
             if (itemLibrariesInfo != null) {
-                foreach (var item in itemLibrariesInfo.FindAll((uint)Tag.DataGroup)) {
+                foreach (TlvConstructed item in itemLibrariesInfo.FindAll((uint)Tag.DataGroup)) {
                     string libraryId = item.FindTlv((uint)Tag.LibraryId).GetValueFromString(); // library_id
                     string libraryVersion = item.FindTlv((uint)Tag.LibraryVersion).GetValueFromString(); // library_version
                     string unit = FormatUnit(item.FindTlv((uint)Tag.LibraryUnit).Value); // library_unit
@@ -1114,11 +1115,8 @@ namespace ZenmeRio {
 
         #region Mercator v10.1
 
-        /// <summary>
-        /// Id of the INGENICO_TYPES row matched by the last successful payment, empty otherwise;
-        /// ChangeTypePaiemAfterDebit reads it.
-        /// </summary>
-        string lastMode = "";
+        // lastMode (PayTerm's, which LastMode shows): id of the INGENICO_TYPES row matched by the
+        // last successful payment, empty otherwise; ChangeTypePaiemAfterDebit reads it.
         /// <summary>
         /// Runs one payment or refund and blocks until the modal payment form closes. It returns
         /// null when the terminal is not enabled, the amount is too large or the form did not end

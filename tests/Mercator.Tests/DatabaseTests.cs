@@ -28,7 +28,7 @@ namespace Mercator.Tests
         private void exec(string sql, params MercatorSqlParam[] sqlParams) => Assert.True(Api.SqlExec(server.ConnectionString, sql, sqlParams), Api.LastError);
 
         [Fact]
-        public void Start_opens_the_database_and_reads_rate_user_and_holidays()
+        public void Start_opens_the_database_reads_rate_user_and_holidays_and_starts_no_unlicensed_terminal()
         {
             exec("delete from devises; delete from USERS; delete from HOLIDAYS");
             exec("insert into devises (nom, cours, dec) values ('EUR', 40.3399, 2)");
@@ -43,6 +43,12 @@ namespace Mercator.Tests
                 Assert.Equal("MERCDB", MercatorController.Globals.DatabaseName);
                 Assert.False(General.IsWorkingDay(new DateTime(2026, 12, 24)));
                 Assert.True(General.IsWorkingDay(new DateTime(2026, 12, 23)));
+                // without a licence no payment terminal starts after the login
+                Assert.Empty(mainForm.PayTerms);
+                Assert.Empty(mainForm.ToolsMenu.DropDownItems);
+                var initialised = ZenmeRio.PayTerm.InitAllPayTerm();
+                Assert.NotEmpty(initialised);
+                Assert.All(initialised, Assert.Null);
             }
         }
 
