@@ -105,6 +105,22 @@ namespace MercatorUi
         public bool PiedvContains(string s) => piedvColumns?.Columns.Contains(s) == true;
         public bool LigneVContains(string s) => ligneVColumns?.Columns.Contains(s) == true;
 
+        /// <summary>
+        /// A payment terminal's report (its values, then its rows) in a window of its own; the
+        /// report layout named is the report engine's, which this host doesn't have.
+        /// </summary>
+        public void PayTermReport(DataTable data, Dictionary<string, object> values, string reportName)
+        {
+            var text = new System.Text.StringBuilder();
+            foreach (var value in values)
+                text.AppendLine(value.Key + ": " + value.Value);
+            foreach (DataRow row in data.Rows)
+                text.AppendLine(string.Join("\r\n", row.ItemArray));
+            var report = new Form { Text = reportName, ClientSize = new Size(420, 480) };
+            report.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 9f), Text = text.ToString().Replace("\r\n", "\n").Replace("\n", "\r\n") });
+            report.Show(this);
+        }
+
         public string FieldsListForSelectNoMemoNoBytes(string module) => "*";
         public DataTable InfoCollationLength(string table) => null;
         public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f) { }

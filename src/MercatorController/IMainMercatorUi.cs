@@ -23,4 +23,5 @@ public interface IMainMercatorUi
     public string SigStockFieldsListForSelectRtrimNoBytes { get; }
     public System.Windows.Forms.Form StarterMainForm { get; }
     public string SmartCardName { get; }
+    public void PayTermReport(DataTable data, System.Collections.Generic.Dictionary<string, object> values, string reportName);
 }

@@ -15,7 +15,7 @@ using System.Reflection;
 
 namespace pelrorix
 {
-    public static class DebugPrinter
+    public static partial class DebugPrinter
     {
         /// <summary>
         /// Set by Init only when the config file exists; while it is false PrintS drops every line.

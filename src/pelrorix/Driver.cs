@@ -203,8 +203,6 @@ namespace pelrorix
         private string     m_deviceAccessId;
         private string     m_deviceAccessData;
         private int        m_deviceAccessResult;
-        private int        m_cardsRetained;
-        private string     m_extraXmlNode;
         private string     m_printText;
         private int        m_printOptions;
         private int        m_printCharSet;

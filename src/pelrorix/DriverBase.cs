@@ -1206,13 +1206,13 @@ namespace pelrorix
         {
             switch(ev)
             {
-                case SocketHandler.EV_CONNECT:
+                case SocketHandler.FD_OPEN:
 				    if(DebugPrinter.enableClientLog) DebugPrinter.Print(4, "DriverBase: socket connected");
 				    SetState(EFT_STATUS_CONNECTED);
                     NotifyStateChange();
                     break;
 
-                case SocketHandler.EV_CLOSE:
+                case SocketHandler.FD_CLOSE:
 				    SetState(EFT_STATUS_IDLE);
 				    if(DebugPrinter.enableClientLog) DebugPrinter.Print(DebugPrinter.Information, "DriverBase: socket disconnected");
 				    CloseConnection();

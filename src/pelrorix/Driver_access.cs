@@ -937,7 +937,8 @@ namespace pelrorix
 		public int CardsRetained
 		{
 			get { return m_cardsRetained; }
-			// Only stored and returned here; no message sends or fills it.
+			// Counted from the status and device messages that report a retained card; settable
+			// to start the count again.
 			set { m_cardsRetained = value; }
 		}
 		/**
