@@ -121,6 +121,8 @@ namespace MercatorUi
             report.Show(this);
         }
 
+        public string AskString(string message, string defaultValue) => Api.AskString(message, defaultValue);
+
         public string FieldsListForSelectNoMemoNoBytes(string module) => "*";
         public DataTable InfoCollationLength(string table) => null;
         public void ChangeIifLangue(ref string text_d, ref string text_e, ref string text_n, ref string text_f) { }

@@ -7,6 +7,9 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -111,6 +114,37 @@ namespace MercatorApi
         public static DataSet Zselect(string where, string reqSql, params MercatorSqlParam[] sqlParams) => onConnection(where, (connection, prefix) => zselect(connection, prefix + reqSql, sqlParams), null);
 
         public static DataSet Zselect(MercatorSqlConnection mercatorSqlConnection, string reqSql, params MercatorSqlParam[] sqlParams) => zselect(mercatorSqlConnection.Connection, reqSql, sqlParams);
+
+        /// <summary>
+        /// The rows of the query's first result as T, each column set on T's public property or
+        /// field of the same name (case ignored); null when the query fails.
+        /// </summary>
+        public static List<T> Zselect<T>(string where, string reqSql, params MercatorSqlParam[] sqlParams) where T : new()
+        {
+            DataSet ds = Zselect(where, reqSql, sqlParams);
+            if (ds == null || ds.Tables.Count == 0)
+                return null;
+            List<T> list = new List<T>();
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                object item = new T();
+                foreach (DataColumn column in ds.Tables[0].Columns)
+                {
+                    if (row[column] == DBNull.Value)
+                        continue;
+                    const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase;
+                    PropertyInfo property = typeof(T).GetProperty(column.ColumnName, flags);
+                    FieldInfo field = property == null ? typeof(T).GetField(column.ColumnName, flags) : null;
+                    Type type = property?.PropertyType ?? field?.FieldType;
+                    if (type == null)
+                        continue;
+                    object value = Convert.ChangeType(row[column], Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
+                    if (property != null) property.SetValue(item, value); else field.SetValue(item, value);
+                }
+                list.Add((T)item);
+            }
+            return list;
+        }
 
         private static DataSet zselect(SqlConnection connection, string reqSql, MercatorSqlParam[] sqlParams)
         {

@@ -23,5 +23,6 @@ public interface IMainMercatorUi
     public string SigStockFieldsListForSelectRtrimNoBytes { get; }
     public System.Windows.Forms.Form StarterMainForm { get; }
     public string SmartCardName { get; }
+    public string AskString(string message, string defaultValue);
     public void PayTermReport(DataTable data, System.Collections.Generic.Dictionary<string, object> values, string reportName);
 }

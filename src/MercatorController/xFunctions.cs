@@ -33,6 +33,33 @@ namespace MercatorController
             return rows == null || rows.Length == 0 ? "" : rows[0][column].ToString();
         }
 
+        /// <summary>
+        /// What the payment terminal answered for payment slot i of a document: the host keeps
+        /// each slot's answer (RequestDebit's result) in the terminal's PIEDS_V column as
+        /// &lt;Paiem{i}&gt;answer&lt;/Paiem{i}&gt;. "" when the slot has none.
+        /// </summary>
+        private static string payTermSlot(DataRow pieds, string column, int i) =>
+            pieds.Table.Columns.Contains(column) ? Api.StrExtract(pieds[column].ToString(), $"<Paiem{i}>", $"</Paiem{i}>") : "";
+
+        /// <summary>The gift card's answer for payment slot i.</summary>
+        public static string xBonCadeau(DataRow pieds, int i) => payTermSlot(pieds, "BONCADEAU", i);
+
+        /// <summary>One element (IdBon, Solde, Consomme) of the gift card's answer for slot i.</summary>
+        public static string xBonCadeau(DataRow pieds, string tag, int i) => Api.StrExtract(xBonCadeau(pieds, i), $"<{tag}>", $"</{tag}>");
+
+        /// <summary>The Value of the item tagged tag in the Caisse-AP reply frame (JSON) of slot i.</summary>
+        public static string xCaisseAp(DataRow pieds, string tag, int i)
+        {
+            string frame = payTermSlot(pieds, "CONCERT", i);
+            if (frame == "") return "";
+            foreach (Newtonsoft.Json.Linq.JToken item in Newtonsoft.Json.Linq.JArray.Parse(frame))
+                if ((string)item["Tag"] == tag) return (string)item["Value"];
+            return "";
+        }
+
+        /// <summary>One element (Result, AmountTotal ...) of the cash machine's answer for slot i.</summary>
+        public static string xGlory(DataRow pieds, string tag, int i) => Api.StrExtract(payTermSlot(pieds, "GLORY", i), $"<{tag}>", $"</{tag}>");
+
         public static async Task<T> xCallWebService<T>(string url, object request, int timeOutSec = 30) where T : class
         {
             using (DalsaTia.HttpClient client = DalsaTia.HttpClient.Create(url))

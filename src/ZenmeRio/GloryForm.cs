@@ -9,7 +9,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Ionic.Zip;
+using Glory.Cash.WebInterface.FcclLib.SmartOffice120;
 using System.Xml.Serialization;
 
 namespace ZenmeRio

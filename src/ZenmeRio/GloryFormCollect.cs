@@ -8,8 +8,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Ionic.Zip;
-using ZenmeRio.Utils;
+using Glory.Cash.WebInterface.FcclLib.SmartOffice120;
 using System.Xml.Serialization;
 
 namespace ZenmeRio

@@ -7,10 +7,9 @@
  */
 using System;
 using System.Windows.Forms;
-using Ionic.Zip;
+using Glory.Cash.WebInterface.FcclLib.SmartOffice120;
 using System.Xml.Serialization;
 using System.Drawing;
-using ZenmeRio.Utils;
 
 namespace ZenmeRio
 {
@@ -160,7 +159,7 @@ namespace ZenmeRio
             {
                 MercatorApi.Api.LastError = "erreur end";
             }
-            Close();
+            DialogResult = DialogResult.OK; // closes once the replenishment has ended (a button's DialogResult closes Mono's modal forms before its Click handlers run)
         }
 
         protected override void Dispose(bool disposing)
@@ -198,7 +197,6 @@ namespace ZenmeRio
             // buttonOk
             // 
             this.buttonOk.Anchor = AnchorStyles.Bottom;
-            this.buttonOk.DialogResult = DialogResult.OK;
             this.buttonOk.Location = new Point(11, 180);
             this.buttonOk.Name = "buttonOk";
             this.buttonOk.Size = new Size(75, 23);

@@ -5,8 +5,8 @@
  * with a cancellation token that expires after the terminal's payment timeout. Disposing the form
  * cancels that token and closes the connection.
  */
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 using ValreZo;
 using System;
 using System.Threading.Tasks;
@@ -25,7 +25,7 @@ namespace ZenmeRio
         /// gives a 30-second token.
         /// </summary>
         System.Threading.CancellationTokenSource cancellationTokenSource = null;
-        TorlevikSqlConnection conn;
+        MercatorSqlConnection conn;
         /// <summary>
         /// Message left for the caller, set when the request could not be sent.
         /// </summary>
@@ -97,7 +97,7 @@ namespace ZenmeRio
                     ret = Api.Iif_langue(Globals.Langue, "Failed to send the notification!", "Kan Notificatie niet verzenden!", "Echec lors de l'envoi de la notification !");
                     this.DialogResult = DialogResult.No;
                 }
-                conn = new TorlevikSqlConnection(Globals.RepData, false);
+                conn = new MercatorSqlConnection(Globals.RepData, false);
                 // Without a connection the handler stops here: no token is created and listening
                 // never starts, so only the cancel button can close the dialog.
                 if (conn.Connection == null)

@@ -14,16 +14,14 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using TorlevikApi;
-using TorlevikController;
-using ExtensionMethods;
+using MercatorApi;
+using MercatorController;
 using static Ionic.Zip.ExtractExistingFileAction;
-using TorlevikController.ManageTTPClass;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.ToolTip;
 using System.Reflection;
 using System.Linq.Expressions;
 using static ValreZo.ValreZoClass;
-using static TorlevikController.Globals;
+using static MercatorController.Globals;
 
 namespace ZenmeRio
 {
@@ -58,13 +56,13 @@ namespace ZenmeRio
         /// <summary>
         /// If sales lines carry IDBONCADPAYTERM but the footer lacks BONCADEAU, the cashier is
         /// stopped with the expected column definition and enabled is not set; in every other case,
-        /// including a null TorlevikUi, the payterm is enabled.
+        /// including a null MercatorUi, the payterm is enabled.
         /// </summary>
         private void init()
         {
-            if (Globals.TorlevikUi != null && Globals.TorlevikUi.LigneVContains("IDBONCADPAYTERM"))
+            if (Globals.MercatorUi != null && Globals.MercatorUi.LigneVContains("IDBONCADPAYTERM"))
             {
-                if (!Globals.TorlevikUi.PiedvContains(PiedVField))
+                if (!Globals.MercatorUi.PiedvContains(PiedVField))
                 {
                     Api.Stop("PIEDS_V : structure incorrecte / incorrecte structuur / incorrect structure :\r\n       " + PiedVField + " : varchar(MAX)");
                     return;
@@ -184,7 +182,7 @@ namespace ZenmeRio
         // return null if no need to debit by EFT
         // return receipt if ok and receipt was added in running pieds_v
         // return empty string if nok and transaction should be stopped
-        public override string RequestDebit(double montant, int appl_id, string mode_lib, string acode, RequestDebitStopDelegate requestDebitStopDelegate, TorlevikController.IBillingEngine? billingEngine, int i_paiem)
+        public override string RequestDebit(double montant, int appl_id, string mode_lib, string acode, RequestDebitStopDelegate requestDebitStopDelegate, MercatorController.IBillingEngine? billingEngine, int i_paiem)
         {
             // Every refusal below shows a message and returns null.
             lastMode = "";
@@ -207,7 +205,7 @@ namespace ZenmeRio
                 return null;
             }
 
-            var bonCadeau = Globals.TorlevikUi.AskString(Api.Iif_langue(Api.ApiLangue, "Gift card?", "Cadeaubon?", "Bon cadeau ?"), "");
+            var bonCadeau = Globals.MercatorUi.AskString(Api.Iif_langue(Api.ApiLangue, "Gift card?", "Cadeaubon?", "Bon cadeau ?"), "");
             if (string.IsNullOrWhiteSpace(bonCadeau))
                 return null;
 
@@ -224,14 +222,14 @@ namespace ZenmeRio
 
             // The card id is passed as a Char parameter; an empty result means the card is
             // unknown.
-            var data = Api.Zselect<ResponseBonCadeau>(Globals.RepData!, ReqSqlSoldeBonCadeau(true), new TorlevikSqlParam("@id_bon", bonCadeau, SqlDbType.Char), new TorlevikSqlParam("@date", billingEngine.PIEDS["date"]));
+            var data = Api.Zselect<ResponseBonCadeau>(Globals.RepData!, ReqSqlSoldeBonCadeau(true), new MercatorSqlParam("@id_bon", bonCadeau, SqlDbType.Char), new MercatorSqlParam("@date", billingEngine.PIEDS["date"]));
             if (data?.Count > 0)
             {
                 // A card counts as empty when its balance is zero or less at Globals.DecEuro
                 // decimals or, where sales lines have DATEBONCADEAUPAYTERM, when its latest
                 // validity date is before the document date. Otherwise the fragment carries the id
                 // and balance with Consomme 0, which ChangeAmountAfterDebit fills in later.
-                if (data[0].Solde.CompareTo(0, Globals.DecEuro) <= 0 || (Globals.TorlevikUi.LigneVContains("DATEBONCADEAUPAYTERM") && data[0].DateMaxBon < Convert.ToDateTime(billingEngine.PIEDS["date"])))
+                if (data[0].Solde.CompareTo(0, Globals.DecEuro) <= 0 || (Globals.MercatorUi.LigneVContains("DATEBONCADEAUPAYTERM") && data[0].DateMaxBon < Convert.ToDateTime(billingEngine.PIEDS["date"])))
                     Api.Stop(Api.Iif_langue(Api.ApiLangue, "Empty gift card !", "Cadeaubon is leeg!", "Bon cadeau vide !"), form);
                 else
                     return buildResult(data[0]);
@@ -331,9 +329,9 @@ namespace ZenmeRio
             // column that init checks; each entry is table, column and definition.
             var str = new List<string[]>();
 
-            if (Globals._torlevikVersion2 >= new Version("10.10"))
+            if (Globals._mercatorVersion2 >= new Version("10.10"))
             {
-                if (Globals.TorlevikUi.LigneVContains("IDBONCADPAYTERM"))
+                if (Globals.MercatorUi.LigneVContains("IDBONCADPAYTERM"))
                 {
                     str.Add(new[] { "PIEDS_V", "BONCADEAU", "varchar(MAX) NOT NULL default ''" });
                 }
@@ -349,9 +347,9 @@ namespace ZenmeRio
         }
         public static string NomParams()
         {
-            //  il est strictement interdit de rajouter des paramètres d’un autre type que le(s) seul(s) gérés par Torlevik 
+            //  il est strictement interdit de rajouter des paramètres d’un autre type que le(s) seul(s) gérés par Mercator 
 
-            return (Globals._torlevikVersion2 >= new Version("10.10") && Globals.TorlevikUi.LigneVContains("IDBONCADPAYTERM")) ? "PARAMBONCADEAU" : "";
+            return (Globals._mercatorVersion2 >= new Version("10.10") && Globals.MercatorUi.LigneVContains("IDBONCADPAYTERM")) ? "PARAMBONCADEAU" : "";
 
         }
         public static string PerformUpdate()
@@ -361,9 +359,9 @@ namespace ZenmeRio
             // libelle_d. Defaults also go into Globals._params for keys not yet there.
             var sb = new StringBuilder();
             // new setup !
-            if (Globals._torlevikVersion2 >= new Version("10.10"))
+            if (Globals._mercatorVersion2 >= new Version("10.10"))
             {
-                if (Globals.TorlevikUi.LigneVContains("IDBONCADPAYTERM"))
+                if (Globals.MercatorUi.LigneVContains("IDBONCADPAYTERM"))
                 {
 
                     var dic = new Dictionary<string, string[]>()
@@ -401,7 +399,7 @@ namespace ZenmeRio
         {
             // Older versions get a one-row placeholder query instead of the options.
             var sb = new StringBuilder();
-            if (Globals._torlevikVersion2 >= new Version("10.10"))
+            if (Globals._mercatorVersion2 >= new Version("10.10"))
                 sb.AppendLine(@"select type,valeur from OPTIONS (NOLOCK) where stem='PARAMBONCADEAU'");
             else
                 sb.AppendLine(@"select 'no_boncadeau' as no_boncadeau");
@@ -414,7 +412,7 @@ namespace ZenmeRio
             // An empty option table returns null, as a missing IDBONCADPAYTERM column does, so no
             // payterm is created. Otherwise each row's first column is a key and its second the
             // value, overwriting any default.
-            if (Globals.TorlevikUi.LigneVContains("IDBONCADPAYTERM"))
+            if (Globals.MercatorUi.LigneVContains("IDBONCADPAYTERM"))
             {
                 if (dt.Rows.Count == 0) // eventually table options deleted -> put empty paramaters
                     dt = null;
@@ -446,7 +444,7 @@ namespace ZenmeRio
             // booked for it in hiscaiss, rounded to Globals.DEC_DEV_B_PU decimals: lines of 100
             // and 30 booked give 70. With withDate and the date column on sales lines, DateMaxBon
             // is the latest validity date on those lines.
-            return $@"select IdBon, round(sum(solde),{Globals.DEC_DEV_B_PU}) as Solde{(withDate && Globals.TorlevikUi.LigneVContains("DATEBONCADEAUPAYTERM")? " ,(select max(dateboncadeaupayterm) from lignes_v where idboncadpayterm=@id_bon) as DateMaxBon":"")} from (select idboncadpayterm as idbon, sum(tot_net_ti) as Solde from lignes_v where idboncadpayterm=@id_bon group by idboncadpayterm union select idboncadpayterm as idbon,-sum(solde) from hiscaiss where idboncadpayterm=@id_bon group by idboncadpayterm)t group by idbon";
+            return $@"select IdBon, round(sum(solde),{Globals.DEC_DEV_B_PU}) as Solde{(withDate && Globals.MercatorUi.LigneVContains("DATEBONCADEAUPAYTERM")? " ,(select max(dateboncadeaupayterm) from lignes_v where idboncadpayterm=@id_bon) as DateMaxBon":"")} from (select idboncadpayterm as idbon, sum(tot_net_ti) as Solde from lignes_v where idboncadpayterm=@id_bon group by idboncadpayterm union select idboncadpayterm as idbon,-sum(solde) from hiscaiss where idboncadpayterm=@id_bon group by idboncadpayterm)t group by idbon";
         }
 
         public override void ToolsMenu(IMenuElement parentMenu) { }

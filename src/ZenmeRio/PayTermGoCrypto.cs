@@ -8,8 +8,8 @@
  * Dispose releases the pairing. GetRetIsPaymentReady decides whether a payment line belongs to
  * this terminal and can go ahead.
  */
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 using ValreZo;
 using DalsaTia;
 using System;
@@ -189,15 +189,15 @@ namespace ZenmeRio
         {
             // Without the GOCRYPTO option, or without the PIEDS_V column when a UI exists, init
             // stops after a message and never sets enabled, so RequestDebit later returns null.
-            if (!Globals.TorlevikOptions.Contains("GOCRYPTO"))
+            if (!Globals.MercatorOptions.Contains("GOCRYPTO"))
             {
                 Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Option {0} not found !", "Optie {0} niet gevonden !", "Option {0} non trouvée !"), "GOCRYPTO"));
                 return;
             }
 
-            if (Globals.TorlevikUi != null)
+            if (Globals.MercatorUi != null)
             {
-                if (!Globals.TorlevikUi.PiedvContains(PiedVField))
+                if (!Globals.MercatorUi.PiedvContains(PiedVField))
                 {
                     Api.Stop("PIEDS_V : structure incorrecte / incorrecte structuur / incorrect structure :\r\n       " + PiedVField + " : varchar(MAX)");
                     return;
@@ -226,7 +226,7 @@ namespace ZenmeRio
         {
             // The typed code replaces opt and is sent as otp. Non-blank text in s or an empty
             // reply sets enabled to false and leaves the previous credentials as they were.
-            string code = Api.Ask("Code terminal ?", "");
+            string code = Api.AskString("Code terminal ?", "");
             opt = code;
             string url = baseUrl + "cashier/pair/";
             HttpClient req = HttpClient.Create(url);
@@ -447,7 +447,7 @@ namespace ZenmeRio
         public static List<string[]> PerformUpdateAnyTable()
         {
             List<string[]> listStr = new List<string[]>();
-            if (Globals.TorlevikOptions.Contains("GOCRYPTO"))
+            if (Globals.MercatorOptions.Contains("GOCRYPTO"))
                 listStr.Add(new string[] { "PIEDS_V", "GOCRYPTO", "varchar(MAX) NOT NULL default ''" });
             return listStr;
         }
@@ -459,7 +459,7 @@ namespace ZenmeRio
         public static Dictionary<string, string> AddParamPos()
         {
             Dictionary<string, string> param = new Dictionary<string, string>();
-            if (Globals.TorlevikOptions.Contains("GOCRYPTO"))
+            if (Globals.MercatorOptions.Contains("GOCRYPTO"))
             {
                 param.Add("GOCRYPTOPT", "");
             }
@@ -472,8 +472,8 @@ namespace ZenmeRio
         /// </summary>
         public static string NomParams()
         {
-            return Globals._torlevikVersion2 >= new Version("11.0")
-                         && Globals.TorlevikOptions.Contains("GOCRYPTO")
+            return Globals._mercatorVersion2 >= new Version("11.0")
+                         && Globals.MercatorOptions.Contains("GOCRYPTO")
                          ? "PARAMGOCRYPTO" : "";
         }
 
@@ -484,7 +484,7 @@ namespace ZenmeRio
         public static string PerformUpdate()
         {
             StringBuilder sb = new StringBuilder();
-            if (Globals._torlevikVersion2 >= new Version("11.0") && Globals.TorlevikOptions.Contains("GOCRYPTO"))
+            if (Globals._mercatorVersion2 >= new Version("11.0") && Globals.MercatorOptions.Contains("GOCRYPTO"))
             {
                 Dictionary<string, string[]> lstOptions = new Dictionary<string, string[]>();
                 // Each array holds the default value first, then four labels written to libelle_f,
@@ -517,7 +517,7 @@ namespace ZenmeRio
         public static string ReqSqlForInit()
         {
             StringBuilder sbReqSqlForInit = new StringBuilder();
-            if (Globals._torlevikVersion2 >= new Version("11.0"))
+            if (Globals._mercatorVersion2 >= new Version("11.0"))
                 sbReqSqlForInit.AppendLine("select type,valeur from OPTIONS (NOLOCK) where stem='PARAMGOCRYPTO'");
             else
                 sbReqSqlForInit.AppendLine("select 'no_gocrypto' as no_gocrypto");
@@ -526,7 +526,7 @@ namespace ZenmeRio
 
         public static PayTerm Init(DataTable dt)
         {
-            if (Globals._torlevikVersion2 >= new Version("11.0") && Globals.TorlevikOptions.Contains("GOCRYPTO"))
+            if (Globals._mercatorVersion2 >= new Version("11.0") && Globals.MercatorOptions.Contains("GOCRYPTO"))
             {
                 // Each row is a type and a valeur. An empty table is skipped, and existing keys
                 // are overwritten, so stored values win over the defaults from PerformUpdate.

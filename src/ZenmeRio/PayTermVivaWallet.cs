@@ -21,8 +21,8 @@ using System.IO.Ports;
 using System.Data;
 using System.Reflection;
 using ZalvoVex;
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 using ValreZo;
 
 namespace ZenmeRio
@@ -101,25 +101,25 @@ namespace ZenmeRio
         {
             // The order matters: option, then the PIEDS_V column, then the licence, then the live
             // connection. Each failed check reports its reason and leaves the terminal disabled.
-            if (!Globals.TorlevikOptions.Contains("VIVAWALLET"))
+            if (!Globals.MercatorOptions.Contains("VIVAWALLET"))
             {
                 Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Option {0} not found !", "Optie {0} niet gevonden !", "Option {0} non trouvée !"), "VIVAWALLET"));
                 return;
             }
 
-            if (Globals.TorlevikUi != null && !Globals.TorlevikUi.PiedvContains("VIVAWALLET"))
+            if (Globals.MercatorUi != null && !Globals.MercatorUi.PiedvContains("VIVAWALLET"))
             {
                 Api.Stop("PIEDS_V : structure incorrecte / incorrecte structuur / incorrect structure :\r\n       VIVAWALLET : varchar(MAX)");
                 return;
             }
 
-            var licence = Api.StrExtract(Globals.TorlevikOptions + "/", "VIVAWALLET", "/");
+            var licence = Api.StrExtract(Globals.MercatorOptions + "/", "VIVAWALLET", "/");
             if (!licence.StartsWith("+")) licence = "+" + licence;
             if (!licence.EndsWith("+")) licence += "+";
 
             if (!licence.Contains("+" + remoteEP!.Address + "+"))
             {
-                Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Your Torlevik licence does not support the terminal {0}!", "Uw Torlevik licentie ondersteunt de terminal {0} niet!", "Votre licence ne permet pas l'utilisation du terminal {0} !"), remoteEP.Address));
+                Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Your Mercator licence does not support the terminal {0}!", "Uw Mercator licentie ondersteunt de terminal {0} niet!", "Votre licence ne permet pas l'utilisation du terminal {0} !"), remoteEP.Address));
                 return;
             }
 
@@ -339,7 +339,7 @@ namespace ZenmeRio
         public static List<string[]> PerformUpdateAnyTable()
         {
             var liste = new List<string[]>();
-            if (Globals.TorlevikOptions.Contains("VIVAWALLET"))
+            if (Globals.MercatorOptions.Contains("VIVAWALLET"))
             {
                 liste.Add(new string[] { "PIEDS_V", "VIVAWALLET", "varchar(MAX) NOT NULL default ''" });
                 liste.Add(new string[] { "PAIEM", "VIVAWALLET", "bit NOT NULL default 0" });
@@ -354,7 +354,7 @@ namespace ZenmeRio
         public static Dictionary<string, string> AddParamPos()
         {
             var dico = new Dictionary<string, string>();
-            if (Globals.TorlevikOptions.Contains("VIVAWALLET"))
+            if (Globals.MercatorOptions.Contains("VIVAWALLET"))
             {
                 dico.Add("VIVAW_HOST", "");
             }
@@ -363,7 +363,7 @@ namespace ZenmeRio
 
         public static string NomParams()
         {
-            return Globals.TorlevikOptions.Contains("VIVAWALLET") ? "PARAMVIVAWALLET" : "";
+            return Globals.MercatorOptions.Contains("VIVAWALLET") ? "PARAMVIVAWALLET" : "";
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace ZenmeRio
         public static string PerformUpdate()
         {
             var sb = new StringBuilder();
-            if (Globals.TorlevikOptions.Contains("VIVAWALLET"))
+            if (Globals.MercatorOptions.Contains("VIVAWALLET"))
             {
                 var dico = new Dictionary<string, string[]>() {
                     { "VIVAW_STOP", new []{"Stop", "Confirmation paiement", "Betalingsbevestiging", "Payment confirmation", "Zahlungsbestätigung"}}, 
@@ -402,7 +402,7 @@ namespace ZenmeRio
         public static string ReqSqlForInit()
         {
             var sb = new StringBuilder();
-            if (Globals.TorlevikOptions.Contains("VIVAWALLET"))
+            if (Globals.MercatorOptions.Contains("VIVAWALLET"))
                 sb.AppendLine("select type,valeur from OPTIONS (NOLOCK) where stem='PARAMVIVAWALLET'");
             else
                 sb.AppendLine("select 'no_vivawallet' as no_vivawallet");
@@ -415,7 +415,7 @@ namespace ZenmeRio
         /// </summary>
         public static PayTerm? Init(DataTable dt)
         {
-            if (Globals.TorlevikOptions.Contains("VIVAWALLET") && Globals._paramPos.ContainsKey("VIVAW_HOST"))
+            if (Globals.MercatorOptions.Contains("VIVAWALLET") && Globals._paramPos.ContainsKey("VIVAW_HOST"))
             {
                 if (dt != null)
                 {

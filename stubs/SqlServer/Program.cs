@@ -3,8 +3,9 @@
  * that SqlClient connects to (PRELOGIN without encryption, LOGIN7, SQL batches, RPC sp_executesql
  * with named parameters, attention) and that hands each statement to SQLite, with the few
  * rewrites the project's own T-SQL needs: (NOLOCK), TOP n, ISNULL, GETDATE(), CONVERT(type, x),
- * DECLARE / SET / IF on variables, "+" between strings, SET CONTEXT_INFO (accepted) and the
- * scalar function dbo.FIELD_EXISTS(table, field) answered from SQLite's own schema.
+ * DECLARE / SET / IF on variables, SELECT @variable = column, WHILE and IF over BEGIN ... END
+ * blocks, WAITFOR DELAY, RETURN, DATEDIFF, "+" between strings, SET CONTEXT_INFO (accepted) and
+ * the scalar function dbo.FIELD_EXISTS(table, field) answered from SQLite's own schema.
  * Results go back as COLMETADATA / ROW / DONE, failures as ERROR tokens (number, message).
  * A login is checked against the table "logins" (name, password) when the database has one.
  *
@@ -339,7 +340,7 @@ class Session
 
     #region batches
 
-    static readonly Regex StatementStart = new(@"^\s*(declare|set|if|select|insert|update|delete|create|drop|alter|exec|execute|begin|end|print|with)\b", RegexOptions.IgnoreCase);
+    static readonly Regex StatementStart = new(@"^\s*(declare|set|if|select|insert|update|delete|create|drop|alter|exec|execute|begin|end|print|with|while|waitfor|return)\b", RegexOptions.IgnoreCase);
 
     /// <summary>
     /// Splits a batch on semicolons and on line breaks followed by a statement keyword, outside
@@ -369,18 +370,17 @@ class Session
     {
         var results = new List<byte[]>();
         bool failed = false;
-        foreach (string statement in Split(batch))
+        List<string> statements = Split(batch).Select(st => st.Trim()).ToList();
+        returned = false;
+        try
         {
-            try
-            {
-                Execute(statement.Trim(), results, inProcedure);
-            }
-            catch (SqliteException ex)
-            {
-                results.Add(Concat(Error(ErrorNumber(ex.Message), 16, ex.Message), Done(inProcedure ? (byte)0xFF : (byte)0xFD, DoneError, 0)));
-                failed = true;
-                break;
-            }
+            for (int i = 0; i < statements.Count && !returned;)
+                Block(statements, ref i, true, results, inProcedure);
+        }
+        catch (SqliteException ex)
+        {
+            results.Add(Concat(Error(ErrorNumber(ex.Message), 16, ex.Message), Done(inProcedure ? (byte)0xFF : (byte)0xFD, DoneError, 0)));
+            failed = true;
         }
         var reply = new MemoryStream();
         for (int i = 0; i < results.Count; i++)
@@ -403,9 +403,75 @@ class Session
     static int ErrorNumber(string message) =>
         message.Contains("no such table") ? 208 : message.Contains("no such column") ? 207 : message.Contains("UNIQUE") ? 2627 : 102;
 
+    bool returned;
+
+    /// <summary>
+    /// Runs (or, when run is false, steps over) the statement at i, or the BEGIN ... END block
+    /// that starts there, and moves i past it.
+    /// </summary>
+    void Block(List<string> statements, ref int i, bool run, List<byte[]> results, bool inProcedure)
+    {
+        if (!Regex.IsMatch(statements[i], @"^begin\b", RegexOptions.IgnoreCase))
+        {
+            One(statements, ref i, run, results, inProcedure);
+            return;
+        }
+        for (i++; i < statements.Count && !Regex.IsMatch(statements[i], @"^end\b", RegexOptions.IgnoreCase);)
+            Block(statements, ref i, run && !returned, results, inProcedure);
+        i++;
+    }
+
+    void One(List<string> statements, ref int i, bool run, List<byte[]> results, bool inProcedure)
+    {
+        string statement = statements[i];
+        Match m;
+        if ((m = Regex.Match(statement, @"^while\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
+        {
+            int body = ++i;
+            while (run && !returned && Condition(m.Groups[1].Value))
+            {
+                int j = body;
+                Block(statements, ref j, true, results, inProcedure);
+            }
+            Block(statements, ref i, false, results, inProcedure);
+            return;
+        }
+        if ((m = Regex.Match(statement, @"^if\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success && !Regex.IsMatch(statement, @"^if\s+(.*?)\s+((set|select|insert|update|delete)\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+        {
+            i++;
+            Block(statements, ref i, run && Condition(m.Groups[1].Value), results, inProcedure);
+            return;
+        }
+        i++;
+        if (!run)
+            return;
+        if (Regex.IsMatch(statement, @"^return\b", RegexOptions.IgnoreCase))
+            returned = true;
+        else if ((m = Regex.Match(statement, @"^waitfor\s+delay\s+'([^']*)'", RegexOptions.IgnoreCase)).Success)
+            Thread.Sleep(TimeSpan.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture));
+        else
+            Execute(statement, results, inProcedure);
+    }
+
+    bool Condition(string condition) => Convert.ToInt32(Scalar("case when " + condition + " then 1 else 0 end")) == 1;
+
     void Execute(string statement, List<byte[]> results, bool inProcedure)
     {
         Match m;
+        if ((m = Regex.Match(statement, @"^declare\s+(@\w+\s+\w+(\s*\([^)]*\))?(\s*,\s*@\w+\s+\w+(\s*\([^)]*\))?)+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
+        {
+            foreach (string declaration in m.Groups[1].Value.Split(','))
+                Execute("declare " + declaration.Trim(), results, inProcedure);
+            return;
+        }
+        if ((m = Regex.Match(statement, @"^select\s+(@\w+)\s*=\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
+        {
+            using var select = Command(Rewrite("select " + m.Groups[2].Value));
+            using var rows = select.ExecuteReader();
+            while (rows.Read())
+                variables[m.Groups[1].Value] = rows.IsDBNull(0) ? null : rows.GetValue(0);
+            return;
+        }
         if ((m = Regex.Match(statement, @"^declare\s+(@\w+)\s+(\w+)", RegexOptions.IgnoreCase)).Success)
         {
             variables[m.Groups[1].Value] = null;
@@ -462,6 +528,7 @@ class Session
 
     static string Rewrite(string sql)
     {
+        sql = DateDiff(sql);
         sql = Regex.Replace(sql, @"(with\s*)?\(\s*nolock\s*\)", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bdbo\.", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
@@ -471,6 +538,26 @@ class Session
         if (top.Success)
             sql = top.Groups[1].Value + sql.Substring(top.Length) + " limit " + top.Groups[3].Value;
         return sql;
+    }
+
+    /// <summary>
+    /// DATEDIFF(unit, a, b): the whole units from a to b, from SQLite's julian days.
+    /// </summary>
+    static string DateDiff(string sql)
+    {
+        Match m = Regex.Match(sql, @"\bdatediff\s*\(\s*(second|minute|hour|day)\s*,", RegexOptions.IgnoreCase);
+        if (!m.Success)
+            return sql;
+        int depth = 1, end = m.Index + m.Length, comma = -1;
+        for (; depth > 0; end++)
+        {
+            if (sql[end] == '(') depth++;
+            else if (sql[end] == ')') depth--;
+            else if (sql[end] == ',' && depth == 1) comma = end;
+        }
+        string from = sql.Substring(m.Index + m.Length, comma - m.Index - m.Length), to = sql.Substring(comma + 1, end - comma - 2);
+        int perDay = m.Groups[1].Value.ToLowerInvariant() switch { "second" => 86400, "minute" => 1440, "hour" => 24, _ => 1 };
+        return DateDiff(sql.Substring(0, m.Index) + $"cast((julianday({to}) - julianday({from})) * {perDay} as integer)" + sql.Substring(end));
     }
 
     SqliteCommand Command(string sql)

@@ -43,11 +43,12 @@ namespace Mercator.Tests
                 Assert.Equal("MERCDB", MercatorController.Globals.DatabaseName);
                 Assert.False(General.IsWorkingDay(new DateTime(2026, 12, 24)));
                 Assert.True(General.IsWorkingDay(new DateTime(2026, 12, 23)));
-                // without a licence no payment terminal starts after the login
+                // without a licence (and the gift card without its OPTIONS) no payment terminal
+                // starts after the login
                 Assert.Empty(mainForm.PayTerms);
                 Assert.Empty(mainForm.ToolsMenu.DropDownItems);
                 var initialised = ZenmeRio.PayTerm.InitAllPayTerm();
-                Assert.NotEmpty(initialised);
+                Assert.Equal(ZenmeRio.PayTerm.AllPayTermsType.Count, initialised.Count);
                 Assert.All(initialised, Assert.Null);
             }
         }
