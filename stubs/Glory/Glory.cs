@@ -176,7 +176,7 @@ namespace MercatorAdditionalDevices
                     {
                         List<int> inserted = machine.Entrance.ToList();
                         machine.Entrance.Clear();
-                        foreach (int c in inserted) machine.Cassettes[c] = machine.Cassettes.TryGetValue(c, out int n) ? n + 1 : 1;
+                        Keep(inserted);
                         List<int> change = MakeChange(inserted.Sum() - request.Amount);
                         response.Cash = new[] { new Cash { type = 1, Denomination = List(inserted) }, new Cash { type = 2, Denomination = List(change ?? new List<int>()) } };
                         if (change == null)
@@ -194,6 +194,12 @@ namespace MercatorAdditionalDevices
                 Thread.Sleep(50);
             }
         });
+
+        /// <summary>Puts the pieces in their cassettes.</summary>
+        private void Keep(IEnumerable<int> cents)
+        {
+            foreach (int c in cents) machine.Cassettes[c] = machine.Cassettes.TryGetValue(c, out int n) ? n + 1 : 1;
+        }
 
         /// <summary>The change from the cassettes, largest pieces first; null (nothing taken) when it can't be made.</summary>
         private List<int> MakeChange(int cents)
@@ -227,7 +233,7 @@ namespace MercatorAdditionalDevices
             {
                 List<int> deposited = machine.Entrance.ToList();
                 machine.Entrance.Clear();
-                foreach (int c in deposited) machine.Cassettes[c] = machine.Cassettes.TryGetValue(c, out int n) ? n + 1 : 1;
+                Keep(deposited);
                 return new EndReplenishmentFromEntranceResponse { Id = request.Id, SeqNo = request.SeqNo, Cash = new[] { new Cash { type = 1, Denomination = List(deposited) } } };
             }
         }

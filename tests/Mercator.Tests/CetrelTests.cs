@@ -109,16 +109,7 @@ namespace Mercator.Tests
                 Assert.Equal("CTREL_STOP", key);
                 Assert.StartsWith("Cetrel transaction : OK !\r\nVISA\r\n", message);
 
-                var timer = new Timer { Interval = 400 };
-                timer.Tick += (s, e) =>
-                {
-                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "CetrelForm");
-                    Button cancel = form?.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<Button>()).FirstOrDefault(b => b.Visible);
-                    if (cancel == null) return;
-                    timer.Stop();
-                    cancel.PerformClick();
-                };
-                timer.Start();
+                PayTermTests.WhenOpen("CetrelForm", form => PayTermTests.Click(form, "Cancel"));
                 Assert.Null(terminal.RequestDebit(20, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 0));
                 Assert.Contains("aborted", Api.GetLastError());
                 Assert.Equal("", terminal.LastMode);

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,10 +44,7 @@ namespace Mercator.Tests
         /// <summary>The till's side, as Init builds it, and the terminal's, connected.</summary>
         void Connect(string cardLimitCents, string pinDelayMs, bool hello)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = LocalServer.FreePort();
             terminal = new PayTermIngenico("", port, "115200/8/None/One/RequestToSend", "ECR", "36", -1,
                 Api.Xsha1Internal("IngeNic@" + port + "|" + DateTime.Today.ToString("ddMMyyyy", DateTimeFormatInfo.InvariantInfo)));
             Assert.Equal("Option INGENICO not found !", Api.GetLastError());
@@ -117,16 +112,7 @@ namespace Mercator.Tests
         public void Cancel_during_the_PIN_entry_stops_the_payment()
         {
             Connect("10000", "8000", false);
-            var timer = new System.Windows.Forms.Timer { Interval = 500 };
-            timer.Tick += (s, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "IngenicoForm");
-                Button cancel = form?.Controls[0].Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Cancel");
-                if (cancel == null) return;
-                timer.Stop();
-                cancel.PerformClick();
-            };
-            timer.Start();
+            PayTermTests.WhenOpen("IngenicoForm", form => PayTermTests.Click(form, "Cancel"));
             var watch = Stopwatch.StartNew();
             Assert.Null(terminal.RequestDebit(12.5, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 0));
             Assert.True(watch.ElapsedMilliseconds < 6000);

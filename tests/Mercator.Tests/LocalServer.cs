@@ -16,10 +16,7 @@ namespace Mercator.Tests
     {
         internal static Process Start(string program, string argumentsWithPort, out int port)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = FreePort();
             Process process = Process.Start(new ProcessStartInfo(program, string.Format(argumentsWithPort, port)) { UseShellExecute = false, RedirectStandardError = true });
             for (int i = 0; i < 50; i++)
             {
@@ -27,6 +24,18 @@ namespace Mercator.Tests
                 catch (SocketException) { Thread.Sleep(100); }
             }
             return process;
+        }
+
+        /// <summary>
+        /// A port of 127.0.0.1 that nothing listens on now.
+        /// </summary>
+        internal static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         /// <summary>
