@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using System.Net.Http;
 using System.Runtime.InteropServices.ComTypes;
-using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
 using System.Net.Http.Json;

@@ -1,9 +1,8 @@
 using System;
-using P = TorlevikController;
-using H = BranoTor.PeppolHandler;
-using TorlevikApi;
+using P = MercatorController;
+using MercatorApi;
 using Newtonsoft.Json;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace BranoTor
 {

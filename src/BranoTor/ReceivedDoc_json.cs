@@ -4,11 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.IO;
-using TorlevikApi;
+using MercatorApi;
 using Newtonsoft.Json;
 using ValreZo;
-using P = TorlevikController;
-using H = BranoTor.PeppolHandler;
+using P = MercatorController;
 namespace BranoTor
 {
     public partial class ReceivedDoc

@@ -7,8 +7,8 @@
  * retString, and the connection and token created during load are released when the form is
  * disposed.
  */
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 using CalvoRia;
 using ValreZo;
 using Newtonsoft.Json;
@@ -27,7 +27,7 @@ namespace IxbeRen
     {
         private SignPadPenguin _signPadPenguin;
         private string _msg;
-        private TorlevikSqlConnection conn;
+        private MercatorSqlConnection conn;
         /// <summary>
         /// Correlation key: it is sent to the phone as id and matched against
         /// PENGUIN_SIGNATURES.id, so each form instance waits only for its own answer.
@@ -217,7 +217,7 @@ namespace IxbeRen
                     return;
                 }
 
-                conn = new TorlevikSqlConnection(Globals.RepData, false);
+                conn = new MercatorSqlConnection(Globals.RepData, false);
                 if (conn.Connection == null)
                 {
                     retString = conn.LastError;

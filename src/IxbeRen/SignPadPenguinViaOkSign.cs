@@ -7,8 +7,8 @@
  * through DialogResult (OK or No) plus retString or retBytes, which GetSignature reads after
  * ShowDialog returns; a stored portal document is removed when the form is disposed.
  */
-using TorlevikApi;
-using TorlevikController;
+using MercatorApi;
+using MercatorController;
 using CalvoRia;
 using MellaBex;
 using Newtonsoft.Json;
@@ -413,8 +413,8 @@ namespace IxbeRen
         private void init()
         {
             // The pad is usable only with a player id, an authorization header and the PDF option
-            // in Globals.TorlevikOptions; otherwise GetSignature returns null at once.
-            enabled = !string.IsNullOrEmpty(playerId) && !string.IsNullOrEmpty(authorizationHeader) && Globals.TorlevikOptions.Contains("PDF");
+            // in Globals.MercatorOptions; otherwise GetSignature returns null at once.
+            enabled = !string.IsNullOrEmpty(playerId) && !string.IsNullOrEmpty(authorizationHeader) && Globals.MercatorOptions.Contains("PDF");
         }
 
         public override Image GetSignature(Form owningForm, string msg)

@@ -39,12 +39,12 @@ namespace MellaBex
             byte[] fileBytes;
             // Paths recognised by IsPathForSqlFileView are read from the FILES table instead of
             // the file system; every other path must exist on disk.
-            if (!TorlevikApi.Api.IsPathForSqlFileView(fileName))
+            if (!MercatorApi.Api.IsPathForSqlFileView(fileName))
             {
                 // Read PDF bytes synchronously
                 if (!File.Exists(fileName))
                 {
-                    error = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    error = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "File not found :", "Bestand niet gevonden :", "Fichier non trouvé :") + fileName;
                     return null;
                 }
@@ -54,24 +54,24 @@ namespace MellaBex
             else
             {
                 // We cannot do asynchronous call since the following code is running on the sql server (it cannot be async)...
-                TorlevikApi.Api.LastError = "";
+                MercatorApi.Api.LastError = "";
                 // LastError is cleared just before the query so that a message left by an earlier
                 // call is not taken as a failure of this one. The full name is split into a path
                 // parameter and a file-name parameter, matching the two columns the query filters
                 // on.
-                object? rBytes = TorlevikApi.Api.ZselectDirect(TorlevikController.Globals.RepData, "select filecontent from FILES (NOLOCK) where (filepath=@filepath) and (filename=@filename)",
-                    new TorlevikApi.TorlevikSqlParam("@filepath", TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(fileName)), System.Data.SqlDbType.Char),
-                    new TorlevikApi.TorlevikSqlParam("@filename", TorlevikApi.Api.JustFName(fileName), System.Data.SqlDbType.Char));
-                if (!string.IsNullOrEmpty(TorlevikApi.Api.LastError))
+                object? rBytes = MercatorApi.Api.ZselectDirect(MercatorController.Globals.RepData, "select filecontent from FILES (NOLOCK) where (filepath=@filepath) and (filename=@filename)",
+                    new MercatorApi.MercatorSqlParam("@filepath", MercatorApi.Api.AddBS(MercatorApi.Api.JustPath(fileName)), System.Data.SqlDbType.Char),
+                    new MercatorApi.MercatorSqlParam("@filename", MercatorApi.Api.JustFName(fileName), System.Data.SqlDbType.Char));
+                if (!string.IsNullOrEmpty(MercatorApi.Api.LastError))
                 {
-                    error = TorlevikApi.Api.LastError;
+                    error = MercatorApi.Api.LastError;
                     return null;
                 }
                 // No error but no value means no row matched; this is reported with the same
                 // localized not-found text as the disk branch.
                 if (rBytes == null)
                 {
-                    error = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    error = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "File not found :", "Bestand niet gevonden :", "Fichier non trouvé :") + fileName;
                     return null;
                 }
@@ -116,7 +116,7 @@ namespace MellaBex
             httpWebRequest.ContentType = "application/json; charset=utf-8";
             // JsonResultUpdateUploadForm is passed as a rewrite of the response text, so the form
             // endpoint's reason key lands in errors or Result.
-            OkSignResponse? r2 = httpWebRequest.PostData<OkSignResponse>(TorlevikApi.Api.JsonConvertSerializeObject(formDescriptor, true), JsonResultUpdateUploadForm, out string formError);
+            OkSignResponse? r2 = httpWebRequest.PostData<OkSignResponse>(MercatorApi.Api.JsonConvertSerializeObject(formDescriptor, true), JsonResultUpdateUploadForm, out string formError);
             if (string.IsNullOrEmpty(formError))
             {
                 if (r2!.errors != null)
@@ -242,10 +242,10 @@ namespace MellaBex
             if (string.IsNullOrEmpty(error))
             {
                 if (fileInfo!.StatusLib == OkSignResponse.FileInfoDescriptor.StatusEnum.Active)
-                    return new DocumentStatusRet() { Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    return new DocumentStatusRet() { Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Awaiting signature.", "In afwachting van handtekening.", "En attente de signature.") };
                 else
-                    return new DocumentStatusRet() { Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    return new DocumentStatusRet() { Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Undefined status.", "Ongedefinieerde status.", "Statut indéterminable.")};
             }
             // The expected not-found error is cleared so it does not reach the caller.
@@ -255,15 +255,15 @@ namespace MellaBex
             GetOkSignHookInfoDescriptor getOkSignHookInfoDescriptor = new GetOkSignHookInfoDescriptor
             {
                 SourceDocId = docId,
-                AccountNbr = TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.StrExtract(";" + authorizationHeader, ";", ";"))
+                AccountNbr = MercatorApi.Api.ValSafeInt(MercatorApi.Api.StrExtract(";" + authorizationHeader, ";", ";"))
             };
             // A blocking call, matching this method's contract. A null reply means the call itself
             // failed, and the helper's last error text is returned.
-            OkSignHookInfoDescriptor? r2 = TorlevikController.xFunctions.xCallWebServiceSync<OkSignHookInfoDescriptor>(
+            OkSignHookInfoDescriptor? r2 = MercatorController.xFunctions.xCallWebServiceSync<OkSignHookInfoDescriptor>(
                 "https://restapi.vendor.example/api/OkSignHookInfo", getOkSignHookInfoDescriptor, timeOutSec);
             if (r2 == null)
             {
-                error = TorlevikController.xFunctions.xCallWebServiceLastError;
+                error = MercatorController.xFunctions.xCallWebServiceLastError;
                 return null;
             }
             if (!string.IsNullOrEmpty(r2.Error))
@@ -275,7 +275,7 @@ namespace MellaBex
             if (r2.NotFound)
                 return new DocumentStatusRet()
                 {
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document not found !", "Document niet gevonden !", "Document non trouvé !")
                 };
             // The document counts as fully signed when valid signatures reach the required count.
@@ -286,18 +286,18 @@ namespace MellaBex
                 return new DocumentStatusRet()
                 {
                     SignedDocId = r2.SignedDocId,
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document signed by all parties.", "Document door alle partijen ondertekend.", "Document signé par toutes les parties.")
                 };
             else
                 return new DocumentStatusRet()
                 {
                     SignedDocId = r2.SignedDocId,
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document is partially signed.", "Document is gedeeltelijk ondertekend.", "Document partiellement signé.") + "\r\n    " +
-                        TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, "Number of required signatures: ", "Aantal vereiste handtekeningen: ", "Nombre de signatures attendues : ") +
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, "Number of required signatures: ", "Aantal vereiste handtekeningen: ", "Nombre de signatures attendues : ") +
                         r2.NbrOfSigaturesRequired.ToString() + ".\r\n    " +
-                        TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, "Number of valid signatures: ", "Aantal geldige handtekeningen: ", "Nombre de signatures valides : ") +
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, "Number of valid signatures: ", "Aantal geldige handtekeningen: ", "Nombre de signatures valides : ") +
                         r2.NbrOfSigaturesValid.ToString() + "."
                 };
         }
@@ -324,18 +324,18 @@ namespace MellaBex
             // gets its token, and the source is checked after loading the bytes and after the
             // document upload. Form errors are prefixed with "Form : ".
             byte[] fileBytes;
-            if (!TorlevikApi.Api.IsPathForSqlFileView(fileName))
+            if (!MercatorApi.Api.IsPathForSqlFileView(fileName))
             {
                 // Read PDF bytes
                 if (!File.Exists(fileName))
                     return (null, 
-                        TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "File not found :", "Bestand niet gevonden :", "Fichier non trouvé :") + fileName);
                 // Read failures, a cancelled read included, are caught and returned with the file
                 // name rather than thrown.
                 try
                 {
-                    fileBytes = await File.ReadAllBytesAsync(fileName, cancellationTokenSource?.Token ?? CancellationToken.None);
+                    fileBytes = await Task.Run(() => File.ReadAllBytes(fileName), cancellationTokenSource?.Token ?? CancellationToken.None);
                 }
                 catch (Exception ex)
                 {
@@ -346,10 +346,10 @@ namespace MellaBex
             {
                 // Runs the same FILES query as the blocking path but awaits it; errors come back
                 // in the result object instead of through LastError.
-                TorlevikApi.RetZselectDirectAsync rBytes = await TorlevikApi.Api.ZselectDirectAsync(TorlevikController.Globals.RepData,
+                MercatorApi.RetZselectDirectAsync rBytes = await MercatorApi.Api.ZselectDirectAsync(MercatorController.Globals.RepData,
                     "select filecontent from FILES (NOLOCK) where (filepath=@filepath) and (filename=@filename)",
-                    new TorlevikApi.TorlevikSqlParam("@filepath", TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(fileName)), System.Data.SqlDbType.Char),
-                    new TorlevikApi.TorlevikSqlParam("@filename", TorlevikApi.Api.JustFName(fileName), System.Data.SqlDbType.Char),
+                    new MercatorApi.MercatorSqlParam("@filepath", MercatorApi.Api.AddBS(MercatorApi.Api.JustPath(fileName)), System.Data.SqlDbType.Char),
+                    new MercatorApi.MercatorSqlParam("@filename", MercatorApi.Api.JustFName(fileName), System.Data.SqlDbType.Char),
                     cancellationTokenSource: cancellationTokenSource);
                 if (!string.IsNullOrEmpty(rBytes.Error))
                     return (null, rBytes.Error);
@@ -358,7 +358,7 @@ namespace MellaBex
             // This check comes before any request, so a cancelled call has sent nothing to the
             // service.
             if (cancellationTokenSource != null && (cancellationTokenSource.IsCancellationRequested || cancellationTokenSource.Token.IsCancellationRequested))
-                return (null, TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, 
+                return (null, MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, 
                     "The operation has been cancelled!", "De operatie werd geannuleerd!", "L'opération a été annulée !"));
             DalsaTia.HttpClient httpWebRequest = CreateRequest("document/upload", authorizationHeader, timeOutSec);
             httpWebRequest.Method = "POST";
@@ -374,7 +374,7 @@ namespace MellaBex
             // This check comes after the document already exists on the service and before the
             // form is sent.
             if (cancellationTokenSource != null && (cancellationTokenSource.IsCancellationRequested || cancellationTokenSource.Token.IsCancellationRequested))
-                return (null, TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue,
+                return (null, MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue,
                     "The operation has been cancelled!", "De operatie werd geannuleerd!", "L'opération a été annulée !"));
             if (formDescriptor.FormHelpers.Any())
                 formDescriptor.PopulateFromHelpers();
@@ -383,7 +383,7 @@ namespace MellaBex
             httpWebRequest.Method = "POST";
             httpWebRequest.ContentType = "application/json; charset=utf-8";
             // Uses the same response-text rewrite as the blocking path.
-            r = await httpWebRequest.PostDataAsync<OkSignResponse>(TorlevikApi.Api.JsonConvertSerializeObject(formDescriptor, true), JsonResultUpdateUploadForm);
+            r = await httpWebRequest.PostDataAsync<OkSignResponse>(MercatorApi.Api.JsonConvertSerializeObject(formDescriptor, true), JsonResultUpdateUploadForm);
             string? formError = r.Error;
             OkSignResponse? r2 = r.Result;
             if (string.IsNullOrEmpty(formError))
@@ -471,33 +471,33 @@ namespace MellaBex
                 if (fileInfo!.StatusLib == OkSignResponse.FileInfoDescriptor.StatusEnum.Active)
                     return (new DocumentStatusRet()
                     {
-                        Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, 
+                        Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, 
                             "Awaiting signature.", "In afwachting van handtekening.", "En attente de signature.")
                     }, null);
                 else
                     return (new DocumentStatusRet()
                     {
-                        Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, 
+                        Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, 
                             "Undefined status.", "Ongedefinieerde status.", "Statut indéterminable.")
                     }, null);
             }
             GetOkSignHookInfoDescriptor getOkSignHookInfoDescriptor = new GetOkSignHookInfoDescriptor
             {
                 SourceDocId = docId,
-                AccountNbr = TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.StrExtract(";" + authorizationHeader, ";", ";"))
+                AccountNbr = MercatorApi.Api.ValSafeInt(MercatorApi.Api.StrExtract(";" + authorizationHeader, ";", ";"))
             };
             // Awaited web-service call; a null reply means the call failed, and its last error
             // text is returned.
-            OkSignHookInfoDescriptor? r2 = await TorlevikController.xFunctions.xCallWebService<OkSignHookInfoDescriptor>(
+            OkSignHookInfoDescriptor? r2 = await MercatorController.xFunctions.xCallWebService<OkSignHookInfoDescriptor>(
                 "https://restapi.vendor.example/api/OkSignHookInfo", getOkSignHookInfoDescriptor, timeOutSec);
             if (r2 == null)
-                return (null, TorlevikController.xFunctions.xCallWebServiceLastError);
+                return (null, MercatorController.xFunctions.xCallWebServiceLastError);
             if (!string.IsNullOrEmpty(r2.Error))
                 return (null, r2.Error);
             if (r2.NotFound)
                 return (new DocumentStatusRet()
                 {
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document not found !", "Document niet gevonden !", "Document non trouvé !")
                 }, null);
             // Same threshold as the blocking version: valid >= required counts as fully signed, so
@@ -506,18 +506,18 @@ namespace MellaBex
                 return (new DocumentStatusRet()
                 {
                     SignedDocId = r2.SignedDocId,
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document signed by all parties.", "Document door alle partijen ondertekend.", "Document signé par toutes les parties.")
                 }, null);
             else
                 return (new DocumentStatusRet()
                 {
                     SignedDocId = r2.SignedDocId,
-                    Message = TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue,
+                    Message = MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                         "Document is partially signed.", "Document is gedeeltelijk ondertekend.", "Document partiellement signé.") + "\r\n    " +
-                        TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, "Number of required signatures: ", "Aantal vereiste handtekeningen: ", "Nombre de signatures attendues : ") +
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, "Number of required signatures: ", "Aantal vereiste handtekeningen: ", "Nombre de signatures attendues : ") +
                         r2.NbrOfSigaturesRequired.ToString() + ".\r\n    " +
-                        TorlevikApi.Api.Iif_langue(TorlevikController.Globals.Langue, "Number of valid signatures: ", "Aantal geldige handtekeningen: ", "Nombre de signatures valides : ") +
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue, "Number of valid signatures: ", "Aantal geldige handtekeningen: ", "Nombre de signatures valides : ") +
                         r2.NbrOfSigaturesValid.ToString() + "."
                 }, null);
         }

@@ -255,6 +255,10 @@ namespace MercatorApi
 
         internal static string RightInternal(string s, int length) => length <= 0 ? "" : length >= s.Length ? s : s.Substring(s.Length - length);
 
+        public static string Left(string s, int length) => LeftInternal(s, length);
+
+        public static string Right(string s, int length) => RightInternal(s, length);
+
         /// <summary>
         /// The text between the occurrence-th begin delimiter and the end delimiter that follows
         /// it; "" when either is missing. An empty delimiter stands for the start or the end of s.
@@ -472,6 +476,44 @@ namespace MercatorApi
         /// </summary>
         public static string TmpFilename(string ext = "tmp") => Path.Combine(Path.GetTempPath(), Ident() + "." + ext);
 
+        public static string TmpDirectory() => Path.GetTempPath();
+
+        /// <summary>
+        /// Is there a file at path, on disk or in the FILES table?
+        /// </summary>
+        public static bool FileExists(string path) => IsPathForSqlFileView(path) ? SqlFileToBytes(path) != null : File.Exists(path);
+
+        /// <summary>
+        /// path with its extension replaced by (or given) ext.
+        /// </summary>
+        public static string ForceExt(string path, string ext) => Path.ChangeExtension(path, ext);
+
+        /// <summary>
+        /// name with each character that a folder name (or, asFileName, a file name) can't hold
+        /// replaced by "_".
+        /// </summary>
+        public static string CleanRep(string name, bool asFileName)
+        {
+            string forbidden = asFileName ? "\\/:*?\"<>|" : ":*?\"<>|";
+            return new string((name ?? "").Select(c => c < ' ' || forbidden.IndexOf(c) >= 0 ? '_' : c).ToArray());
+        }
+
+        /// <summary>
+        /// The namespaces declared in the document, by prefix ("" for the default one) and URI.
+        /// </summary>
+        public static List<XmlNameSpace> NameSpacesFromXmlDocument(System.Xml.XmlDocument xmlDoc)
+        {
+            return xmlDoc.SelectNodes("//namespace::*").Cast<System.Xml.XmlNode>()
+                .Select(n => new XmlNameSpace { Prefix = n.LocalName == "xmlns" ? "" : n.LocalName, Uri = n.Value })
+                .GroupBy(n => n.Prefix + " " + n.Uri).Select(g => g.First()).ToList();
+        }
+
+        public class XmlNameSpace
+        {
+            public string Prefix { get; set; }
+            public string Uri { get; set; }
+        }
+
         public static byte[] ReadAllBytesFromStream(Stream stream)
         {
             using (MemoryStream ms = new MemoryStream())
@@ -669,6 +711,36 @@ namespace MercatorApi
         public static string Xsha1(string s) => Xsha1Internal(s);
 
         internal static string Xsha1Internal(string s) => Legacy32.Api32.Xsha1(s);
+
+        /// <summary>
+        /// SHA-1 of s in encoding, as 40 upper-case hex digits.
+        /// </summary>
+        public static string Xsha1(string s, Encoding encoding)
+        {
+            using (SHA1 sha = SHA1.Create())
+                return string.Concat(sha.ComputeHash(encoding.GetBytes(s)).Select(b => b.ToString("X2")));
+        }
+
+        /// <summary>
+        /// This machine's identifier: /etc/machine-id on Unix, the MachineGuid of the registry on
+        /// Windows; null with the reason in error when it can't be read.
+        /// </summary>
+        public static string MachineId(out string error)
+        {
+            error = null;
+            try
+            {
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    return File.ReadAllText("/etc/machine-id").Trim();
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Microsoft\Cryptography"))
+                    return key?.GetValue("MachineGuid") as string;
+            }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+                return null;
+            }
+        }
 
         public static string Xsha256(string s) => Xsha256(s, Encoding.UTF8);
 

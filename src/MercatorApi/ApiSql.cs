@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace MercatorApi
@@ -248,30 +250,59 @@ namespace MercatorApi
         public static async Task<RetSqlExecAsync> SqlExecAsync(string server, SqlCommand command, params MercatorSqlParam[] sqlParams)
         {
             RetSqlExecAsync ret = new RetSqlExecAsync { Cmd = command };
+            (ret.Error, ret.Exception) = await runAsync(server, command, sqlParams, async c =>
+            {
+                ret.AffectedRecords = await c.ExecuteNonQueryAsync();
+                ret.Result = true;
+            });
+            return ret;
+        }
+
+        /// <summary>
+        /// The first column of the first row, on its own connection; the error in the result when
+        /// the connection or the query fails or the token is cancelled.
+        /// </summary>
+        public static async Task<RetZselectDirectAsync> ZselectDirectAsync(string server, string reqSql, MercatorSqlParam sqlParam1 = null, MercatorSqlParam sqlParam2 = null, CancellationTokenSource cancellationTokenSource = null)
+        {
+            SqlCommand command = new SqlCommand(reqSql);
+            RetZselectDirectAsync ret = new RetZselectDirectAsync { Cmd = command };
+            (ret.Error, ret.Exception) = await runAsync(server, command, new[] { sqlParam1, sqlParam2 }.Where(p => p != null).ToArray(), async c =>
+            {
+                object result = await c.ExecuteScalarAsync(cancellationTokenSource?.Token ?? CancellationToken.None);
+                ret.Result = result == DBNull.Value ? null : result;
+            });
+            return ret;
+        }
+
+        /// <summary>
+        /// Runs work on command over its own connection to server: the error (and the
+        /// SqlException) when the connection or the work fails, or when it is cancelled.
+        /// </summary>
+        private static async Task<(string error, SqlException exception)> runAsync(string server, SqlCommand command, MercatorSqlParam[] sqlParams, Func<SqlCommand, Task> work)
+        {
             var (connection, error) = await openAsync(server);
             if (connection == null)
-            {
-                ret.Error = error;
-                return ret;
-            }
+                return (error, null);
             using (connection)
             {
                 try
                 {
-                    ret.AffectedRecords = await prepare(command, connection, "", sqlParams).ExecuteNonQueryAsync();
-                    ret.Result = true;
+                    await work(prepare(command, connection, "", sqlParams));
+                    return (null, null);
                 }
                 catch (SqlException ex)
                 {
-                    ret.Exception = ex;
-                    ret.Error = ex.Message;
+                    return (ex.Message, ex);
+                }
+                catch (OperationCanceledException ex)
+                {
+                    return (ex.Message, null);
                 }
                 finally
                 {
                     command.Parameters.Clear();
                 }
             }
-            return ret;
         }
 
         #endregion

@@ -4,6 +4,7 @@
  * and leaves its reason in xCallWebServiceLastError.
  */
 using System.Data;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MercatorApi;
 
@@ -59,6 +60,25 @@ namespace MercatorController
 
         /// <summary>One element (Result, AmountTotal ...) of the cash machine's answer for slot i.</summary>
         public static string xGlory(DataRow pieds, string tag, int i) => Api.StrExtract(payTermSlot(pieds, "GLORY", i), $"<{tag}>", $"</{tag}>");
+
+        /// <summary>
+        /// Is vatNo a VAT number: a country code and 2 to 13 letters or digits, for Belgium 10
+        /// digits whose last two are 97 less the first eight modulo 97? Spaces, points and dashes
+        /// don't count; with clean, vatNo is given back without them, in capitals. A refused
+        /// number is shown when showError.
+        /// </summary>
+        public static bool xCheckVatNo(ref string vatNo, bool showError, bool clean)
+        {
+            string cleaned = Regex.Replace(vatNo ?? "", @"[\s.\-]", "").ToUpperInvariant();
+            bool ok = Regex.IsMatch(cleaned, "^[A-Z]{2}[0-9A-Z]{2,13}$");
+            if (ok && cleaned.StartsWith("BE"))
+                ok = Regex.IsMatch(cleaned, "^BE[01][0-9]{9}$") && 97 - long.Parse(cleaned.Substring(2, 8)) % 97 == long.Parse(cleaned.Substring(10));
+            if (!ok && showError)
+                Api.Stop(Api.Iif_langue(Globals.Langue, "Invalid VAT number :", "Ongeldig btw-nummer :", "Numéro de TVA invalide :") + " " + vatNo);
+            if (ok && clean)
+                vatNo = cleaned;
+            return ok;
+        }
 
         public static async Task<T> xCallWebService<T>(string url, object request, int timeOutSec = 30) where T : class
         {

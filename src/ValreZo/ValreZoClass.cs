@@ -9,6 +9,7 @@ using System.Data;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using System.Xml;
 
 namespace ValreZo
 {
@@ -90,6 +91,24 @@ namespace ValreZo
         /// <summary>
         /// A copy of length elements from start.
         /// </summary>
+        public static bool EqualsOr(this string s, params string[] values) => values.Contains(s);
+
+        /// <summary>
+        /// The nodes of the document, depth first, that predicate accepts.
+        /// </summary>
+        public static IEnumerable<XmlNode> FindNodesRecursive(this XmlDocument xmlDoc, Func<XmlNode, bool> predicate)
+        {
+            Stack<XmlNode> stack = new Stack<XmlNode>(xmlDoc.ChildNodes.Cast<XmlNode>().Reverse());
+            while (stack.Count > 0)
+            {
+                XmlNode node = stack.Pop();
+                if (predicate(node))
+                    yield return node;
+                foreach (XmlNode child in node.ChildNodes.Cast<XmlNode>().Reverse())
+                    stack.Push(child);
+            }
+        }
+
         public static T[] Slice<T>(this T[] array, int start, int length)
         {
             T[] result = new T[length];

@@ -3,7 +3,7 @@
  * calendar, to-do, OneDrive files), which the code reaches at its own https addresses (login.microsoftonline.com, graph.microsoft.com). It is
  * an HTTP proxy on 127.0.0.1: a client whose proxy points here opens CONNECT tunnels, which this
  * program answers itself over TLS with a certificate it makes at start (self-signed, for the
- * tunnel's host name), so nothing leaves the machine.
+ * tunnel's host name), so nothing leaves the machine: stubs/TlsFront.
  *   POST /{tenant}/oauth2/v2.0/token      client credentials: a bearer token for the registered
  *                                         client and secret, else 401 invalid_client
  *   POST /v1.0/users/{user}/sendMail      with a valid token: the message is kept as sent (202)
@@ -23,24 +23,12 @@
  */
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Security;
-using System.Net.Sockets;
 using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
 
 var graph = new GraphStandIn(args[1], args[2]);
-if (args.Length > 3)
-    File.WriteAllText(args[3], GraphStandIn.Certificate.ExportCertificatePem());
-var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
-listener.Start();
-Console.WriteLine("listening " + ((IPEndPoint)listener.LocalEndpoint).Port);
-while (true)
-{
-    TcpClient client = await listener.AcceptTcpClientAsync();
-    _ = Task.Run(() => graph.Serve(client));
-}
+await TlsFront.Run(int.Parse(args[0]), ["login.microsoftonline.com", "graph.microsoft.com"], args.Length > 3 ? args[3] : null, graph.Answer);
 
 class GraphStandIn(string clientId, string clientSecret)
 {
@@ -51,33 +39,12 @@ class GraphStandIn(string clientId, string clientSecret)
     readonly string token = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(clientId + "|" + clientSecret)));
     readonly ConcurrentDictionary<string, ConcurrentQueue<JsonNode>> folders = new();
 
-    public async Task Serve(TcpClient client)
+    public HttpAnswer Answer(HttpRequest request)
     {
-        using (client)
-        {
-            try
-            {
-                Stream stream = client.GetStream();
-                var (method, target, _, _) = await ReadRequest(stream);
-                if (method != "CONNECT") return;
-                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
-                using var tls = new SslStream(stream);
-                await tls.AuthenticateAsServerAsync(Certificate);
-                while (true)
-                {
-                    var (m, path, headers, body) = await ReadRequest(tls);
-                    if (m == null) return;
-                    var (status, answer) = Answer(m, path, headers, body);
-                    byte[] content = answer is JsonValue raw && raw.TryGetValue(out byte[] bytes) ? bytes : Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "");
-                    string type = answer is JsonValue ? "application/octet-stream" : "application/json";
-                    string head = $"HTTP/1.1 {status} {(HttpStatusCode)status}\r\nContent-Type: {type}\r\nContent-Length: {content.Length}\r\n\r\n";
-                    await tls.WriteAsync(Encoding.ASCII.GetBytes(head));
-                    await tls.WriteAsync(content);
-                }
-            }
-            catch (IOException) { }
-            catch (System.Security.Authentication.AuthenticationException) { }
-        }
+        var (status, answer) = Answer(request.Method, request.Path, request.Headers, request.Body);
+        if (answer is JsonValue raw && raw.TryGetValue(out byte[] bytes))
+            return new HttpAnswer(status, "application/octet-stream", bytes);
+        return HttpAnswer.Json(status, answer?.ToJsonString() ?? "");
     }
 
     (int, JsonNode) Answer(string method, string path, Dictionary<string, string> headers, byte[] bodyBytes)
@@ -204,37 +171,4 @@ class GraphStandIn(string clientId, string clientSecret)
     }
 
     static JsonObject GraphError(string code, string message) => new() { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
-
-    static async Task<(string method, string target, Dictionary<string, string> headers, byte[] body)> ReadRequest(Stream stream)
-    {
-        var head = new StringBuilder();
-        var one = new byte[1];
-        while (!head.ToString().EndsWith("\r\n\r\n"))
-        {
-            if (await stream.ReadAsync(one) == 0) return (null, null, null, null);
-            head.Append((char)one[0]);
-        }
-        string[] lines = head.ToString().Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
-        string[] first = lines[0].Split(' ');
-        var headers = lines.Skip(1).Select(l => l.Split(':', 2)).ToDictionary(h => h[0].Trim().ToLowerInvariant(), h => h[1].Trim());
-        byte[] body = new byte[headers.TryGetValue("content-length", out string length) ? int.Parse(length) : 0];
-        for (int read = 0; read < body.Length;)
-            read += await stream.ReadAsync(body.AsMemory(read));
-        return (first[0], first[1], headers, body);
-    }
-
-    public static readonly X509Certificate2 Certificate = MakeCertificate();
-
-    static X509Certificate2 MakeCertificate()
-    {
-        using RSA rsa = RSA.Create(2048);
-        var request = new CertificateRequest("CN=Graph stand-in", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-        var names = new SubjectAlternativeNameBuilder();
-        names.AddDnsName("login.microsoftonline.com");
-        names.AddDnsName("graph.microsoft.com");
-        request.CertificateExtensions.Add(names.Build());
-        request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
-        using X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30));
-        return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
-    }
 }

@@ -4,10 +4,12 @@
  * with named parameters, attention) and that hands each statement to SQLite, with the few
  * rewrites the project's own T-SQL needs: (NOLOCK), TOP n, ISNULL, GETDATE(), CONVERT(type, x),
  * DECLARE / SET / IF on variables, SELECT @variable = column, WHILE and IF over BEGIN ... END
- * blocks, WAITFOR DELAY, RETURN, DATEDIFF, "+" between strings, SET CONTEXT_INFO (accepted) and
+ * blocks, WAITFOR DELAY, RETURN, RAISERROR (error 50000), DATEDIFF, "+" between strings, SET CONTEXT_INFO (accepted) and
  * the scalar function dbo.FIELD_EXISTS(table, field) answered from SQLite's own schema.
  * Results go back as COLMETADATA / ROW / DONE, failures as ERROR tokens (number, message).
- * A login is checked against the table "logins" (name, password) when the database has one.
+ * A login is checked against the table "logins" (name, password) when the database has one;
+ * sp_addlogin, sp_droplogin and sp_password keep that table, and USE and the procedures that
+ * grant access and roles are accepted without effect (one database, no roles).
  *
  * Usage: SqlServer <port> <database file> [schema file]
  *   The schema file (SQL run once on a new database file) creates the tables the jobs read.
@@ -379,7 +381,7 @@ class Session
         }
         catch (SqliteException ex)
         {
-            results.Add(Concat(Error(ErrorNumber(ex.Message), 16, ex.Message), Done(inProcedure ? (byte)0xFF : (byte)0xFD, DoneError, 0)));
+            results.Add(Concat(Error(ex.SqliteErrorCode == RaisedError ? RaisedError : ErrorNumber(ex.Message), 16, ex.Message), Done(inProcedure ? (byte)0xFF : (byte)0xFD, DoneError, 0)));
             failed = true;
         }
         var reply = new MemoryStream();
@@ -399,6 +401,8 @@ class Session
             reply.Write(Done(0xFD, 0, 0));
         return reply.ToArray();
     }
+
+    const int RaisedError = 50000;
 
     static int ErrorNumber(string message) =>
         message.Contains("no such table") ? 208 : message.Contains("no such column") ? 207 : message.Contains("UNIQUE") ? 2627 : 102;
@@ -436,7 +440,7 @@ class Session
             Block(statements, ref i, false, results, inProcedure);
             return;
         }
-        if ((m = Regex.Match(statement, @"^if\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success && !Regex.IsMatch(statement, @"^if\s+(.*?)\s+((set|select|insert|update|delete)\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+        if ((m = Regex.Match(statement, @"^if\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success && !Regex.IsMatch(statement, @"^if\s+(.*?)\s+((set|select|insert|update|delete|raiserror)\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline))
         {
             i++;
             Block(statements, ref i, run && Condition(m.Groups[1].Value), results, inProcedure);
@@ -485,10 +489,27 @@ class Session
             variables[m.Groups[1].Value] = Scalar(StringVariable(m.Groups[1].Value) ? StringPlus(m.Groups[2].Value) : m.Groups[2].Value);
             return;
         }
-        if ((m = Regex.Match(statement, @"^if\s+(.*?)\s+((set|select|insert|update|delete)\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
+        if ((m = Regex.Match(statement, @"^if\s+(.*?)\s+((set|select|insert|update|delete|raiserror)\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
         {
             if (Convert.ToInt32(Scalar("case when " + m.Groups[1].Value + " then 1 else 0 end")) == 1)
                 Execute(m.Groups[2].Value, results, inProcedure);
+            return;
+        }
+        if ((m = Regex.Match(statement, @"^raiserror\s*\(\s*'((?:[^']|'')*)'", RegexOptions.IgnoreCase)).Success)
+            throw new SqliteException(m.Groups[1].Value.Replace("''", "'"), RaisedError);
+        // one database and no roles: USE and the access procedures change nothing; the login
+        // procedures keep the table logins
+        if (Regex.IsMatch(statement, @"^(use\s|sp_(revokedbaccess|addsrvrolemember|grantdbaccess|addrolemember|changedbowner)\b)", RegexOptions.IgnoreCase))
+            return;
+        if ((m = Regex.Match(statement, @"^sp_(droplogin|addlogin)\s+@loginame\s*=\s*\[?([^\],]+)\]?(\s*,\s*@passwd\s*=\s*'((?:[^']|'')*)')?", RegexOptions.IgnoreCase)).Success
+            || (m = Regex.Match(statement, @"^sp_(password)\s+\S+\s*,\s*'((?:[^']|'')*)'\s*,\s*'((?:[^']|'')*)'", RegexOptions.IgnoreCase)).Success)
+        {
+            string procedure = m.Groups[1].Value.ToLowerInvariant();
+            using var login = new SqliteCommand(procedure == "droplogin" ? "delete from logins where name = @n collate nocase"
+                : procedure == "addlogin" ? "insert into logins (name, password) values (@n, @p)" : "update logins set password = @n where name = @p collate nocase", db);
+            login.Parameters.AddWithValue("@n", m.Groups[2].Value.Replace("''", "'"));
+            login.Parameters.AddWithValue("@p", (procedure == "addlogin" ? m.Groups[4].Value : m.Groups[3].Value).Replace("''", "'"));
+            results.Add(Done(inProcedure ? (byte)0xFF : (byte)0xFD, DoneCount, login.ExecuteNonQuery(), 0xC5));
             return;
         }
         using var command = Command(Rewrite(statement));

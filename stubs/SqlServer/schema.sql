@@ -12,3 +12,6 @@ create table HISCAISS (idboncadpayterm char(20) collate nocase, solde float);
 create table OPTIONS (type char(10) collate nocase, valeur varchar(100) collate nocase, stem char(20) collate nocase,
   libelle_f varchar(60), libelle_n varchar(60), libelle_e varchar(60), libelle_d varchar(60));
 create table PENGUIN_PAYMENTS (id uniqueidentifier collate nocase, result text);
+create table PENGUIN_SIGNATURES (id uniqueidentifier collate nocase, result varbinary);
+create table PENGUIN_PLAYERS (id varchar(200) collate nocase, id_user char(10) collate nocase, config varchar(20) collate nocase, provider varchar(20) collate nocase);
+create table PENGUIN_BUNDLES (id uniqueidentifier collate nocase, type char(10) collate nocase, titre varchar(100) collate nocase);

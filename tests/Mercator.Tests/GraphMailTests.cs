@@ -9,37 +9,13 @@ using Xunit;
 namespace Mercator.Tests
 {
     /// <summary>
-    /// Starts stubs/Graph. The code keeps its own https addresses: this test process sends them
-    /// through the stand-in as its proxy, and trusts the stand-in's certificate in the user's Mono
-    /// store while it runs.
+    /// Starts stubs/Graph as this process's https proxy (LocalServer.TlsStandIn).
     /// </summary>
     public abstract class GraphStandInTests : IDisposable
     {
-        private readonly Process server;
-        private readonly IWebProxy previousProxy = WebRequest.DefaultWebProxy;
-        private readonly string trusted;
+        private readonly TlsStandIn standIn = new TlsStandIn("Graph", "0 client-1 secret-1 \"{0}\"");
 
-        protected GraphStandInTests()
-        {
-            string pem = Path.Combine(ControllerTests.EmptyDataFolder(), "graph.pem");
-            server = LocalServer.StartStub("Graph", $"0 client-1 secret-1 \"{pem}\"", out int port);
-            var openssl = Process.Start(new ProcessStartInfo("openssl", $"x509 -noout -subject_hash -in \"{pem}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", ".mono", "new-certs", "Trust");
-            Directory.CreateDirectory(store);
-            trusted = Path.Combine(store, openssl.StandardOutput.ReadLine().Trim() + ".0");
-            File.Copy(pem, trusted, true);
-            Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + port);
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("https_proxy", null);
-            WebRequest.DefaultWebProxy = previousProxy;
-            File.Delete(trusted);
-            if (!server.HasExited) server.Kill();
-            server.Dispose();
-        }
+        public void Dispose() => standIn.Dispose();
     }
 
     /// <summary>

@@ -311,15 +311,20 @@ namespace Mercator.Tests
         private readonly SqlServerFixture server;
         public PenguinTests(SqlServerFixture server) { this.server = server; }
 
-        /// <summary>The phone: takes one notification and answers the payment it asks for.</summary>
-        System.Threading.Tasks.Task<Newtonsoft.Json.Linq.JObject> Phone(string answer)
+        System.Threading.Tasks.Task<Newtonsoft.Json.Linq.JObject> Phone(string answer) => Phone(server, "PENGUIN_PAYMENTS", answer, SqlDbType.VarChar);
+
+        /// <summary>
+        /// The phone: takes one notification and writes its answer into the table's row of the
+        /// notification's id.
+        /// </summary>
+        internal static System.Threading.Tasks.Task<Newtonsoft.Json.Linq.JObject> Phone(SqlServerFixture server, string table, object answer, SqlDbType type)
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 10102);
             listener.Start();
-            return System.Threading.Tasks.Task.Run(() => Answer(listener, answer));
+            return System.Threading.Tasks.Task.Run(() => Answer(server, listener, table, answer, type));
         }
 
-        Newtonsoft.Json.Linq.JObject Answer(System.Net.Sockets.TcpListener listener, string answer)
+        static Newtonsoft.Json.Linq.JObject Answer(SqlServerFixture server, System.Net.Sockets.TcpListener listener, string table, object answer, SqlDbType type)
         {
             try
             {
@@ -331,8 +336,9 @@ namespace Mercator.Tests
                     while (!text.ToString().EndsWith("<EOF>")) text.Append(System.Text.Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length)));
                     stream.Write(System.Text.Encoding.UTF8.GetBytes("OK"), 0, 2);
                     var notification = Newtonsoft.Json.Linq.JObject.Parse(text.ToString().Replace("<EOF>", ""));
-                    Assert.True(Api.SqlExec(server.ConnectionString, "insert into PENGUIN_PAYMENTS (id, result) values (@id, @result)",
-                        new MercatorSqlParam("@id", new Guid((string)notification["DicoParams"]["id"])), new MercatorSqlParam("@result", answer, SqlDbType.VarChar)), Api.LastError);
+                    if (table != null)
+                        Assert.True(Api.SqlExec(server.ConnectionString, $"insert into {table} (id, result) values (@id, @result)",
+                            new MercatorSqlParam("@id", new Guid((string)notification["DicoParams"]["id"])), new MercatorSqlParam("@result", answer, type)), Api.LastError);
                     return notification;
                 }
             }

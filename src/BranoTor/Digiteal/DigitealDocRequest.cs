@@ -1,4 +1,4 @@
-using TorlevikApi;
+using MercatorApi;
 using Newtonsoft.Json;
 
 namespace BranoTor.Digiteal

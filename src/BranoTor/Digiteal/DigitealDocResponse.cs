@@ -1,5 +1,5 @@
 using System;
-using TorlevikApi;
+using MercatorApi;
 using Newtonsoft.Json;
 
 namespace BranoTor.Digiteal

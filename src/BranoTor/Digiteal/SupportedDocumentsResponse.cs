@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using TorlevikApi;
+using MercatorApi;
 
 namespace BranoTor.Digiteal
 {

@@ -39,7 +39,7 @@ public class Api
 	public static byte[] ResizeImage(byte[] imageData, float width, float height, System.Drawing.Color backColor) => ZalvoVex.PlatformDroid.Api.ResizeImage(imageData, width, height, backColor);
 	public static byte[] ResizeImage(byte[] imageData, float width, float height, bool fixRotation = false, ExifOrientationEnum exifOrientation = ExifOrientationEnum.Orientation_unknown)
 		=> ZalvoVex.PlatformDroid.Api.ResizeImage(imageData, width, height, fixRotation, exifOrientation);
-	public static byte[] MergeImages(byte[] backGroundImage, byte[] foreGroundImage, System.Drawing.Point foreGroundImageLocation, TorlevikApi.Api.DrawTextOnImage? drawTextOnImage = null)
+	public static byte[] MergeImages(byte[] backGroundImage, byte[] foreGroundImage, System.Drawing.Point foreGroundImageLocation, MercatorApi.Api.DrawTextOnImage? drawTextOnImage = null)
 		=> ZalvoVex.PlatformDroid.Api.MergeImages(backGroundImage, foreGroundImage, foreGroundImageLocation, drawTextOnImage);
 	public static ExifOrientationEnum ExifOrientation(System.IO.Stream stream) => ZalvoVex.PlatformDroid.Api.ExifOrientation(stream);
 	public static async System.Threading.Tasks.Task<(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string pas)>
@@ -72,7 +72,7 @@ public class Api
 		ZalvoVex.PlatformDroid.Api.PlaySound(audioStream);
 	}
 
-	public static async System.Threading.Tasks.Task ScanBarCode(TorlevikApi.ApiLangues langue, Microsoft.Maui.Controls.Page page, Microsoft.Maui.Controls.INavigation navigation, Button callingButton, Microsoft.Maui.Graphics.Color cancelButtonTextColor, Microsoft.Maui.Graphics.Color cancelButtonBackgroundColor, string? title = null,
+	public static async System.Threading.Tasks.Task ScanBarCode(MercatorApi.ApiLangues langue, Microsoft.Maui.Controls.Page page, Microsoft.Maui.Controls.INavigation navigation, Button callingButton, Microsoft.Maui.Graphics.Color cancelButtonTextColor, Microsoft.Maui.Graphics.Color cancelButtonBackgroundColor, string? title = null,
 		Views.ScanPageMlKit.DelegateVoid1string? delegateSetResult = null, string? prefix = null, Views.ScanPageMlKit.DelegateBool1string1label? delegateValidate = null, BarcodeScanning.BarcodeFormats formats = BarcodeScanning.BarcodeFormats.All)
 	{
 		if (callingButton is not null) callingButton.IsEnabled = false;
@@ -149,7 +149,7 @@ public class Api
 				}
 			}
 			var ss = Path.Combine(fDirErrors!, $"Error_{DateTime.Now:yyyyMMdd_HHmmss}.txt");
-			TorlevikApi.Api.StrToFile((string.IsNullOrWhiteSpace(title) ? "" : title + Environment.NewLine + Environment.NewLine) + ex.ToString(), ss, Encoding.UTF8);
+			MercatorApi.Api.StrToFile((string.IsNullOrWhiteSpace(title) ? "" : title + Environment.NewLine + Environment.NewLine) + ex.ToString(), ss, Encoding.UTF8);
 		}
 		catch { }
 	}
@@ -221,15 +221,15 @@ public class Api
 
 			string? permission;
 			if (basePermission is Permissions.Camera)
-				permission = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Camera", "Fototoestel", "Appareil photo");
+				permission = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Camera", "Fototoestel", "Appareil photo");
 			else if (basePermission is Permissions.StorageRead)
-				permission = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Read external files", "Externe bestanden lezen", "Lecture fichiers externes");
+				permission = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Read external files", "Externe bestanden lezen", "Lecture fichiers externes");
 			else if (basePermission is Permissions.StorageWrite)
-				permission = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Write external files", "Externe bestanden schrijven", "Ecriture fichiers externes");
+				permission = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Write external files", "Externe bestanden schrijven", "Ecriture fichiers externes");
 			else if (basePermission is Permissions.LocationWhenInUse)
-				permission = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Location when application is in use", "Locatie wanneer de applicatie in gebruik is", "Localisation lorsque l'application est utilisée");
+				permission = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Location when application is in use", "Locatie wanneer de applicatie in gebruik is", "Localisation lorsque l'application est utilisée");
 			else if (basePermission is Permissions.PostNotifications)
-				permission = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Notifications", "Meldingen", "Notifications");
+				permission = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Notifications", "Meldingen", "Notifications");
 			else
 				permission = basePermission.GetType().Name;
 
@@ -237,14 +237,14 @@ public class Api
 			{
 				if (status == PermissionStatus.Unknown)
 				{
-					prompt ??= permission + Environment.NewLine + TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "You have to grant the permission!", "U moet de toestemming verlenen", "Vous devez accorder l'autorisation !");
+					prompt ??= permission + Environment.NewLine + MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "You have to grant the permission!", "U moet de toestemming verlenen", "Vous devez accorder l'autorisation !");
 					await (delegateShowMessage ?? Stop)!.Invoke(prompt!);
 					status = await basePermission.RequestAsync();
 					return status == PermissionStatus.Granted;
 				}
 				else if (status == PermissionStatus.Denied)
 				{
-					messageIfDenied ??= permission + Environment.NewLine + TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "You have to grant the permission in the settings of this device!", "U moet de toestemming verlenen in de instellingen van dit apparaat!", "Vous devez accorder l'autorisation dans les paramètres de cet appareil !");
+					messageIfDenied ??= permission + Environment.NewLine + MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "You have to grant the permission in the settings of this device!", "U moet de toestemming verlenen in de instellingen van dit apparaat!", "Vous devez accorder l'autorisation dans les paramètres de cet appareil !");
 					await (delegateShowMessage ?? Stop)!.Invoke(messageIfDenied!);
 					return false;
 				}
@@ -253,12 +253,12 @@ public class Api
 			{
 				if (basePermission.ShouldShowRationale())
 				{
-					messageIfDenied ??= permission + Environment.NewLine + TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "You have to grant the permission in the settings of this device!", "U moet de toestemming verlenen in de instellingen van dit apparaat!", "Vous devez accorder l'autorisation dans les paramètres de cet appareil !");
+					messageIfDenied ??= permission + Environment.NewLine + MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "You have to grant the permission in the settings of this device!", "U moet de toestemming verlenen in de instellingen van dit apparaat!", "Vous devez accorder l'autorisation dans les paramètres de cet appareil !");
 					await (delegateShowMessage ?? Stop)!.Invoke(messageIfDenied!);
 				}
 				else
 				{
-					prompt ??= permission + Environment.NewLine + TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "You have to grant the permission!", "U moet de toestemming verlenen", "Vous devez accorder l'autorisation !");
+					prompt ??= permission + Environment.NewLine + MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "You have to grant the permission!", "U moet de toestemming verlenen", "Vous devez accorder l'autorisation !");
 					await (delegateShowMessage ?? Stop)!.Invoke(prompt!);
 					status = await basePermission.RequestAsync();
 					return status == PermissionStatus.Granted;
