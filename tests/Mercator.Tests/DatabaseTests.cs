@@ -223,5 +223,42 @@ namespace Mercator.Tests
             Assert.Equal("right-one", CryptorEngine.Decrypt(new IniFile(Path.Combine(folder, "mercator.connection")).IniReadValue("Mercator", "EncryptedPassword"), false));
             CryptorEngine.SecurityKey = "";
         }
+
+        [Fact]
+        public void A_refused_derived_login_is_repaired_by_an_administrator_through_AskSqlLoginAsAdmin()
+        {
+            exec("create table if not exists logins (name varchar(40), password varchar(40))");
+            exec("delete from logins where name in ('REPDB', 'ADM')");
+            exec("insert into logins values ('REPDB', 'lost'), ('ADM', 'admin-1')");
+            string folder = ControllerTests.EmptyDataFolder();
+            File.WriteAllText(Path.Combine(folder, "mercator.connection"), $"[Mercator]\nSqlServer=127.0.0.1,{server.Port}\nDataBase=REPDB\nComplSqlPwdDb=\n");
+            // the questions (repair? really?) are answered yes, the administrator logs in
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    if (form is ZalvoVex.SqlDialogs.AskSqlLoginAsAdmin dialog)
+                    {
+                        ((RadioButton)dialog.Controls.Find("radioButton2", true)[0]).Checked = true;
+                        dialog.Controls.Find("textBoxLogin", true)[0].Text = "ADM";
+                        dialog.Controls.Find("textBoxPassword", true)[0].Text = "admin-1";
+                        ((Button)dialog.Controls.Find("buttonOk", true)[0]).PerformClick();
+                    }
+                    else if (form.GetType().Name == "MessageBoxForm")
+                        form.DialogResult = DialogResult.Yes;
+            };
+            timer.Start();
+            try
+            {
+                using (MercatorUi.Program.Start(ControllerTests.EmptyDataFolder(), ApiLangues.E, "", ""))
+                using (var connection = new MercatorSqlConnection(folder, false))
+                    Assert.NotNull(connection.Connection);
+            }
+            finally
+            {
+                timer.Stop();
+            }
+            Assert.NotEqual("lost", Api.ZselectDirect(server.ConnectionString, "select password from logins where name = 'REPDB'"));
+        }
     }
 }
