@@ -17,6 +17,12 @@ namespace IxbeRen
     {
         protected bool enabled;
 
+        /// <summary>
+        /// Is sha1 the day hash of playerId: a given sha1 only matches on the day it was made for.
+        /// </summary>
+        protected static bool isDayHash(string playerId, string sha1) =>
+            sha1 == Api.Xsha1Internal(Api.LeftInternal(playerId, 17) + "SALT_PLACEHOLDER" + DateTime.Today.ToString("ddMMyyyy", DateTimeFormatInfo.InvariantInfo));
+
         public abstract string Lib { get; }
 
         public abstract Image GetSignature(Form owningForm, string msg);
@@ -39,8 +45,7 @@ namespace IxbeRen
 
         public SignPadPenguin(string playerId, string timeOutSignature, string sha1)
         {
-            // Same day hash as SignPadPenguinOkSign: a sha1 only matches on the day it was made for.
-            if (sha1 != Api.Xsha1Internal(Api.LeftInternal(playerId, 17) + "SALT_PLACEHOLDER" + DateTime.Today.ToString("ddMMyyyy", DateTimeFormatInfo.InvariantInfo)))
+            if (!isDayHash(playerId, sha1))
                 throw new ApplicationException("Impossible to instanciate CalvoRia signature with these parameters !");
 
             _playerId = playerId;

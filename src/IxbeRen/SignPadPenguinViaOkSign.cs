@@ -400,7 +400,7 @@ namespace IxbeRen
             // Construction is refused unless sha1 equals Api.Xsha1Internal of the first 17
             // characters of playerId, a fixed text and today's date as ddMMyyyy. A given sha1
             // therefore only matches on the day it was computed for.
-            if (sha1 != Api.Xsha1Internal(Api.LeftInternal(playerId, 17) + "SALT_PLACEHOLDER" + DateTime.Today.ToString("ddMMyyyy", DateTimeFormatInfo.InvariantInfo)))
+            if (!isDayHash(playerId, sha1))
                 throw new ApplicationException("Impossible to instanciate CalvoRia signature via Ok!Sign with these parameters !");
 
             this.playerId = playerId;

@@ -718,8 +718,10 @@ namespace MercatorApi
         public static string Xsha1(string s, Encoding encoding)
         {
             using (SHA1 sha = SHA1.Create())
-                return string.Concat(sha.ComputeHash(encoding.GetBytes(s)).Select(b => b.ToString("X2")));
+                return hashHex(sha, s, encoding);
         }
+
+        private static string hashHex(HashAlgorithm algorithm, string s, Encoding encoding) => string.Concat(algorithm.ComputeHash(encoding.GetBytes(s)).Select(b => b.ToString("X2")));
 
         /// <summary>
         /// This machine's identifier: /etc/machine-id on Unix, the MachineGuid of the registry on
@@ -750,12 +752,7 @@ namespace MercatorApi
         public static string Xsha256(string s, Encoding encoding)
         {
             using (SHA256 sha = SHA256.Create())
-            {
-                StringBuilder sb = new StringBuilder();
-                foreach (byte b in sha.ComputeHash(encoding.GetBytes(s)))
-                    sb.Append(b.ToString("X2"));
-                return sb.ToString();
-            }
+                return hashHex(sha, s, encoding);
         }
 
         internal static string Xsha256Internal(string s) => Xsha256(s, Encoding.UTF8);

@@ -88,9 +88,6 @@ namespace ValreZo
             return result;
         }
 
-        /// <summary>
-        /// A copy of length elements from start.
-        /// </summary>
         public static bool EqualsOr(this string s, params string[] values) => values.Contains(s);
 
         /// <summary>
@@ -109,6 +106,9 @@ namespace ValreZo
             }
         }
 
+        /// <summary>
+        /// A copy of length elements from start.
+        /// </summary>
         public static T[] Slice<T>(this T[] array, int start, int length)
         {
             T[] result = new T[length];

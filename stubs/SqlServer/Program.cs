@@ -4,8 +4,9 @@
  * with named parameters, attention) and that hands each statement to SQLite, with the few
  * rewrites the project's own T-SQL needs: (NOLOCK), TOP n, ISNULL, GETDATE(), CONVERT(type, x),
  * DECLARE / SET / IF on variables, SELECT @variable = column, WHILE and IF over BEGIN ... END
- * blocks, WAITFOR DELAY, RETURN, RAISERROR (error 50000), DATEDIFF, "+" between strings, SET CONTEXT_INFO (accepted) and
- * the scalar function dbo.FIELD_EXISTS(table, field) answered from SQLite's own schema.
+ * blocks, WAITFOR DELAY, RETURN, RAISERROR (error 50000), DATEDIFF, "+" between strings,
+ * SET CONTEXT_INFO (accepted) and the scalar function dbo.FIELD_EXISTS(table, field) answered from
+ * SQLite's own schema.
  * Results go back as COLMETADATA / ROW / DONE, failures as ERROR tokens (number, message).
  * A login is checked against the table "logins" (name, password) when the database has one;
  * sp_addlogin, sp_droplogin and sp_password keep that table, and USE and the procedures that
