@@ -48,13 +48,17 @@ class OkSignStandIn(string authorization)
             string[] parts = path.Split('/');
             if (!documents.TryGetValue(parts[2], out Document signing) || !signing.Signers.Contains(parts[3]))
                 return HttpAnswer.Json(404, "{\"status\": \"FAILED\", \"reason\": \"No document found\"}");
-            signing.Signatures[parts[3]] = request.Text;
-            if (signing.Signatures.Count == signing.Signers.Count && signing.SignedId == null)
+            // the signature and the signed copy appear together to the hook-info service
+            lock (signing)
             {
-                string update = "\n%Signed " + string.Join(", ", signing.Signatures.Select(s => s.Key + ": " + s.Value)) + "\n%%EOF\n";
-                var signed = new Document { Pdf = signing.Pdf.Concat(Encoding.ASCII.GetBytes(update)).ToArray(), FileName = signing.FileName };
-                signing.SignedId = Guid.NewGuid().ToString("N");
-                documents[signing.SignedId] = signed;
+                signing.Signatures[parts[3]] = request.Text;
+                if (signing.Signatures.Count == signing.Signers.Count && signing.SignedId == null)
+                {
+                    string update = "\n%Signed " + string.Join(", ", signing.Signatures.Select(s => s.Key + ": " + s.Value)) + "\n%%EOF\n";
+                    var signed = new Document { Pdf = signing.Pdf.Concat(Encoding.ASCII.GetBytes(update)).ToArray(), FileName = signing.FileName };
+                    signing.SignedId = Guid.NewGuid().ToString("N");
+                    documents[signing.SignedId] = signed;
+                }
             }
             return Reply("OK", null);
         }
@@ -95,14 +99,16 @@ class OkSignStandIn(string authorization)
     {
         if ((int?)info["AccountNbr"] != int.Parse(authorization.Split(';')[0]))
             return HttpAnswer.Json(200, new JsonObject { ["Error"] = "Unknown account!" }.ToJsonString());
-        bool found = documents.TryGetValue((string)info["SourceDocId"] ?? "", out Document document);
-        return HttpAnswer.Json(200, new JsonObject
-        {
-            ["SignedDocId"] = document?.SignedId,
-            ["NbrOfSigaturesRequired"] = document?.Signers.Count ?? 0,
-            ["NbrOfSigaturesValid"] = document?.Signatures.Count ?? 0,
-            ["NotFound"] = !found,
-            ["Error"] = null,
-        }.ToJsonString());
+        if (!documents.TryGetValue((string)info["SourceDocId"] ?? "", out Document document))
+            return HttpAnswer.Json(200, new JsonObject { ["NotFound"] = true, ["Error"] = null }.ToJsonString());
+        lock (document)
+            return HttpAnswer.Json(200, new JsonObject
+            {
+                ["SignedDocId"] = document.SignedId,
+                ["NbrOfSigaturesRequired"] = document.Signers.Count,
+                ["NbrOfSigaturesValid"] = document.Signatures.Count,
+                ["NotFound"] = false,
+                ["Error"] = null,
+            }.ToJsonString());
     }
 }

@@ -122,7 +122,7 @@ namespace Mercator.Tests
                             return phone.PostAsync((string)notification.Result["DicoParams"]["url"], new System.Net.Http.StringContent("Ann's signature")).Result.StatusCode;
                     });
                     using (Image icon = pad.GetSignature(form, "Order 7"))
-                        Assert.NotNull(icon);
+                        Assert.True(icon != null, Api.GetLastError());
                     Assert.Equal(System.Net.HttpStatusCode.OK, signer.Result);
                     string signed = File.ReadAllText(form.BillingEngine.Customizer.SignedFileName);
                     Assert.StartsWith("%PDF-1.4\n%%EOF\n", signed);
