@@ -1,5 +1,5 @@
 using ZalvoVex.PlatformMaui;
-using PenguinToTunnel;
+using static CalvoRia.PenguinToTunnel;
 using System;
 
 namespace CalvoRia

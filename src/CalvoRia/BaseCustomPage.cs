@@ -1,16 +1,14 @@
 using ZalvoVex.PlatformMaui;
-using PenguinToTunnel;
+using static CalvoRia.PenguinToTunnel;
 using CalvoRia.Classes;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using MercatorTraces;
 using Microsoft.Data.SqlClient;
 using ValreZo;
-using static PenguinToTunnel.RunSqlDescriptor;
-using static PenguinToTunnel.SendEmailData;
+using static CalvoRia.RunSqlDescriptor;
 using Microsoft.Maui.Controls;
 using DalsaTia;
 using Microsoft.Maui.Graphics;

@@ -1,33 +1,22 @@
-using BarcodeScanning;
-using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Maui.Views;
-using MauiIcons.Core;
-using MauiIcons.Fluent.Regular;
 using Microsoft.Maui.Controls.Shapes;
 using MercatorApi;
-using PelnoVik;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Media;
 using static MercatorApi.Api;
-using static CalvoRia.Controls.ProgressPopup;
-using static PenguinToTunnel.Communication;
-using static PenguinToTunnel.CoreDb;
 using PopupEventArgs = CommunityToolkit.Maui.Core.PopupEventArgs;
 using Colors = Microsoft.Maui.Graphics.Colors;
-using static PenguinToTunnel.Delegates;
 using CommunityToolkit.Maui.Storage;
-using static PenguinToTunnel.AboutCshtml;
 using System.Threading.Tasks;
-using MercatorAssorted;
 using System.Web;
 using CalvoRia.Controls;
-using static PenguinToTunnel.EditScript;
+using Button = Microsoft.Maui.Controls.Button;
+#if ANDROID
 using Android.Media;
-using static PenguinToTunnel.Da;
+#endif
 #if ANDROID
 using MediaFile = Android.Media.MediaScannerConnection;
 using Android.Drawing;
@@ -52,7 +41,7 @@ public static partial class Dialogs
         {
             HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<bool>();
             View v;
-            if (JustExt(file, caseIgnore: true).Equals("txt", StringComparison.InvariantCultureIgnoreCase))
+            if (MercatorApi.Api.JustExt(file, caseIgnore: true).Equals("txt", StringComparison.InvariantCultureIgnoreCase))
             {
                 v = new ScrollView
                 {
@@ -103,7 +92,7 @@ public static partial class Dialogs
 
                 if (result.Exception != null) StopException(page,result.Exception);
 
-                if (delete) DLPGCBFNHPLBLGHHICBHCGIMBPJPKICLJNIN.Add(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
+                if (delete) filesPdfToDelete.Add(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
                 if (cls) await page.Navigation.PopAsync();
             };
 

@@ -1,5 +1,4 @@
 using MercatorApi;
-using MercatorErrorLogs;
 using ValreZo;
 using DalsaTia;
 using CalvoRia.Classes;
@@ -49,8 +48,8 @@ namespace CalvoRia
         {
             try
             {
-                if (!Directory.Exists(DefaultDirectory)) Directory.CreateDirectory(DefaultDirectory);
-                var dir = new DirectoryInfo(DefaultDirectory);
+                if (!Directory.Exists(DirErrors)) Directory.CreateDirectory(DirErrors);
+                var dir = new DirectoryInfo(DirErrors);
                 var files = dir.GetFiles("*.txt").OrderBy(f => f.LastWriteTime).ToArray();
                 if (files.Length == 0)
                 {

@@ -6,7 +6,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
-using static TorlevikApi.Api;
+using static MercatorApi.Api;
 using static CalvoRia.BaseCustomPage;
 
 namespace CalvoRia {
@@ -24,7 +24,7 @@ namespace CalvoRia {
 			activityIndicator?.SetActive(true);
 			SqlFileDescriptor sqlFileDescriptor = new SqlFileDescriptor() {
 				FileFullName = fileFullName,
-				Langue = TorlevikApi.Api.ApiLangue
+				Langue = MercatorApi.Api.ApiLangue
 			};
 			string virtualPath;
 			try {
@@ -35,7 +35,7 @@ namespace CalvoRia {
 						if (response.Error != null)
 							throw new Exception(response.Error);
 						//On constitue le chemin pour stocker le fichier
-						virtualPath = JustFName(sqlFileDescriptor.FileFullName).Replace(" ", "_").Replace("#", "_").Replace("__", "_");
+						virtualPath = MercatorApi.Api.JustFName(sqlFileDescriptor.FileFullName).Replace(" ", "_").Replace("#", "_").Replace("__", "_");
 						File.WriteAllBytes(Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, virtualPath), response.FileContent);
 						activityIndicator?.SetActive(false);
 					} else {

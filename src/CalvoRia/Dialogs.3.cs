@@ -1,19 +1,15 @@
 using MercatorApi;
-using MercatorApi.Exceptions;
-using MercatorApi.Helpers;
-using PelnoVik;
 using Microsoft.Maui.Controls;
+using Button = CalvoRia.Controls.Button;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Devices;
 using System;
 using System.Threading.Tasks;
 using System.Timers;
 using Microsoft.Maui.Storage;
-using CalvoRia.Views;
-using CalvoRia.Helpers;
 using Microsoft.Maui.Dispatching;
 using CalvoRia.Controls;
-using Button = CalvoRia.Controls.Button;
+using Entry = Microsoft.Maui.Controls.Entry;
 
 namespace CalvoRia
 {

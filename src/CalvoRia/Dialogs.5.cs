@@ -1,4 +1,5 @@
 using CalvoRia.Controls;
+using DatePicker = Microsoft.Maui.Controls.DatePicker;
 using ZalvoVex.PlatformMaui;
 using System;
 using System.Threading.Tasks;
@@ -88,12 +89,12 @@ namespace CalvoRia
                 okButton.Clicked += async (s, e) =>
                 {
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(withTime ? datePicker.Date.Add(timePicker.Time) : datePicker.Date);
+                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(withTime ? datePicker.Date?.Add(timePicker.Time.Value) : datePicker.Date);
                 };
 
                 CalvoRia.Controls.Button cancelButton = new CalvoRia.Controls.Button
                 {
-                    Text = TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, TorlevikApi.IifLangueEnum.Cancel),
+                    Text = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, MercatorApi.IifLangueEnum.Cancel),
                     WidthRequest = 120,
                     TextColor = Colors.White,
                     BackgroundColor = BaseCustomPage.ThemeColor,

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using TorlevikApi;
+using MercatorApi;
 using CalvoRia.Controls;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;

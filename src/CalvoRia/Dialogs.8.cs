@@ -1,6 +1,5 @@
 using MercatorApi;
 using CalvoRia.Controls;
-using CalvoRia.PremierPasDialog;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Media;
 using static MercatorApi.Api;

@@ -1,3 +1,4 @@
+using MercatorApi;
 using CommunityToolkit.Maui.Core.Views;
 using CommunityToolkit.Maui.Views;
 

@@ -1,5 +1,5 @@
 using CommunityToolkit.Maui.Views;
-using TorlevikApi;
+using MercatorApi;
 using CalvoRia.Classes;
 using ZalvoVex;
 using ZalvoVex.Api;

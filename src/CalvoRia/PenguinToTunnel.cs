@@ -10,7 +10,7 @@ using ZalvoVex;
 namespace CalvoRia {
     public class PenguinToTunnel {
         public PenguinToTunnel(GetRunSqlDataSetDelegate getRunSqlDataSetDelegate, 
-            DoInTorlevikInstanceDelegate doInTorlevikInstanceDelegate,
+            DoInMercatorInstanceDelegate doInMercatorInstanceDelegate,
             PreBackButtonPressedDelegate preBackButtonPressedDelegate,
             GetThemeColorDelegate getThemeColorDelegate,
             JumpToBundleDelegate jumpToBundleDelegate,
@@ -22,25 +22,25 @@ namespace CalvoRia {
             EditSigDelegate editSigDelegate,
             EditActionDelegate editActionDelegate,
             EditBillingDelegate editBillingDelegate) {
-            BaseCustomPage.getRunSqlDataSetDelegate = getRunSqlDataSetDelegate;
-            BaseCustomPage.doInTorlevikInstanceDelegate = doInTorlevikInstanceDelegate;
+            BaseCustomPage.GetRunSqlDataSetDelegate = getRunSqlDataSetDelegate;
+            BaseCustomPage.DoInMercatorInstanceDelegate = doInMercatorInstanceDelegate;
             BackButtonPage.PreBackButtonPressed = preBackButtonPressedDelegate;
-            BaseCustomPage.getThemeColorDelegate = getThemeColorDelegate;
-            BaseCustomPage.jumpToBundleDelegate = jumpToBundleDelegate;
-            BaseCustomPage.getVoucherDelegate = getVoucherDelegate;
-            BaseCustomPage.getIdUserDelegate = getIdUserDelegate;
-            BaseCustomPage.getNomUserDelegate = getNomUserDelegate;
-            BaseCustomPage.getBaseUrlDelegate = getBaseUrlelegate;
-            BaseCustomPage.getHttpClientDelegate = getHttpClientDelegate;
-            BaseCustomPage.editSigDelegate = editSigDelegate;
-            BaseCustomPage.editActionDelegate = editActionDelegate;
-            BaseCustomPage.editBillingDelegate = editBillingDelegate;
+            BaseCustomPage.GetThemeColorDelegate = getThemeColorDelegate;
+            BaseCustomPage.JumpToBundleDelegate = jumpToBundleDelegate;
+            BaseCustomPage.GetVoucherDelegate = getVoucherDelegate;
+            BaseCustomPage.GetIdUser = getIdUserDelegate;
+            BaseCustomPage.GetNomUser = getNomUserDelegate;
+            BaseCustomPage.GetBaseUrl = getBaseUrlelegate;
+            BaseCustomPage.GetHttpClientDelegate = getHttpClientDelegate;
+            BaseCustomPage.EditSigDelegate = editSigDelegate;
+            BaseCustomPage.EditActionDelegate = editActionDelegate;
+            BaseCustomPage.EditBillingDelegate = editBillingDelegate;
         }
 
         //--------------------------------------------------------------------------------------------------
         public delegate void DelegateVoidNoParam();
-        public delegate Task<(DataSet, string)> GetRunSqlDataSetDelegate(string reqSql, RunSqlDescriptor.Parameter[] parameters = null, bool fromCustomPage = false);
-        public delegate Task<DoInTorlevikInstanceResult> DoInTorlevikInstanceDelegate(DoInTorlevikInstanceDescriptor doInTorlevikInstanceDescriptor);
+        public delegate Task<(DataSet ds, string error)> GetRunSqlDataSetDelegate(string reqSql, RunSqlDescriptor.Parameter[] parameters = null, bool fromCustomPage = false);
+        public delegate Task<DoInMercatorInstanceResult> DoInMercatorInstanceDelegate(DoInMercatorInstanceDescriptor doInMercatorInstanceDescriptor);
         public delegate bool PreBackButtonPressedDelegate();
         public delegate Color GetThemeColorDelegate();
         public delegate Task<ContentPage> JumpToBundleDelegate(ContentPage pageFrom, string title, Guid bundleId, int step, RunSqlDescriptor.Parameter[] parameters, EventHandler pageAppearingFirstTime = null);

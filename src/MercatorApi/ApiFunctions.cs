@@ -15,7 +15,9 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+#if NETFRAMEWORK
 using System.Windows.Forms;
+#endif
 using Newtonsoft.Json;
 
 namespace MercatorApi
@@ -41,10 +43,12 @@ namespace MercatorApi
         /// </summary>
         public static string PathOnC { get; set; } = "";
 
+#if NETFRAMEWORK
         /// <summary>
         /// Owner window of the dialogs.
         /// </summary>
         public static IWin32Window iw { get; set; }
+#endif
 
         internal static string lastErrorCertifConnSql = null;
 
@@ -60,6 +64,7 @@ namespace MercatorApi
 
         #region messages
 
+#if NETFRAMEWORK
         public static void Stop(string message) => Stop(message, iw);
 
         public static void Stop(string message, IWin32Window owner)
@@ -136,6 +141,7 @@ namespace MercatorApi
             if (waitForm != null && !waitForm.IsDisposed)
                 waitForm.Hide();
         }
+#endif
 
         #endregion
 
@@ -220,7 +226,9 @@ namespace MercatorApi
         /// </summary>
         public static string Iif_langue(ApiLangues l, string text_d, string text_e, string text_n, string text_f)
         {
+#if NETFRAMEWORK
             MercatorController.Globals.MercatorUi?.ChangeIifLangue(ref text_d, ref text_e, ref text_n, ref text_f);
+#endif
             switch (l)
             {
                 case ApiLangues.D: return text_d;
@@ -302,7 +310,9 @@ namespace MercatorApi
         /// The MIME type of a file extension (without its point); application/octet-stream when
         /// unknown.
         /// </summary>
+#if NETFRAMEWORK
         public static string MimeTypeFromExt(string ext) => System.Web.MimeMapping.GetMimeMapping("file." + ext);
+#endif
 
         /// <summary>
         /// Doubles single quotes so that s fits in a T-SQL string literal.
@@ -322,6 +332,16 @@ namespace MercatorApi
             return 0;
         }
 
+        /// <summary>
+        /// The number in the text, read with the point or the current culture's separator as
+        /// decimal separator; 0 when there is none.
+        /// </summary>
+        public static decimal ValSafeDecimal(string s)
+        {
+            s = (s ?? "").Trim().Replace(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, ".");
+            return decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal d) ? d : 0;
+        }
+
         public static bool IsNumeric(string s) => double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
 
         /// <summary>
@@ -334,6 +354,11 @@ namespace MercatorApi
                 return formattable.ToString(format, CultureInfo.InvariantCulture);
             return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// The number with that many decimals, in the current culture, as an entry shows it.
+        /// </summary>
+        public static string Transform(decimal value, int decimals) => value.ToString("F" + decimals, CultureInfo.CurrentCulture);
 
         /// <summary>
         /// A new unique identifier of 10 characters, starting with an underscore.
@@ -395,11 +420,12 @@ namespace MercatorApi
         /// <summary>
         /// The extension of the file name, without its point.
         /// </summary>
-        public static string JustExt(this string path)
+        public static string JustExt(this string path, bool caseIgnore = false)
         {
             string name = JustFName(path);
             int i = name.LastIndexOf('.');
-            return i < 0 ? "" : name.Substring(i + 1);
+            string ext = i < 0 ? "" : name.Substring(i + 1);
+            return caseIgnore ? ext.ToLowerInvariant() : ext;
         }
 
         /// <summary>
@@ -434,11 +460,13 @@ namespace MercatorApi
         public static string FileToStr(string path, Encoding encoding = null)
         {
             encoding = encoding ?? Encoding.Default;
+#if NETFRAMEWORK
             if (IsPathForSqlFileView(path))
             {
                 byte[] bytes = SqlFileToBytes(path);
                 return bytes == null ? "" : encoding.GetString(bytes);
             }
+#endif
             return File.ReadAllText(path, encoding);
         }
 
@@ -456,6 +484,27 @@ namespace MercatorApi
         /// The data set an XML file holds (schema inline or inferred); null, with LastError set,
         /// when it can't be read.
         /// </summary>
+        /// <summary>
+        /// The data set written as XML (DataSetToXmlString), named dataSetName; null with the
+        /// reason in error when the text can't be read.
+        /// </summary>
+        public static DataSet DataSetFromXmlString(string xml, string dataSetName, out string error)
+        {
+            error = null;
+            try
+            {
+                DataSet ds = new DataSet(dataSetName);
+                using (StringReader reader = new StringReader(xml))
+                    ds.ReadXml(reader);
+                return ds;
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+                return null;
+            }
+        }
+
         public static DataSet DataSetFromXmlFile(string file)
         {
             try
@@ -481,7 +530,9 @@ namespace MercatorApi
         /// <summary>
         /// Is there a file at path, on disk or in the FILES table?
         /// </summary>
+#if NETFRAMEWORK
         public static bool FileExists(string path) => IsPathForSqlFileView(path) ? SqlFileToBytes(path) != null : File.Exists(path);
+#endif
 
         /// <summary>
         /// path with its extension replaced by (or given) ext.
@@ -523,6 +574,7 @@ namespace MercatorApi
             }
         }
 
+#if NETFRAMEWORK
         /// <summary>
         /// Copies a file from and to the file system or the FILES table, replacing the
         /// destination; false when the source can't be read or the destination written.
@@ -548,9 +600,11 @@ namespace MercatorApi
             if (!FileCopyOrReplace(source, destination))
                 throw new IOException("FileCopy \"" + source + "\" -> \"" + destination + "\" : " + GetLastError());
         }
+#endif
 
         #endregion
 
+#if NETFRAMEWORK
         #region serial ports
 
         /// <summary>
@@ -582,6 +636,7 @@ namespace MercatorApi
         }
 
         #endregion
+#endif
 
         #region values and data tables
 
@@ -708,9 +763,11 @@ namespace MercatorApi
 
         #region hashes and cipher
 
+#if NETFRAMEWORK
         public static string Xsha1(string s) => Xsha1Internal(s);
 
         internal static string Xsha1Internal(string s) => Legacy32.Api32.Xsha1(s);
+#endif
 
         /// <summary>
         /// SHA-1 of s in encoding, as 40 upper-case hex digits.
@@ -777,6 +834,7 @@ namespace MercatorApi
 
         #region images and JSON
 
+#if NETFRAMEWORK
         /// <summary>
         /// A 32 x 32 red cross on white, shown where an image can't be had.
         /// </summary>
@@ -804,6 +862,7 @@ namespace MercatorApi
                 return ms.ToArray();
             }
         }
+#endif
 
         public static string JsonConvertSerializeObject(object value, bool pretty = false) => JsonConvert.SerializeObject(value, pretty ? Formatting.Indented : Formatting.None);
 

@@ -2,6 +2,7 @@
  * Holds one Image, set by the constructor, in a reference wrapper.
  */
 using System.Drawing;
+using Image = System.Drawing.Image;
 
 namespace ValreZo
 {

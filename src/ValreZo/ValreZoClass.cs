@@ -66,6 +66,27 @@ namespace ValreZo
             return predicate == null ? rows : rows.Where(predicate);
         }
 
+        /// <summary>
+        /// Each row as a T: the columns fill T's public fields or properties in their order.
+        /// </summary>
+        public static IEnumerable<T> RowsEnumerable<T>(this DataTable dataTable)
+        {
+            System.Reflection.MemberInfo[] members = typeof(T).GetMembers().Where(m => m is System.Reflection.FieldInfo || m is System.Reflection.PropertyInfo p && p.CanWrite).ToArray();
+            foreach (DataRow row in dataTable.Rows)
+            {
+                object item = Activator.CreateInstance(typeof(T));
+                for (int i = 0; i < Math.Min(members.Length, dataTable.Columns.Count); i++)
+                {
+                    object value = row[i] == DBNull.Value ? null : row[i];
+                    if (members[i] is System.Reflection.FieldInfo f) f.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(f.FieldType) ?? f.FieldType));
+                    else if (members[i] is System.Reflection.PropertyInfo p) p.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType));
+                }
+                yield return (T)item;
+            }
+        }
+
+        public static bool ContentEquals(this byte[] bytes, byte[] other) => other != null && bytes.SequenceEqual(other);
+
         public static IEnumerable<DataColumn> ColumnsEnumerable(this DataTable dataTable, Func<DataColumn, bool> predicate = null)
         {
             IEnumerable<DataColumn> columns = dataTable.Columns.Cast<DataColumn>();

@@ -1,4 +1,3 @@
-using VelsavoWS;
 
 namespace CalvoRia.Classes
 {

@@ -4,5 +4,7 @@ public class SqlFileResult
 {
   public byte[] FileContent { get; set; }
 
+  public string FileExtension { get; set; }
+
   public string Error { get; set; } = null;
 }

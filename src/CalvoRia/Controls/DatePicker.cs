@@ -26,11 +26,13 @@ public class DatePicker : Microsoft.Maui.Controls.DatePicker
 		{
             base.OnHandlerChanged();
 
+#if ANDROID
 			if (!_hasClicked && _handler?.PlatformView != null)
 			{
 				_hasClicked = true;
 				_handler.PlatformView.Click += OnHandlerClicked;
 			}
+#endif
 		}
 
 		public static readonly BindableProperty NullableDateProperty = BindableProperty.Create(
@@ -89,14 +91,16 @@ public class DatePicker : Microsoft.Maui.Controls.DatePicker
         protected override void OnPropertyChanged(string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-            if (propertyName == "Date" && NullableDate != (Date.Year > 1900 ? (DateTime?)Date : null))
-                NullableDate = Date.Year > 1900 ? Date : null;
+            if (propertyName == "Date" && NullableDate != (Date?.Year > 1900 ? Date : null))
+                NullableDate = Date?.Year > 1900 ? Date : null;
         }
         private void OnHandlerClicked(object s, EventArgs a)
         {
             if (_dateTimePickerClicked is not null)
                 _dateTimePickerClicked(this, a);
 
+#if ANDROID
             this._handler.PlatformView.ShowPicker?.Invoke();
+#endif
         }
 	}

@@ -87,8 +87,8 @@ public class DateTimePicker : Grid
             };
 			_timePicker.PropertyChanged += OnTimePickerPropertyChanged;
 
-            Add(_datePicker, 0, 0);
-            Add(_timePicker, 1, 0);
+            this.Add(_datePicker, 0, 0);
+            this.Add(_timePicker, 1, 0);
 
             defaultBackgroundColor = base.BackgroundColor;
         }
@@ -97,7 +97,7 @@ public class DateTimePicker : Grid
         {
             if (!setingDateTimeValue && e.PropertyName == nameof(TimePicker.Time))
             {
-                SetValue(DateTimeValueProperty, _datePicker.Date.Add(_timePicker.Time));
+                SetValue(DateTimeValueProperty, _datePicker.Date.Value.Add(_timePicker.Time.Value));
                 DateTimeValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -106,7 +106,7 @@ public class DateTimePicker : Grid
         {
             if (!setingDateTimeValue)
             {
-                SetValue(DateTimeValueProperty, _datePicker.Date.Add(_timePicker.Time));
+                SetValue(DateTimeValueProperty, _datePicker.Date.Value.Add(_timePicker.Time.Value));
                 DateTimeValueChanged?.Invoke(this, EventArgs.Empty);
             }
 		}

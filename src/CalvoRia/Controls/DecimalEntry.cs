@@ -117,7 +117,7 @@ public class DecimalEntry : Entry
 
     public static void SetKeyboard(Entry entry, int decimals)
     {
-        if (DalraLin.Platform == DevicePlatform.iOS || decimals == 0)
+        if (DeviceInfo.Platform == DevicePlatform.iOS || decimals == 0)
         {
             ((InputView)(object)entry).Keyboard = (Keyboard)(object)Keyboard.Numeric;
         }

@@ -135,7 +135,7 @@ public class EditableImage : Grid
 						using (MemoryStream memoryStream = new MemoryStream())
 						{
 							stream.CopyTo(memoryStream);
-							Bytes = Api.ResizeImage(memoryStream.ToArray(), MaxWidth, MaxHeight);
+							Bytes = ZalvoVex.PlatformMaui.Api.ResizeImage(memoryStream.ToArray(), (float)MaxWidth, (float)MaxHeight);
 							BytesChanged?.Invoke(this, EventArgs.Empty);
 						}
 					}
@@ -181,7 +181,7 @@ public class EditableImage : Grid
 			{
 				try
 				{
-					Bytes = Api.ResizeImage(signaturePad, MaxWidth, MaxHeight);
+					Bytes = ZalvoVex.PlatformMaui.Api.ResizeImage(signaturePad, (float)MaxWidth, (float)MaxHeight);
 					BytesChanged?.Invoke(this, EventArgs.Empty);
 					IsImageSignature = true;
 				}

@@ -290,7 +290,7 @@ namespace CalvoRia.Controls
             records = result.Result;
             if (result.Xml != null)
             {
-              ds2 = TorlevikApi.Api.DataSetFromXmlString(result.Xml, "ds", out string xmlError);
+              ds2 = MercatorApi.Api.DataSetFromXmlString(result.Xml, "ds", out string xmlError);
               if (xmlError != null)
                 throw new ApplicationException(xmlError);
             }
@@ -364,7 +364,7 @@ namespace CalvoRia.Controls
       else
       {
         this.PlaySound(Entry.PlaySoundEnum.Dialog);
-        TargetSigResult.RecordDescriptor record = await Dialogs.AskList<TargetSigResult.RecordDescriptor>(this.FindParentPage(), TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Welcher Rekord?", "Which record?", "Welke fiche?", "Quelle fiche ?"), records, "Lib");
+        TargetSigResult.RecordDescriptor record = await Dialogs.AskList<TargetSigResult.RecordDescriptor>(this.FindParentPage(), MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Welcher Rekord?", "Which record?", "Welke fiche?", "Quelle fiche ?"), records, "Lib");
         if (record == null)
         {
           this.ResetToEmpty();
@@ -394,22 +394,22 @@ namespace CalvoRia.Controls
       get
       {
         if (this.targetSig == SigEnum.CLI)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Kunde nicht gefunden!", "Customer not found!", "Klant niet gevonden!", "Client non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Kunde nicht gefunden!", "Customer not found!", "Klant niet gevonden!", "Client non trouvé !");
         if (this.targetSig == SigEnum.FOU)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Lieferant nicht gefunden!", "Supplier not found!", "Leverancier niet gevonden!", "Fournisseur non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Lieferant nicht gefunden!", "Supplier not found!", "Leverancier niet gevonden!", "Fournisseur non trouvé !");
         if (this.targetSig == SigEnum.STOCK)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Ware nicht gefunden!", "Item not found!", "Artikel niet gevonden!", "Article non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Ware nicht gefunden!", "Item not found!", "Artikel niet gevonden!", "Article non trouvé !");
         if (this.targetSig == SigEnum.GEN)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Allgemeines Konto nicht gefunden!", "General account not found!", "Algemene rekening niet gevonden!", "Compte général non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Allgemeines Konto nicht gefunden!", "General account not found!", "Algemene rekening niet gevonden!", "Compte général non trouvé !");
         if (this.targetSig == SigEnum.ANA)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Analytisches Konto nicht gefunden!", "Analytic account not found!", "Analytische rekening niet gevonden!", "Compte analytique non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Analytisches Konto nicht gefunden!", "Analytic account not found!", "Analytische rekening niet gevonden!", "Compte analytique non trouvé !");
         if (this.targetSig == SigEnum.TACT)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Kontaktperson nicht gefunden!", "Contact not found!", "Contactpersoon niet gevonden!", "Contact non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Kontaktperson nicht gefunden!", "Contact not found!", "Contactpersoon niet gevonden!", "Contact non trouvé !");
         if (this.targetSig == SigEnum.XLEAD)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Interessent nicht gefunden!", "Lead not found!", "Prospekt niet gevonden!", "Prospect non trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Interessent nicht gefunden!", "Lead not found!", "Prospekt niet gevonden!", "Prospect non trouvé !");
         if (this.targetSig == SigEnum.YPREST)
-          return TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Leistungserbringer nicht gefunden!", "Provider not found!", "Dienstverlener niet gevonden!", "Prestataire non trouvé !");
-        return this.targetSig == SigEnum.MPLACE ? TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Standort nicht gefunde !", "Location not found!", "Locatie niet gevonden!", "Emplacement non trouvé !") : TorlevikApi.Api.Iif_langue(TorlevikApi.Api.ApiLangue, "Keiner Datensatz gefunden!", "No record found!", "Geen record gevonden!", "Aucun enregistrement trouvé !");
+          return MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Leistungserbringer nicht gefunden!", "Provider not found!", "Dienstverlener niet gevonden!", "Prestataire non trouvé !");
+        return this.targetSig == SigEnum.MPLACE ? MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Standort nicht gefunde !", "Location not found!", "Locatie niet gevonden!", "Emplacement non trouvé !") : MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Keiner Datensatz gefunden!", "No record found!", "Geen record gevonden!", "Aucun enregistrement trouvé !");
       }
     }
 

@@ -1,4 +1,6 @@
+#if ANDROID
 using Android.Widget;
+#endif
 using MercatorApi;
 using ValreZo;
 using Microsoft.Maui.Controls;
@@ -28,6 +30,7 @@ namespace CalvoRia.Controls
             _selectedViewCell = sender as ViewCell;
         }
 
+#if ANDROID
         protected override void OnHandlerChanged()
         {
             base.OnHandlerChanged();
@@ -62,5 +65,6 @@ namespace CalvoRia.Controls
             e.Handled = true;
             _selectedViewCell = null;
         }
+#endif
     }
 }

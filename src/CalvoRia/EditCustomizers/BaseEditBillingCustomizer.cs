@@ -1,13 +1,8 @@
-using Entities;
-using CalvoRia.Database;
-using PelnoVik.DataEntry;
-using Mercator.Shared;
 using CalvoRia.Enums;
 using Microsoft.Maui.Controls;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using Utils;
 
 namespace CalvoRia.EditCustomizers
 {

@@ -1,5 +1,6 @@
 using CalvoRia.Classes;
 using System.Data;
+using ValreZo;
 
 namespace CalvoRia.EditCustomizers;
 
@@ -42,28 +43,28 @@ public abstract class BaseEditCustomizer
     /// <returns>A list containing the objects resulting from the conversion of the data base sql select rows of type T</returns>
     public static async Task<GetRunSqlRet<List<T>>> GetRunSqlData<T>(string reqSql, RunSqlDescriptor.Parameter[] parameters = default)
     {
-        if (BaseCustomPage.RunSqlDelegate == null) throw new ApplicationException("The method GetRunSqlData runs only in CalvoRia !");
+        if (BaseCustomPage.GetRunSqlDataSetDelegate == null) throw new ApplicationException("The method GetRunSqlData runs only in CalvoRia !");
 
-        var res = await BaseCustomPage.RunSqlDelegate(reqSql, parameters, true);
-        if (res.Message != null) return new(default, res.Message); else if (res.Dataset.Tables.Count != 1) return new(default, $"The query should return one DataTable only!");
-        var l = res.Dataset.Tables[0].RowsEnumerable<T>();
+        var res = await BaseCustomPage.GetRunSqlDataSetDelegate(reqSql, parameters, true);
+        if (res.error != null) return new(default, res.error); else if (res.ds.Tables.Count != 1) return new(default, $"The query should return one DataTable only!");
+        var l = res.ds.Tables[0].RowsEnumerable<T>();
         return new(l.ToList(), null);
     }
 
     public static async Task<GetRunSqlRet<DataSet>> GetRunSqlDataSet(string reqSql, RunSqlDescriptor.Parameter[] parameters = default)
     {
-        if (BaseCustomPage.RunSqlDelegate == null) throw new ApplicationException("The method GetRunSqlDataSet runs only in CalvoRia !");
-        var res = await BaseCustomPage.RunSqlDelegate(reqSql, parameters, true);
-        return new(res.Dataset, res.Message);
+        if (BaseCustomPage.GetRunSqlDataSetDelegate == null) throw new ApplicationException("The method GetRunSqlDataSet runs only in CalvoRia !");
+        var res = await BaseCustomPage.GetRunSqlDataSetDelegate(reqSql, parameters, true);
+        return new(res.ds, res.error);
     }
 
-    public static Task<DoInTorlevikInstanceResult> DoInTorlevikInstance(DoInTorlevikInstanceDescriptor doInTorlevikInstanceDescriptor)
+    public static Task<DoInMercatorInstanceResult> DoInMercatorInstance(DoInMercatorInstanceDescriptor doInMercatorInstanceDescriptor)
     {
-        if (BaseCustomPage.DoInTorlevikInstanceDelegate == null) throw new ApplicationException("The method DoInTorlevikInstance runs only in CalvoRia !");
-        return BaseCustomPage.DoInTorlevikInstanceDelegate(doInTorlevikInstanceDescriptor);
+        if (BaseCustomPage.DoInMercatorInstanceDelegate == null) throw new ApplicationException("The method DoInMercatorInstance runs only in CalvoRia !");
+        return BaseCustomPage.DoInMercatorInstanceDelegate(doInMercatorInstanceDescriptor);
     }
 
-    public static Microsoft.Maui.Graphics.Color ThemeColor => BaseCustomPage.ThemeColorDelegate?.Invoke() ?? Colors.Orange;
+    public static Microsoft.Maui.Graphics.Color ThemeColor => BaseCustomPage.GetThemeColorDelegate?.Invoke() ?? Colors.Orange;
 
     /// <summary>
     /// Open the bunlde given as requested
@@ -81,13 +82,13 @@ public abstract class BaseEditCustomizer
         return BaseCustomPage.JumpToBundleDelegate(pageFrom, title, bundleId, step, parameters, pageAppearingFirstTime);
     }
 
-    public Classes.Voucher Voucher { get => BaseCustomPage.VoucherDelegate?.Invoke(); }
+    public Classes.Voucher Voucher { get => BaseCustomPage.GetVoucherDelegate?.Invoke(); }
 
-    public string IdUser { get => BaseCustomPage.IdUserDelegate?.Invoke(); }
+    public string IdUser { get => BaseCustomPage.GetIdUser?.Invoke(); }
 
-    public string NomUser { get => BaseCustomPage.NomUserDelegate?.Invoke(); }
+    public string NomUser { get => BaseCustomPage.GetNomUser?.Invoke(); }
 
-    public string BaseUrl { get => BaseCustomPage.BaseUrlDelegate?.Invoke(); }
+    public string BaseUrl { get => BaseCustomPage.GetBaseUrl?.Invoke(); }
 
     public DalsaTia.HttpClient GetHttpClient(string url)
     {

@@ -1,10 +1,6 @@
-using Data;
-using PelnoVik.DataEntry;
-using CalvoRia.Database;
 using CalvoRia.Enums;
 using Microsoft.Maui.Controls;
 using System;
-using Utils;
 
 namespace CalvoRia.EditCustomizers
 {

@@ -15,8 +15,12 @@ public class Api
 {
 	#region preserve the methods in ZalvoVex.PlatformDroid
 
+#if ANDROID
 	public static System.Threading.Tasks.Task<string?> AskString(string message, string? defaultValue) => ZalvoVex.PlatformDroid.Api.AskString(message, defaultValue);
 	public static System.Threading.Tasks.Task Stop(string message) => ZalvoVex.PlatformDroid.Api.Stop(message);
+#else
+	public static System.Threading.Tasks.Task Stop(string message) => Application.Current!.Windows[0].Page!.DisplayAlert("", message, "OK");
+#endif
 	public static string DefaultDirectory => Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory;
 	public static Microsoft.Maui.Graphics.Size ScreenSize() => new Size {
 		Width = (double)(int)Math.Round((float)Microsoft.Maui.Devices.DeviceDisplay.MainDisplayInfo.Width / Microsoft.Maui.Devices.DeviceDisplay.MainDisplayInfo.Density, 0),
@@ -34,6 +38,7 @@ public class Api
 		timer.Start();
 	}
 	public static void SetUseSafeArea(Page page) { }
+#if ANDROID
 	public static void HideKeyboard() => ZalvoVex.PlatformDroid.Api.HideKeyboard();
 	public static void CloseApp() => ZalvoVex.PlatformDroid.Api.CloseApp();
 	public static byte[] ResizeImage(byte[] imageData, float width, float height, System.Drawing.Color backColor) => ZalvoVex.PlatformDroid.Api.ResizeImage(imageData, width, height, backColor);
@@ -48,6 +53,14 @@ public class Api
 		var ap = new ZalvoVex.PlatformDroid.ActivityPicker();
 		return await ap.AskCertAsync(thumbPrint);
 	}
+#else
+	// no Android: no soft keyboard to hide, no platform image or certificate picker
+	public static void HideKeyboard() { }
+	public static void CloseApp() => Application.Current?.Quit();
+	public static byte[] ResizeImage(byte[] imageData, float width, float height, bool fixRotation = false, ExifOrientationEnum exifOrientation = ExifOrientationEnum.Orientation_unknown)
+		=> throw new PlatformNotSupportedException();
+	public static ExifOrientationEnum ExifOrientation(System.IO.Stream stream) => ExifOrientationEnum.Orientation_unknown;
+#endif
 
 	public static byte[]? LoadSoundFile(string fileName)
 	{
@@ -69,7 +82,9 @@ public class Api
 	}
 	public static void PlaySound(Stream audioStream)
 	{
+#if ANDROID
 		ZalvoVex.PlatformDroid.Api.PlaySound(audioStream);
+#endif
 	}
 
 	public static async System.Threading.Tasks.Task ScanBarCode(MercatorApi.ApiLangues langue, Microsoft.Maui.Controls.Page page, Microsoft.Maui.Controls.INavigation navigation, Button callingButton, Microsoft.Maui.Graphics.Color cancelButtonTextColor, Microsoft.Maui.Graphics.Color cancelButtonBackgroundColor, string? title = null,
@@ -233,7 +248,7 @@ public class Api
 			else
 				permission = basePermission.GetType().Name;
 
-			if (DalraLin.Platform == DevicePlatform.iOS)
+			if (DeviceInfo.Platform == DevicePlatform.iOS)
 			{
 				if (status == PermissionStatus.Unknown)
 				{
@@ -249,7 +264,7 @@ public class Api
 					return false;
 				}
 			}
-			else if (DalraLin.Platform == DevicePlatform.Android)
+			else if (DeviceInfo.Platform == DevicePlatform.Android)
 			{
 				if (basePermission.ShouldShowRationale())
 				{

@@ -14,8 +14,8 @@ public partial class ErrorsPage : BackButtonPage
     {
         InitializeComponent();
 
-        Title = Api.Iif_langue(Api.ApiLangue, "Fehler", "Errors", "Fouten", "Erreurs");
-        btnDeleteAll.Text = Api.Iif_langue(Api.ApiLangue, "Alle löschen", "Delete all", "Alles verwijderen", "Tout supprimer");
+        Title = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Fehler", "Errors", "Fouten", "Erreurs");
+        btnDeleteAll.Text = MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Alle löschen", "Delete all", "Alles verwijderen", "Tout supprimer");
 
         data = new(fileInfos);
         collectionView.ItemsSource = data;
@@ -40,7 +40,7 @@ public partial class ErrorsPage : BackButtonPage
         {
             if (data.Count == 0) return;
 
-            var ok = await Dialogs.AnswerYesNo(this, Api.Iif_langue(Api.ApiLangue, "Möchten Sie wirklich alle Fehler löschen?", "Do you really want to delete all errors?", "Wilt U zeker alle fouten verwijderen?", "Voulez-vous vraiment supprimer toutes les erreurs ?"));
+            var ok = await Dialogs.AnswerYesNo(this, MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "Möchten Sie wirklich alle Fehler löschen?", "Do you really want to delete all errors?", "Wilt U zeker alle fouten verwijderen?", "Voulez-vous vraiment supprimer toutes les erreurs ?"));
             if (!ok) return;
 
             var arr = data.ToArray();
@@ -86,7 +86,7 @@ public partial class ErrorsPage : BackButtonPage
         if (selectedItem is not null)
         {
             var fi = (FileInfo)e.CurrentSelection!.FirstOrDefault()!;
-            await Dialogs.ShowLargeString(this, fi.Name, Api.FileToStr(fi.FullName, Encoding.UTF8), false, true);
+            await Dialogs.ShowLargeString(this, fi.Name, MercatorApi.Api.FileToStr(fi.FullName, Encoding.UTF8), false, true);
 
             collectionView.SelectedItem = null; // optional: Auswahl zurücksetzen
         }

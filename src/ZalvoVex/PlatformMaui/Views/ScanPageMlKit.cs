@@ -33,7 +33,7 @@ public partial class ScanPageMlKit : ContentPage
         Navigation = navigation;
         DelegateSetReturnValue = delegateSetResult;
         CallingButton = callingButton;
-        btnCancel.Text = Api.Iif_langue(langue, 1);
+        btnCancel.Text = MercatorApi.Api.Iif_langue(langue, 1);
         btnCancel.TextColor = cancelButtonTextColor;
         btnCancel.BackgroundColor = cancelButtonBackgroundColor;
         btnCancel.Clicked += async (s, e) =>

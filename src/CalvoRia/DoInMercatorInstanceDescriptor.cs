@@ -1,5 +1,5 @@
 namespace CalvoRia {
-    public class DoInTorlevikInstanceDescriptor {
+    public class DoInMercatorInstanceDescriptor {
         public string Assembly { get; set; } = null;
         public string ClassName { get; set; }
         public string MethodName { get; set; }

@@ -1,5 +1,5 @@
 namespace CalvoRia {
-    public class DoInTorlevikInstanceResult {
+    public class DoInMercatorInstanceResult {
         public string Result { get; set; } = null;
         public string Error { get; set; } = null;
     }

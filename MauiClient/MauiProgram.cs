@@ -1,0 +1,28 @@
+using CommunityToolkit.Maui;
+
+namespace CalvoRia
+{
+    public static class MauiProgram
+    {
+        public static MauiApp CreateMauiApp()
+        {
+            var builder = MauiApp.CreateBuilder();
+            builder.UseMauiApp<App>().UseMauiCommunityToolkit();
+            builder.Services.AddSingleton<MainPage>();
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// The start: CalvoRia &lt;server address&gt; [app folder]. There is no screen here: it builds the
+        /// app, opens its window and writes the page shown.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            App.ServerUrl = args.Length > 0 ? args[0] : null;
+            MauiHost.DispatcherProvider.Install(args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "CalvoRia"));
+            var app = (IApplication)CreateMauiApp().Services.GetRequiredService<IApplication>();
+            var window = (Window)app.CreateWindow(null);
+            Console.WriteLine(((NavigationPage)window.Page).CurrentPage.Title);
+        }
+    }
+}

@@ -1,0 +1,94 @@
+/*
+ * Stand-in for the server of the mobile client (CalvoRia), which is not in this tree: an HTTP endpoint
+ * on 127.0.0.1 that answers the client's descriptors from the database, through the SQL Server
+ * stand-in:
+ *   POST /api/RunSql        RunSqlDescriptor {ReqSql, Parameters [{Name, Value}]} -> RunSqlResult {Xml, Error}:
+ *                           the query's tables as a DataSet written in XML with its schema.
+ *   POST /api/SqlFile       SqlFileDescriptor {FileFullName} -> SqlFileResult {FileContent, FileExtension, Error}:
+ *   POST /api/ProcessFile   the file of table FILES (path and name as Api.SqlFileToBytes splits them).
+ * Usage: CalvoRiaServer <port> <SQL connection string>; it prints "listening <port>".
+ */
+using System.Data;
+using System.Net;
+using System.Text;
+using Microsoft.Data.SqlClient;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+string connectionString = args[1];
+var listener = new HttpListener();
+int port = int.Parse(args[0]);
+listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+listener.Start();
+Console.WriteLine("listening " + port);
+while (true)
+{
+    HttpListenerContext context = await listener.GetContextAsync();
+    _ = Task.Run(() => answer(context));
+}
+
+async Task answer(HttpListenerContext context)
+{
+    string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
+    JObject request = JObject.Parse(body);
+    object result;
+    switch (context.Request.Url.AbsolutePath)
+    {
+        case "/api/RunSql":
+            result = runSql((string)request["ReqSql"], request["Parameters"] as JArray);
+            break;
+        case "/api/SqlFile":
+        case "/api/ProcessFile":
+            result = sqlFile((string)request["FileFullName"]);
+            break;
+        default:
+            context.Response.StatusCode = 404;
+            context.Response.Close();
+            return;
+    }
+    byte[] reply = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result));
+    context.Response.ContentType = "application/json";
+    await context.Response.OutputStream.WriteAsync(reply);
+    context.Response.Close();
+}
+
+object runSql(string reqSql, JArray parameters)
+{
+    try
+    {
+        using var connection = new SqlConnection(connectionString);
+        using var command = new SqlCommand(reqSql, connection);
+        foreach (JObject parameter in parameters ?? new JArray())
+            command.Parameters.AddWithValue("@" + ((string)parameter["Name"]).TrimStart('@'), (parameter["Value"] as JValue)?.Value ?? DBNull.Value);
+        var ds = new DataSet("ds");
+        new SqlDataAdapter(command).Fill(ds);
+        using var xml = new StringWriter();
+        ds.WriteXml(xml, XmlWriteMode.WriteSchema);
+        return new { Xml = xml.ToString(), Error = (string)null };
+    }
+    catch (Exception ex)
+    {
+        return new { Xml = (string)null, Error = ex.Message };
+    }
+}
+
+object sqlFile(string fileFullName)
+{
+    try
+    {
+        string path = fileFullName.Replace('/', '\\');
+        int slash = path.LastIndexOf('\\');
+        using var connection = new SqlConnection(connectionString);
+        using var command = new SqlCommand("select filecontent from FILES (NOLOCK) where (filepath=@filepath) and (filename=@filename)", connection);
+        command.Parameters.AddWithValue("@filepath", path.Substring(0, slash + 1));
+        command.Parameters.AddWithValue("@filename", path.Substring(slash + 1));
+        connection.Open();
+        if (command.ExecuteScalar() is not byte[] content)
+            return new { FileContent = (byte[])null, FileExtension = (string)null, Error = "File not found: " + fileFullName };
+        return new { FileContent = content, FileExtension = Path.GetExtension(path).TrimStart('.'), Error = (string)null };
+    }
+    catch (Exception ex)
+    {
+        return new { FileContent = (byte[])null, FileExtension = (string)null, Error = ex.Message };
+    }
+}

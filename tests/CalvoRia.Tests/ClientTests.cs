@@ -1,0 +1,62 @@
+using System.Data;
+using CalvoRia.Classes;
+using Xunit;
+
+namespace CalvoRia.Tests;
+
+[Collection("client")]
+public class ClientTests(Client client)
+{
+    [Fact]
+    public void TheAppOpensOnItsMainPageAndHandsTheServerToThePages()
+    {
+        Assert.IsType<MainPage>(client.MainPage);
+        Assert.Equal(App.ServerUrl, BaseCustomPage.BaseUrl);
+    }
+
+    public class User
+    {
+        public string id { get; set; }
+        public string nom { get; set; }
+    }
+
+    [Fact]
+    public async Task ARunSqlRequestComesBackAsTablesOrAsTheServersError()
+    {
+        var written = await BaseCustomPage.GetRunSqlDataSet("insert into USERS (id, nom) values (@id, @nom)",
+            [new("id", "U1"), new("nom", "Dupont")]);
+        Assert.Null(written.Error);
+
+        var users = await BaseCustomPage.GetRunSqlData<User>("select id, nom from USERS where id = @id", [new("id", "U1")]);
+        Assert.Null(users.Error);
+        Assert.Equal("Dupont", Assert.Single(users.Result).nom);
+
+        var two = await BaseCustomPage.GetRunSqlData<User>("select id from USERS; select nom from USERS");
+        Assert.Equal("The query should return one DataTable only!", two.Error);
+
+        var wrong = await BaseCustomPage.GetRunSqlDataSet("select nom from NO_SUCH_TABLE");
+        Assert.Null(wrong.Result);
+        Assert.Contains("NO_SUCH_TABLE", wrong.Error, StringComparison.OrdinalIgnoreCase);
+    }
+
+    [Fact]
+    public async Task AFileOfTheServerIsDownloadedAndShown()
+    {
+        var bytes = System.Text.Encoding.UTF8.GetBytes("delivery note");
+        using (var connection = new Microsoft.Data.SqlClient.SqlConnection(client.SqlConnectionString))
+        using (var insert = new Microsoft.Data.SqlClient.SqlCommand("insert into FILES (filepath, filename, filecontent) values ('\\DOCS\\', 'note 1.txt', @c)", connection))
+        {
+            insert.Parameters.AddWithValue("@c", bytes);
+            connection.Open();
+            insert.ExecuteNonQuery();
+        }
+
+        var showing = Dialogs.DownloadAndShowFile(client.MainPage, null, null, "\\DOCS\\note 1.txt");
+        Page shown = await client.Modal();
+        Assert.Equal("delivery note", File.ReadAllText(Path.Combine(client.AppFolder, "note_1.txt")));
+        Assert.Equal("delivery note", Client.Find<Label>(shown).Text);
+        ((IMenuItemController)shown.ToolbarItems.Last()).Activate();
+        Assert.True(await showing);
+        Assert.Empty(client.MainPage.Navigation.ModalStack);
+    }
+}

@@ -1,0 +1,101 @@
+using CalvoRia.Controls;
+using Xunit;
+using Button = Microsoft.Maui.Controls.Button;
+using Entry = Microsoft.Maui.Controls.Entry;
+using DatePicker = Microsoft.Maui.Controls.DatePicker;
+
+namespace CalvoRia.Tests;
+
+/// <summary>
+/// The dialogs as the pages call them: each pushes its page over the main page, the test answers it
+/// as the user would, and the dialog's task gives the answer.
+/// </summary>
+[Collection("client")]
+public class DialogTests(Client client)
+{
+    static void click(Page page, string text) => Client.Find<Button>(page, b => b.Text == text).SendClicked();
+
+    [Fact]
+    public async Task AStringIsAskedAndAnsweredOrCancelled()
+    {
+        var asking = Dialogs.AskString(client.MainPage, "Reference?", "abc", upperCase: true);
+        Page page = await client.Modal();
+        Assert.Equal("Reference?", Client.Find<Label>(page).Text);
+        Entry entry = Client.Find<Entry>(page);
+        Assert.Equal("abc", entry.Text);
+        entry.Text = "ref-12";
+        ((IView)entry).IsFocused = true;
+        ((IView)entry).IsFocused = false;
+        click(page, "OK");
+        Assert.Equal("REF-12", await asking);
+
+        asking = Dialogs.AskString(client.MainPage, "Reference?");
+        click(await client.Modal(), MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, MercatorApi.IifLangueEnum.Cancel));
+        Assert.Null(await asking);
+        Assert.Empty(client.MainPage.Navigation.ModalStack);
+    }
+
+    [Fact]
+    public async Task ADateAndTimeIsAsked()
+    {
+        var asking = Dialogs.AskDateTime(client.MainPage, "Delivery?", new DateTime(2026, 12, 1, 8, 30, 15), withTime: true);
+        Page page = await client.Modal();
+        Assert.Equal(new DateTime(2026, 12, 1), Client.Find<DatePicker>(page).Date);
+        Assert.Equal(new TimeSpan(8, 30, 0), Client.Find<TimePicker>(page).Time);
+        Client.Find<DatePicker>(page).Date = new DateTime(2026, 12, 24);
+        click(page, "OK");
+        Assert.Equal(new DateTime(2026, 12, 24, 8, 30, 0), await asking);
+    }
+
+    [Fact]
+    public async Task ADecimalIsAskedAndItsEntryKeepsItsDecimals()
+    {
+        string separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+        var asking = Dialogs.AskDecimal(client.MainPage, "Quantity?", 2, 1.5m);
+        Page page = await client.Modal();
+        DecimalEntry entry = Client.Find<DecimalEntry>(page);
+        Assert.Equal("1" + separator + "5", entry.Text);
+
+        entry.Text = "12" + separator + "345";
+        Assert.Equal("12" + separator + "34", entry.Text);
+        entry.Text = "7a5";
+        Assert.Equal("7" + separator + "5", entry.Text);
+        entry.Text = "12" + separator + "34";
+        ((IView)entry).IsFocused = true;
+        ((IView)entry).IsFocused = false;
+        entry.SendCompleted();
+        Assert.Equal(12.34m, await asking);
+    }
+
+    [Fact]
+    public async Task AnItemIsChosenInAList()
+    {
+        var choosing = Dialogs.AskList(client.MainPage, "Depot?", new[] { "D1", "D2", "D3" });
+        Page page = await client.Modal();
+        Client.Find<CollectionView>(page).SelectedItem = "D2";
+        Assert.Equal("D2", await choosing);
+
+        choosing = Dialogs.AskList(client.MainPage, "Depot?", new[] { "D1" });
+        click(await client.Modal(), MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, MercatorApi.IifLangueEnum.Cancel));
+        Assert.Null(await choosing);
+    }
+
+    [Fact]
+    public async Task TheErrorsPageListsTheLoggedErrorsAndShowsOne()
+    {
+        File.WriteAllText(Path.Combine(client.AppFolder, "document.txt"), "not an error");
+        ZalvoVex.PlatformMaui.Api.LogException("Sync", new InvalidOperationException("No network"));
+
+        await Dialogs.ShowError(client.MainPage);
+        Page page = await client.Modal();
+        var list = Client.Find<CollectionView>(page);
+        FileInfo error = Assert.Single(((IEnumerable<FileInfo>)list.ItemsSource));
+        list.SelectedItem = error;
+        Page shown = await client.Modal(2);
+        Assert.StartsWith("Sync", Client.Find<Label>(shown).Text);
+        Assert.Contains("No network", Client.Find<Label>(shown).Text);
+        ((IMenuItemController)shown.ToolbarItems.Last()).Activate();
+        await client.MainPage.Navigation.PopModalAsync();
+        Assert.Empty(client.MainPage.Navigation.ModalStack);
+    }
+}
