@@ -37,6 +37,9 @@ async Task answer(HttpListenerContext context)
         case "/api/RunSql":
             result = runSql((string)request["ReqSql"], request["Parameters"] as JArray);
             break;
+        case "/api/TargetSig":
+            result = targetSig((string)request["Module"], (string)request["Key"]);
+            break;
         case "/api/SqlFile":
         case "/api/ProcessFile":
             result = sqlFile((string)request["FileFullName"]);
@@ -70,6 +73,26 @@ object runSql(string reqSql, JArray parameters)
     {
         return new { Xml = (string)null, Error = ex.Message };
     }
+}
+
+object targetSig(string module, string key)
+{
+    if (module != "STOCK")
+        return new { Result = (object)null, Error = "Module " + module + " is not served by this stand-in" };
+    using var connection = new SqlConnection(connectionString);
+    connection.Open();
+    var records = new List<object>();
+    foreach (var (where, value) in new[] { ("s_id = @key", key), ("lib like @key", key + "%") })
+    {
+        using var command = new SqlCommand("select s_id, lib from STOCK where " + where + " order by s_id", connection);
+        command.Parameters.AddWithValue("@key", value);
+        using (var reader = command.ExecuteReader())
+            while (reader.Read())
+                records.Add(new { Id = reader.GetString(0).TrimEnd(), Lib = reader.GetString(1) });
+        if (records.Count > 0)
+            break;
+    }
+    return new { Result = records, Error = (string)null };
 }
 
 object sqlFile(string fileFullName)

@@ -2,7 +2,7 @@
  * Stand-in for the device platform, which MAUI gets from Android, iOS or Windows and which plain
  * net10.0 doesn't have: a dispatcher that runs what it is handed on the caller's thread (timers tick
  * from the thread pool), the app's folders in one folder of this machine, and a device that says it
- * is Linux. The client's start installs it before the app is built.
+ * is Linux and can't vibrate. The client's start installs it before the app is built.
  */
 using System.Reflection;
 using Microsoft.Maui.Devices;
@@ -21,6 +21,7 @@ public sealed class DispatcherProvider : IDispatcherProvider
         Directory.CreateDirectory(Path.Combine(appFolder, "cache"));
         setCurrent(typeof(FileSystem), new AppFileSystem(appFolder));
         setCurrent(typeof(DeviceInfo), new Device());
+        typeof(Vibration).GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, [new NoVibration()]);
     }
 
     static void setCurrent(Type type, object implementation) =>
@@ -32,6 +33,15 @@ public sealed class DispatcherProvider : IDispatcherProvider
         public string CacheDirectory => Path.Combine(folder, "cache");
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    /// <summary>A device that can't vibrate.</summary>
+    sealed class NoVibration : IVibration
+    {
+        public bool IsSupported => false;
+        public void Vibrate() { }
+        public void Vibrate(TimeSpan duration) { }
+        public void Cancel() { }
     }
 
     sealed class Device : IDeviceInfo

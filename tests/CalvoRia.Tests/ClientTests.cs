@@ -60,3 +60,41 @@ public class ClientTests(Client client)
         Assert.Empty(client.MainPage.Navigation.ModalStack);
     }
 }
+
+/// <summary>
+/// An entry that finds its record on the server (the target-sig search), as an edit page wires it.
+/// </summary>
+[Collection("client")]
+public class TargetSigTests(Client client)
+{
+    [Fact]
+    public async Task AnItemIsLookedUpByItsKeyAndAnEmptyKeyIsNotSearched()
+    {
+        Assert.Null((await BaseCustomPage.GetRunSqlDataSet("insert into STOCK (s_id, lib) values ('A1', 'Chair'); insert into STOCK (s_id, lib) values ('T1', 'Table'); insert into STOCK (s_id, lib) values ('T2', 'Tabouret')")).Error);
+        var label = new Label { Text = "before" };
+        var entry = new Controls.Entry { targetSig = Enums.SigEnum.STOCK, TargetSigLabel = label, TargetSigNotFound = Controls.Entry.TargetSigNotFoundEnum.ToastShortBottom };
+        var page = new ContentPage { Content = new VerticalStackLayout { entry, label } };
+        await client.MainPage.Navigation.PushAsync(page);
+
+        await entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);
+        Assert.Equal("", entry.Text);
+        Assert.Equal("", label.Text);
+
+        entry.Text = "A1";
+        await entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);
+        Assert.Equal(("A1", "Chair"), (entry.Text, label.Text));
+
+        entry.Text = "Ta";
+        var searching = entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);
+        var list = Client.Find<CollectionView>(await client.Modal());
+        list.SelectedItem = ((IEnumerable<Classes.TargetSigResult.RecordDescriptor>)list.ItemsSource).Single(r => r.Lib == "Tabouret");
+        await searching;
+        Assert.Equal(("T2", "Tabouret"), (entry.Text, label.Text));
+
+        entry.Text = "zz";
+        await entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);
+        Assert.Equal(("", ""), (entry.Text, label.Text));
+        Assert.Equal(entry.MessageNotFound, CommunityToolkit.Maui.Alerts.Toast.Shown.Last());
+        await client.MainPage.Navigation.PopAsync();
+    }
+}
