@@ -19,7 +19,7 @@ namespace CalvoRia
         public App(MainPage mainPage)
         {
             this.mainPage = mainPage;
-            new PenguinToTunnel(runSql, null, null, () => Colors.Orange, null, null, null, null, () => ServerUrl, httpClient, null, null, null);
+            new PenguinToTunnel(runSql, null, null, () => Colors.Orange, null, null, null, null, () => ServerUrl, httpClient, null, null, EditBillingPage.Open);
         }
 
         protected override Window CreateWindow(IActivationState activationState) => new Window(new NavigationPage(mainPage));
