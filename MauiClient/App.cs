@@ -14,6 +14,10 @@ namespace CalvoRia
         /// <summary>The server's address, such as http://127.0.0.1:5000 (the start's argument).</summary>
         public static string ServerUrl { get; set; }
 
+        /// <summary>The device's key and configuration on that server (the start's arguments).</summary>
+        public static string Key { get; set; }
+        public static string Config { get; set; }
+
         readonly MainPage mainPage;
 
         public App(MainPage mainPage)
@@ -24,7 +28,13 @@ namespace CalvoRia
 
         protected override Window CreateWindow(IActivationState activationState) => new Window(new NavigationPage(mainPage));
 
-        static DalsaTia.HttpClient httpClient(string url) => new DalsaTia.HttpClient { Url = url };
+        /// <summary>A client for the server's url, signed with the device's key (CalvoRiaClient).</summary>
+        static DalsaTia.HttpClient httpClient(string url)
+        {
+            DalsaTia.HttpClient client = CalvoRiaClient.GetHttpClient(out _, Key, Config, DeviceInfo.Current.Name, DeviceInfo.Current.Model);
+            client.Url = url;
+            return client;
+        }
 
         /// <summary>The query run by the server; its tables, or the error.</summary>
         static async Task<(DataSet ds, string error)> runSql(string reqSql, RunSqlDescriptor.Parameter[] parameters, bool fromCustomPage)

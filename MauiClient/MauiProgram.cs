@@ -13,13 +13,13 @@ namespace CalvoRia
         }
 
         /// <summary>
-        /// The start: CalvoRia &lt;server address&gt; [app folder]. There is no screen here: it builds the
-        /// app, opens its window and writes the page shown.
+        /// The start: CalvoRia &lt;server address&gt; &lt;device key&gt; &lt;configuration&gt; [app folder]. There is no
+        /// screen here: it builds the app, opens its window and writes the page shown.
         /// </summary>
         public static void Main(string[] args)
         {
-            App.ServerUrl = args.Length > 0 ? args[0] : null;
-            MauiHost.DispatcherProvider.Install(args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "CalvoRia"));
+            (App.ServerUrl, App.Key, App.Config) = (args[0], args[1], args[2]);
+            MauiHost.DispatcherProvider.Install(args.Length > 3 ? args[3] : Path.Combine(Path.GetTempPath(), "CalvoRia"));
             var app = (IApplication)CreateMauiApp().Services.GetRequiredService<IApplication>();
             var window = (Window)app.CreateWindow(null);
             Console.WriteLine(((NavigationPage)window.Page).CurrentPage.Title);

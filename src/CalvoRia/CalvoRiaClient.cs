@@ -40,7 +40,7 @@ namespace CalvoRia {
 
         //-----------------------------------------------------------------------------------------------------------
         public static string[] K(string s1, string s2) {
-            if (getRunSqlDataSetDelegate == null)
+            if (GetRunSqlDataSetDelegate == null)
                 throw new ApplicationException("This method may only be used by CalvoRia !");
             string[] ret = null;
             try {
@@ -59,7 +59,7 @@ namespace CalvoRia {
 
         //-----------------------------------------------------------------------------------------------------------
         public static string J(string s) {
-            if (getRunSqlDataSetDelegate == null)
+            if (GetRunSqlDataSetDelegate == null)
                 throw new ApplicationException("This method may only be used by CalvoRia !");
             for (int i = 0; i <= 9; i++) {
                 CryptorEngine.SecurityKey = (DateTime.Today.ToString("yyyyMMdd", DateTimeFormatInfo.InvariantInfo) + "$AutoProvision").PadRight(24, i.ToString()[0]);

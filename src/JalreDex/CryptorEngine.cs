@@ -398,12 +398,14 @@ namespace JalreDex
 
             if (mercatorCertificate == null)
             {
+#if NETFRAMEWORK
                 if (MercatorController.Globals._params != null && MercatorController.Globals._params.ContainsKey("CERT_THUMB") && !String.IsNullOrEmpty(MercatorController.Globals._params["CERT_THUMB"]))
                     throw new ApplicationException(String.Format(MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                     "Certificate with thumbprint {0} not loaded in Mercator!",
                     "Certificaat met thumbprint {0} niet geladen in Mercator!",
                     "Certificat avec empreinte {0} non chargé dans Mercator\u00A0!"), $"\"{MercatorController.Globals._params["CERT_THUMB"]}\""));
                 else
+#endif
                     throw new ApplicationException(MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "No SQL certificate loaded in Mercator!", "Geen SQL-certificaat geladen in Mercator!", "Aucun certificat SQL chargé dans Mercator !"));
             }
 
@@ -455,12 +457,14 @@ namespace JalreDex
 
             if ((certificate ?? mercatorCertificate) == null)
             {
+#if NETFRAMEWORK
                 if (MercatorController.Globals._params != null && MercatorController.Globals._params.ContainsKey("CERT_THUMB") && !String.IsNullOrEmpty(MercatorController.Globals._params["CERT_THUMB"]))
                     throw new ApplicationException(String.Format(MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
                     "Certificate with thumbprint {0} not loaded in Mercator!",
                     "Certificaat met thumbprint {0} niet geladen in Mercator!",
                     "Certificat avec empreinte {0} non chargé dans Mercator\u00A0!"), $"\"{MercatorController.Globals._params["CERT_THUMB"]}\""));
                 else
+#endif
                     throw new ApplicationException(MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, "No SQL certificate loaded in Mercator!", "Geen SQL-certificaat geladen in Mercator!", "Aucun certificat SQL chargé dans Mercator !"));
             }
 

@@ -14,6 +14,7 @@ namespace MercatorController
     {
         public static string xCallWebServiceLastError { get; private set; }
 
+#if NETFRAMEWORK
         /// <summary>
         /// The returnField of the first row of table whose keyField equals keyValue, or "" when no
         /// row matches.
@@ -23,6 +24,7 @@ namespace MercatorController
             object value = Api.ZselectDirect(Globals.RepData, $"select {returnField} from {table} (NOLOCK) where {keyField}=@value", new MercatorSqlParam("@value", keyValue, SqlDbType.VarChar));
             return value == null || value is System.DBNull ? "" : value.ToString();
         }
+#endif
 
         /// <summary>
         /// The column of the first row of a table already read that matches filter (a DataTable
@@ -61,6 +63,7 @@ namespace MercatorController
         /// <summary>One element (Result, AmountTotal ...) of the cash machine's answer for slot i.</summary>
         public static string xGlory(DataRow pieds, string tag, int i) => Api.StrExtract(payTermSlot(pieds, "GLORY", i), $"<{tag}>", $"</{tag}>");
 
+#if NETFRAMEWORK
         /// <summary>
         /// Is vatNo a VAT number: a country code and 2 to 13 letters or digits, for Belgium 10
         /// digits whose last two are 97 less the first eight modulo 97? Spaces, points and dashes
@@ -79,6 +82,7 @@ namespace MercatorController
                 vatNo = cleaned;
             return ok;
         }
+#endif
 
         public static async Task<T> xCallWebService<T>(string url, object request, int timeOutSec = 30) where T : class
         {

@@ -6,7 +6,10 @@
  *                           the query's tables as a DataSet written in XML with its schema.
  *   POST /api/SqlFile       SqlFileDescriptor {FileFullName} -> SqlFileResult {FileContent, FileExtension, Error}:
  *   POST /api/ProcessFile   the file of table FILES (path and name as Api.SqlFileToBytes splits them).
- * Usage: CalvoRiaServer <port> <SQL connection string>; it prints "listening <port>".
+ * A request is answered when its Key header is the half of SHA-256(device key + its Guid header + "!@")
+ * that CalvoRiaClient.GetHttpClient sends (the first 32 hex digits for a Guid starting with an even
+ * character code, else the last 32); otherwise 401.
+ * Usage: CalvoRiaServer <port> <SQL connection string> <device key>; it prints "listening <port>".
  */
 using System.Data;
 using System.Net;
@@ -15,7 +18,7 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-string connectionString = args[1];
+string connectionString = args[1], deviceKey = args[2];
 var listener = new HttpListener();
 int port = int.Parse(args[0]);
 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -29,6 +32,14 @@ while (true)
 
 async Task answer(HttpListenerContext context)
 {
+    string guid = context.Request.Headers["Guid"] ?? "";
+    string hash = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(deviceKey + guid + "!@")));
+    if (guid == "" || context.Request.Headers["Key"] != (guid[0] % 2 == 0 ? hash.Substring(0, 32) : hash.Substring(32)))
+    {
+        context.Response.StatusCode = 401;
+        context.Response.Close();
+        return;
+    }
     string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
     JObject request = JObject.Parse(body);
     object result;

@@ -28,8 +28,8 @@ public sealed class Client : IDisposable
         sqlServer = start(root, "SqlServer", $"0 \"{Path.Combine(AppFolder, "server.db")}\" \"{Path.Combine(root, "stubs", "SqlServer", "schema.sql")}\"", out int sqlPort);
         int port = freePort();
         SqlConnectionString = $"Server=127.0.0.1,{sqlPort};Database=MERCDB;User Id=MERCDB;Password=x;Encrypt=False";
-        server = start(root, "CalvoRiaServer", $"{port} \"{SqlConnectionString}\"", out _);
-        App.ServerUrl = $"http://127.0.0.1:{port}";
+        server = start(root, "CalvoRiaServer", $"{port} \"{SqlConnectionString}\" device-key-1", out _);
+        (App.ServerUrl, App.Key, App.Config) = ($"http://127.0.0.1:{port}", "device-key-1", "DEPOT1");
         MauiHost.DispatcherProvider.Install(AppFolder);
         var app = (IApplication)MauiProgram.CreateMauiApp().Services.GetRequiredService<IApplication>();
         Window = (Window)app.CreateWindow(null);

@@ -8,10 +8,17 @@ namespace CalvoRia.Tests;
 public class ClientTests(Client client)
 {
     [Fact]
-    public void TheAppOpensOnItsMainPageAndHandsTheServerToThePages()
+    public async Task TheAppOpensOnItsMainPageAndItsRequestsAreSignedWithTheDeviceKey()
     {
         Assert.IsType<MainPage>(client.MainPage);
         Assert.Equal(App.ServerUrl, BaseCustomPage.BaseUrl);
+        Assert.Null((await BaseCustomPage.GetRunSqlDataSet("select 1")).Error);
+
+        using var stranger = CalvoRiaClient.GetHttpClient(out _, "another-key", "DEPOT1", "phone", "model");
+        stranger.Url = App.ServerUrl + "/api/RunSql";
+        var (result, error) = await stranger.PostDataAsync<RunSqlResult>(new StringContent("{\"ReqSql\":\"select 1\"}"));
+        Assert.Null(result);
+        Assert.Contains("401", error);
     }
 
     public class User
