@@ -48,6 +48,9 @@ async Task answer(HttpListenerContext context)
         case "/api/RunSql":
             result = runSql((string)request["ReqSql"], request["Parameters"] as JArray);
             break;
+        case "/api/ReportFromButton":
+            result = report((string)request["ReportId"], request["Parameters"] as JArray);
+            break;
         case "/api/TargetSig":
             result = targetSig((string)request["Module"], (string)request["Key"]);
             break;
@@ -84,6 +87,30 @@ object runSql(string reqSql, JArray parameters)
     {
         return new { Xml = (string)null, Error = ex.Message };
     }
+}
+
+object report(string reportId, JArray parameters)
+{
+    var lines = new List<string> { reportId };
+    foreach (JObject parameter in parameters ?? new JArray())
+        lines.Add($"{parameter["Name"]}: {parameter["Value"]}");
+    string text = string.Join(" ", lines.Select((line, i) => $"BT /F1 12 Tf 50 {800 - 20 * i} Td ({line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")}) Tj ET"));
+    string[] objects = ["<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+        "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", $"<< /Length {Encoding.Latin1.GetByteCount(text)} >>\nstream\n{text}\nendstream"];
+    var pdf = new StringBuilder("%PDF-1.4\n");
+    var offsets = new List<int>();
+    for (int i = 0; i < objects.Length; i++)
+    {
+        offsets.Add(Encoding.Latin1.GetByteCount(pdf.ToString()));
+        pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+    }
+    int xref = Encoding.Latin1.GetByteCount(pdf.ToString());
+    pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+    foreach (int offset in offsets)
+        pdf.Append($"{offset:D10} 00000 n \n");
+    pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+    return new { DocumPdfContent = Encoding.Latin1.GetBytes(pdf.ToString()), DocumPdfTitle = reportId, Error = (string)null };
 }
 
 object targetSig(string module, string key)

@@ -52,12 +52,12 @@ public sealed class Client : IDisposable
         return port;
     }
 
-    /// <summary>The modal page on top once it is there.</summary>
+    /// <summary>The modal page on top once there are count of them.</summary>
     public async Task<Page> Modal(int count = 1)
     {
-        for (int i = 0; i < 100 && MainPage.Navigation.ModalStack.Count < count; i++)
+        for (int i = 0; i < 100 && MainPage.Navigation.ModalStack.Count != count; i++)
             await Task.Delay(20);
-        Page page = MainPage.Navigation.ModalStack.Last();
+        Page page = MainPage.Navigation.ModalStack.LastOrDefault();
         return page is NavigationPage navigation ? navigation.CurrentPage : page;
     }
 

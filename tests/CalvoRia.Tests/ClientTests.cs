@@ -69,6 +69,33 @@ public class ClientTests(Client client)
 }
 
 /// <summary>
+/// A report asked of the server by a page's button: the PDF comes back, is kept in the app's folder
+/// and shown.
+/// </summary>
+[Collection("client")]
+public class ReportTests(Client client)
+{
+    [Fact]
+    public async Task AReportComesBackAsAPdfAndIsShown()
+    {
+        var button = new Button();
+        var descriptor = new ReportFromButtonDescriptor { ReportId = "DELIVERY", Parameters = [new() { Name = "id", Value = "V100" }] };
+        Assert.True(await Dialogs.ReportFromButtonAsync(client.MainPage, button, null, descriptor));
+        Assert.False(button.IsEnabled);
+
+        Page shown = await client.Modal();
+        Assert.Equal("DELIVERY", shown.Title);
+        string file = Client.Find<Controls.SqlFileWebView>(shown).Uri;
+        string pdf = File.ReadAllText(Path.Combine(client.AppFolder, file), System.Text.Encoding.Latin1);
+        Assert.StartsWith("%PDF-", pdf);
+        Assert.Contains("(id: V100) Tj", pdf);
+        ((IMenuItemController)shown.ToolbarItems.Last()).Activate();
+        await client.Modal(0);
+        Assert.True(button.IsEnabled);
+    }
+}
+
+/// <summary>
 /// An entry that finds its record on the server (the target-sig search), as an edit page wires it.
 /// </summary>
 [Collection("client")]
