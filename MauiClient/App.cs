@@ -31,7 +31,7 @@ namespace CalvoRia
         /// <summary>A client for the server's url, signed with the device's key (CalvoRiaClient).</summary>
         static DalsaTia.HttpClient httpClient(string url)
         {
-            DalsaTia.HttpClient client = CalvoRiaClient.GetHttpClient(out _, Key, Config, DeviceInfo.Current.Name, DeviceInfo.Current.Model);
+            DalsaTia.HttpClient client = CalvoRiaClient.GetHttpClient(out _, Key, Config, MercatorApi.Api.MachineId(out _), DeviceInfo.Current.Name);
             client.Url = url;
             return client;
         }

@@ -21,16 +21,5 @@ namespace CalvoRia
         }
 
         public static void SetUseSafeArea(this Page page) => ZalvoVex.PlatformMaui.Api.SetUseSafeArea(page);
-
-        /// <summary>Adds the view at that column and row, as a grid's Children initializer does.</summary>
-        public static void Add(this IList<IView> children, IView view, int column, int row)
-        {
-            if (view is BindableObject bindable)
-            {
-                Grid.SetColumn(bindable, column);
-                Grid.SetRow(bindable, row);
-            }
-            children.Add(view);
-        }
     }
 }

@@ -1,7 +1,6 @@
 /*
- * Stand-in for BarcodeScanning.Native.Maui (not served by NuGet): the camera view that reads bar codes.
- * There is no camera here; a caller (a test) hands the view what the camera would have read through
- * Detect, and the view raises OnDetectionFinished as the camera does.
+ * Stand-in for BarcodeScanning.Native.Maui (not served by NuGet): the camera view that reads bar codes,
+ * with the settings ScanPageMlKit gives it. There is no camera here: it never reads a code.
  */
 namespace BarcodeScanning;
 
@@ -31,11 +30,4 @@ public class CameraView : View
     public bool VibrationOnDetected { get; set; }
     public CameraFacing CameraFacing { get; set; }
     public event EventHandler<OnDetectionFinishedEventArg>? OnDetectionFinished;
-
-    /// <summary>What the camera read, while it is enabled.</summary>
-    public void Detect(params string[] rawValues)
-    {
-        if (CameraEnabled)
-            OnDetectionFinished?.Invoke(this, new OnDetectionFinishedEventArg { BarcodeResults = rawValues.Select(v => new BarcodeResult { RawValue = v }).ToHashSet() });
-    }
 }

@@ -1,8 +1,8 @@
 /*
  * Stand-in for CommunityToolkit.Maui, which NuGet does not serve here: only the members the client calls
- * (Popup and ShowPopup, Toast, FileSaver, DrawingView, PopupEventArgs, UseMauiCommunityToolkit), doing
- * their work on plain MAUI. A popup is shown as a modal page; a toast is kept as the last message shown;
- * FileSaver writes to the app's data folder; DrawingView keeps the lines drawn on it.
+ * (Toast, FileSaver, DrawingView, PopupEventArgs, the colour helpers, UseMauiCommunityToolkit), doing
+ * their work on plain MAUI. A toast is kept as the last message shown (there is no screen); FileSaver
+ * writes to the app's data folder; DrawingView keeps the lines drawn on it and makes their PNG image.
  */
 using Microsoft.Maui.Graphics;
 using CommunityToolkit.Maui.Core;
@@ -22,13 +22,10 @@ namespace CommunityToolkit.Maui.Core
     public interface IToast
     {
         Task Show(CancellationToken token = default);
-        Task Dismiss(CancellationToken token = default);
     }
 
     public class PopupEventArgs : EventArgs
     {
-        public object? Result { get; init; }
-        public bool WasDismissedByTappingOutsideOfPopup { get; init; }
     }
 }
 
@@ -38,58 +35,21 @@ namespace CommunityToolkit.Maui.Alerts
     {
         /// <summary>The toasts shown, last one last (there is no screen to show them on).</summary>
         public static readonly List<string> Shown = new();
-        public string Text { get; init; } = "";
-        public ToastDuration Duration { get; init; }
-        public double TextSize { get; init; }
+        string text = "";
 
-        public static IToast Make(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14) =>
-            new Toast { Text = message, Duration = duration, TextSize = textSize };
+        public static IToast Make(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14) => new Toast { text = message };
 
         public Task Show(CancellationToken token = default)
         {
-            lock (Shown) Shown.Add(Text);
+            lock (Shown) Shown.Add(text);
             return Task.CompletedTask;
         }
-
-        public Task Dismiss(CancellationToken token = default) => Task.CompletedTask;
     }
 }
 
 namespace CommunityToolkit.Maui.Views
 {
     using CommunityToolkit.Maui.Core.Views;
-
-    public class Popup : ContentView
-    {
-        readonly TaskCompletionSource<object?> closed = new();
-        internal Page? Host;
-        public event EventHandler<PopupEventArgs>? Closed;
-        public Task<object?> Result => closed.Task;
-
-        public async void Close(object? result = null)
-        {
-            if (Host?.Navigation.ModalStack.Count > 0)
-                await Host.Navigation.PopModalAsync();
-            closed.TrySetResult(result);
-            Closed?.Invoke(this, new PopupEventArgs { Result = result });
-        }
-    }
-
-    public static class PopupExtensions
-    {
-        /// <summary>Shows the popup over the page, as a modal page holding it.</summary>
-        public static void ShowPopup(this Page page, Popup popup)
-        {
-            popup.Host = page;
-            page.Navigation.PushModalAsync(new ContentPage { Content = popup });
-        }
-
-        public static Task<object?> ShowPopupAsync(this Page page, Popup popup)
-        {
-            page.ShowPopup(popup);
-            return popup.Result;
-        }
-    }
 
     public class DrawingView : View
     {
@@ -113,13 +73,6 @@ namespace CommunityToolkit.Maui.Core.Views
         float LineWidth { get; }
         Color LineColor { get; }
         System.Collections.ObjectModel.ObservableCollection<PointF> Points { get; }
-    }
-
-    public class DrawingLine : IDrawingLine
-    {
-        public float LineWidth { get; set; } = 3;
-        public Color LineColor { get; set; } = Colors.Black;
-        public System.Collections.ObjectModel.ObservableCollection<PointF> Points { get; set; } = new();
     }
 
     public class ImageLineOptions
@@ -188,10 +141,7 @@ namespace CommunityToolkit.Maui.Core.Views
 
 namespace CommunityToolkit.Maui.Storage
 {
-    public record FileSaverResult(string? FilePath, Exception? Exception)
-    {
-        public bool IsSuccessful => Exception == null;
-    }
+    public record FileSaverResult(string? FilePath, Exception? Exception);
 
     public interface IFileSaver
     {
