@@ -67,6 +67,7 @@ public static partial class Dialogs
         while (filesPdfToDelete.TryTake(out var file))
             try { File.Delete(file); } catch { }
     }
+
     private partial class DecimalEntryDialog
     {
         internal TaskCompletionSource<decimal?> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
