@@ -1,7 +1,7 @@
 /*
  * Stand-in for CommunityToolkit.Maui, which NuGet does not serve here: only the members the client calls
  * (Toast, FileSaver, DrawingView, PopupEventArgs, the colour helpers, UseMauiCommunityToolkit), doing
- * their work on plain MAUI. A toast is kept as the last message shown (there is no screen); FileSaver
+ * their work on plain MAUI. Toasts are kept in the order shown (there is no screen); FileSaver
  * writes to the app's data folder; DrawingView keeps the lines drawn on it and makes their PNG image.
  */
 using Microsoft.Maui.Graphics;
@@ -70,8 +70,6 @@ namespace CommunityToolkit.Maui.Core.Views
 {
     public interface IDrawingLine
     {
-        float LineWidth { get; }
-        Color LineColor { get; }
         System.Collections.ObjectModel.ObservableCollection<PointF> Points { get; }
     }
 
