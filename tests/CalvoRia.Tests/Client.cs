@@ -1,7 +1,6 @@
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using CalvoRia;
+using Mercator.Tests;
 using Xunit;
 
 namespace CalvoRia.Tests;
@@ -21,35 +20,15 @@ public sealed class Client : IDisposable
 
     public Client()
     {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Mercator.sln")))
-            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
         Directory.CreateDirectory(AppFolder);
-        sqlServer = start(root, "SqlServer", $"0 \"{Path.Combine(AppFolder, "server.db")}\" \"{Path.Combine(root, "stubs", "SqlServer", "schema.sql")}\"", out int sqlPort);
-        int port = freePort();
+        sqlServer = LocalServer.StartStub("SqlServer", $"0 \"{Path.Combine(AppFolder, "server.db")}\" \"{Path.Combine(LocalServer.Root(), "stubs", "SqlServer", "schema.sql")}\"", out int sqlPort);
+        int port = LocalServer.FreePort();
         SqlConnectionString = $"Server=127.0.0.1,{sqlPort};Database=MERCDB;User Id=MERCDB;Password=x;Encrypt=False";
-        server = start(root, "CalvoRiaServer", $"{port} \"{SqlConnectionString}\" device-key-1", out _);
+        server = LocalServer.StartStub("CalvoRiaServer", $"{port} \"{SqlConnectionString}\" device-key-1", out _);
         (App.ServerUrl, App.Key, App.Config) = ($"http://127.0.0.1:{port}", "device-key-1", "DEPOT1");
         MauiHost.DispatcherProvider.Install(AppFolder);
         var app = (IApplication)MauiProgram.CreateMauiApp().Services.GetRequiredService<IApplication>();
         Window = (Window)app.CreateWindow(null);
-    }
-
-    static Process start(string root, string stub, string arguments, out int port)
-    {
-        string dll = Directory.GetFiles(Path.Combine(root, "stubs", stub, "bin"), stub + ".dll", SearchOption.AllDirectories).OrderByDescending(File.GetLastWriteTime).First();
-        var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}") { UseShellExecute = false, RedirectStandardOutput = true });
-        port = int.Parse(process.StandardOutput.ReadLine().Split(' ')[1]);
-        return process;
-    }
-
-    static int freePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 
     /// <summary>The modal page on top once there are count of them.</summary>
