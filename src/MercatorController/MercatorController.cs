@@ -364,6 +364,9 @@ namespace MercatorController
                 // in the following year.
                 int jourAnnee = int.Parse(MercatorApi.Api.StrExtract(chaine, "|", "|", 2));
                 int moisAnnee = int.Parse(MercatorApi.Api.StrExtract(chaine, "|", "|", 3));
+                // Clamps 29 February to the 28th when the following year is not a leap year.
+                if (jourAnnee > MercatorApi.Api.MonthLength(moisAnnee, date.Year + 1))
+                    jourAnnee = MercatorApi.Api.MonthLength(moisAnnee, date.Year + 1);
                 return new System.DateTime(date.Year + 1, moisAnnee, jourAnnee).Add(time);
             }
             // Unknown modes return the input date with its time of day stripped.

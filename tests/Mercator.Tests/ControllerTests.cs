@@ -60,6 +60,8 @@ namespace Mercator.Tests
                 Assert.Equal(new DateTime(2027, 12, 18, 9, 30, 0), General.CrmFreqNextDate(friday, "|3|12|18|"));
                 // yearly on 14/7
                 Assert.Equal(new DateTime(2027, 7, 14, 9, 30, 0), General.CrmFreqNextDate(friday, "|4|14|7|"));
+                // yearly on 29/2: 2027 is not a leap year
+                Assert.Equal(new DateTime(2027, 2, 28, 9, 30, 0), General.CrmFreqNextDate(friday, "|4|29|2|"));
             }
         }
 
