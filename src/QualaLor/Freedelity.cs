@@ -247,18 +247,18 @@ namespace QualaLor
             // On creation the core identity and address fields are always sent, even when empty;
             // on update a field is sent only when it has a value, so an update cannot blank a
             // stored field.
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Name))) requestBodyBuild.AppendFormat(alreadyExist ? "&name={0}" : "name={0}", ret.Name);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.FirstName))) requestBodyBuild.AppendFormat("&firstname={0}", ret.FirstName);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Sex))) requestBodyBuild.AppendFormat("&sex={0}", ret.Sex);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Street))) requestBodyBuild.AppendFormat("&street={0}", ret.Street);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Number))) requestBodyBuild.AppendFormat("&number={0}", ret.Number);
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Name))) requestBodyBuild.AppendFormat(alreadyExist ? "&name={0}" : "name={0}", Uri.EscapeDataString(ret.Name ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.FirstName))) requestBodyBuild.AppendFormat("&firstname={0}", Uri.EscapeDataString(ret.FirstName ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Sex))) requestBodyBuild.AppendFormat("&sex={0}", Uri.EscapeDataString(ret.Sex ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Street))) requestBodyBuild.AppendFormat("&street={0}", Uri.EscapeDataString(ret.Street ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Number))) requestBodyBuild.AppendFormat("&number={0}", Uri.EscapeDataString(ret.Number ?? ""));
             // Box, phone and email are optional in both modes and are sent only when non-empty.
-            if (!string.IsNullOrEmpty(ret.Box)) requestBodyBuild.AppendFormat("&box={0}", ret.Box);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Postal))) requestBodyBuild.AppendFormat("&postcode={0}", ret.Postal);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.City))) requestBodyBuild.AppendFormat("&city={0}", ret.City);
-            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Country))) requestBodyBuild.AppendFormat("&country={0}", ret.Country);
-            if (!string.IsNullOrEmpty(ret.Phone)) requestBodyBuild.AppendFormat("&phone={0}", ret.Phone);
-            if (!string.IsNullOrEmpty(ret.Email)) requestBodyBuild.AppendFormat("&email={0}", ret.Email);
+            if (!string.IsNullOrEmpty(ret.Box)) requestBodyBuild.AppendFormat("&box={0}", Uri.EscapeDataString(ret.Box));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Postal))) requestBodyBuild.AppendFormat("&postcode={0}", Uri.EscapeDataString(ret.Postal ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.City))) requestBodyBuild.AppendFormat("&city={0}", Uri.EscapeDataString(ret.City ?? ""));
+            if (!alreadyExist || (alreadyExist && !string.IsNullOrEmpty(ret.Country))) requestBodyBuild.AppendFormat("&country={0}", Uri.EscapeDataString(ret.Country ?? ""));
+            if (!string.IsNullOrEmpty(ret.Phone)) requestBodyBuild.AppendFormat("&phone={0}", Uri.EscapeDataString(ret.Phone));
+            if (!string.IsNullOrEmpty(ret.Email)) requestBodyBuild.AppendFormat("&email={0}", Uri.EscapeDataString(ret.Email));
             // On update the birth date is sent only when it is later than 1 January 1900, so an
             // unset date does not overwrite the stored one. On creation it is always sent as
             // day/month/year, for example 5 March 1980 becomes 05/03/1980.

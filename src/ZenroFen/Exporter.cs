@@ -34,8 +34,8 @@ namespace ZenroFen
         /// </summary>
         public static bool AsciiIgnoreDoubleQuotes = false;
         /// <summary>
-        /// Code page 1252 encoding is used for every text and XML file written here, so changing it
-        /// affects all later exports.
+        /// Code page 1252 encoding is used for every text file written here, so changing it
+        /// affects all later exports. XML files are written in UTF-8, which needs no declaration.
         /// </summary>
         public static Encoding Encoding = Encoding.GetEncoding(1252);
 
@@ -325,7 +325,7 @@ namespace ZenroFen
         /// </summary>
         static bool ExportXml(DataSet ds, string fileName)
         {
-            Api.StrToFile(Api.DataSetToXmlString(ds).Replace(RuptureChar, ""), fileName, Encoding);
+            Api.StrToFile(Api.DataSetToXmlString(ds).Replace(RuptureChar, ""), fileName, Encoding.UTF8);
             return true;
         }
 
@@ -489,7 +489,7 @@ namespace ZenroFen
         /// </summary>
         static bool ExportXml(DataTable dt, string fileName)
         {
-            Api.StrToFile(Api.DataTableToXmlString(dt).Replace(RuptureChar, ""), fileName, Encoding);
+            Api.StrToFile(Api.DataTableToXmlString(dt).Replace(RuptureChar, ""), fileName, Encoding.UTF8);
             return true;
         }
     }

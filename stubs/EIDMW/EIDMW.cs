@@ -1,9 +1,11 @@
 /*
  * Stand-in for EIDMW, the COM interop of the Windows eID middleware that eId's last back-end
- * calls. The middleware (and COM) can't be had here: Init answers that no reader is available,
- * and the map collections hold no values, so eId reports its "SmartCard reader" failure.
+ * calls. The middleware (and COM) can't be had here: creating EIDlibClass fails as a COM class
+ * that isn't registered does on Windows (REGDB_E_CLASSNOTREG), so eId reports its "SmartCard
+ * reader init" failure; the other members are never reached.
  */
 using System;
+using System.Runtime.InteropServices;
 
 namespace EIDMW
 {
@@ -30,7 +32,12 @@ namespace EIDMW
 
     public class EIDlibClass
     {
-        /// <summary>General status 1: no middleware, so no reader.</summary>
+        public EIDlibClass()
+        {
+            throw new COMException("Retrieving the COM class factory for the eID middleware failed: class not registered.", unchecked((int)0x80040154));
+        }
+
+        /// <summary>Never reached: the constructor refuses.</summary>
         public RetStatus Init(string readerName, int ocsp, int crl, out int handle)
         {
             handle = 0;

@@ -222,7 +222,7 @@ namespace GemBox.Spreadsheet
         {
             try
             {
-                converted = type.IsInstanceOfType(value) ? value : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+                converted = type.IsInstanceOfType(value) ? value : Convert.ChangeType(value, type, CultureInfo.CurrentCulture);
                 return true;
             }
             catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException)

@@ -21,9 +21,10 @@ namespace Mercator.Tests
 
         public PcscdFixture()
         {
-            if (Process.GetProcessesByName("pcscd").Length > 0) return;
-            pcscd = Process.Start(new ProcessStartInfo("pcscd", "--foreground") { UseShellExecute = false });
-            for (int i = 0; i < 50 && !File.Exists("/run/pcscd/pcscd.comm"); i++) Thread.Sleep(100);
+            if (Process.GetProcessesByName("pcscd").Length == 0)
+                pcscd = Process.Start(new ProcessStartInfo("pcscd", "--foreground") { UseShellExecute = false });
+            // the reader is there once vpcd listens for its card
+            for (int i = 0; i < 50 && !System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == 35963); i++) Thread.Sleep(100);
         }
 
         public void Dispose()
@@ -145,6 +146,22 @@ namespace Mercator.Tests
             finally
             {
                 Remove(card);
+            }
+        }
+
+        [Fact]
+        public void Middleware_reader_without_the_middleware_reports_its_init_error()
+        {
+            MercatorApi.Api.IsWeb = true;
+            try
+            {
+                using (var eid = new eId("ACS CCID USB Reader 0"))
+                    Assert.False(eid.IsCardInserted);
+                Assert.StartsWith("SmartCard reader init : ", MercatorApi.Api.LastError);
+            }
+            finally
+            {
+                MercatorApi.Api.IsWeb = false;
             }
         }
 

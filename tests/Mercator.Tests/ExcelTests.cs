@@ -93,6 +93,21 @@ namespace Mercator.Tests
         [Fact]
         public void Import_excel_infers_each_column_type_from_its_cells()
         {
+            // a Belgian user's culture: day before month, comma decimals
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-BE");
+            try
+            {
+                Import_excel_infers_each_column_type();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        static void Import_excel_infers_each_column_type()
+        {
             foreach (bool is2003 in new[] { false, true })
             {
                 IWorkbook workbook = is2003 ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
@@ -161,11 +176,13 @@ namespace Mercator.Tests
             string folder = ControllerTests.EmptyDataFolder();
             DataTable sales = Sales();
             sales.Columns.Remove("PHOTO");
+            sales.Rows[0]["CODE"] = "Crème brûlée";
             Assert.True(Exporter.Export(sales, ExporterFormats.XML, Path.Combine(folder, "sales.xml")));
             ImporterResults xml = Importer.Import(ImporterFormats.XML, Path.Combine(folder, "sales.xml"));
             Assert.Equal("", xml.LastError);
             Assert.Equal(typeof(decimal), xml.Result.Columns["PRICE"].DataType);
             Assert.Equal(4.25m, xml.Result.Rows[1]["PRICE"]);
+            Assert.Equal("Crème brûlée", xml.Result.Rows[0]["CODE"]);
 
             File.WriteAllText(Path.Combine(folder, "in.txt"), "A1;\"Red; large\";3\r\nB2;\"two\r\nlines\";4\r\n", Encoding.UTF8);
             var target = new DataTable();

@@ -74,6 +74,9 @@ namespace Mercator.Tests
             Freedelity other = service.Client(group: "G2");
             Assert.Null(other.ShearchCustomers("peet"));
             Assert.Equal(HttpStatusCode.Forbidden, other.errorCode);
+            // the form body carries its values escaped
+            retFreedelityCustomer smet = Register(client, "Smet & Zonen = 100% + co");
+            Assert.Equal("Smet & Zonen = 100% + co", client.ShearchCustomerWithFreedelityId(smet.Id).Name);
         }
 
         [Fact]
