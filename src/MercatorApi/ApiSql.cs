@@ -59,10 +59,10 @@ namespace MercatorApi
         }
 
         /// <summary>
-        /// Name kept as written by its caller (WelmeVik/ApnsNotificationClient.cs); what it stands
-        /// for is hidden and is not decoded here.
+        /// Name kept as written by its caller (WelmeVik/ApnsNotificationClient.cs), which deletes its
+        /// refused tokens there as the Firebase client does on GetServer(): the same server.
         /// </summary>
-        internal static string PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ() => throw new NotSupportedException("PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ");
+        internal static string PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ() => GetServer();
 
         private static bool isConnectionString(string s) => s.Contains("=") && s.Contains(";");
 

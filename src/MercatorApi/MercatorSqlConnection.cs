@@ -856,8 +856,8 @@ namespace MercatorApi
 				// value takes the SQL-login branch.
 				response = Api.AnswerYesNoCancel(
 					string.Format(Api.Iif_langue(Api.ApiLangue,
-									"De toegangsrechten tot database {0} op server {1} lijken beschadigd te zijn.\r\nWilt u deze toegangsrechten herstellen?",
 									"The access rights to database {0} on server {1} seems to be corrupted.\r\nDo you want to repair these access rights ?",
+									"De toegangsrechten tot database {0} op server {1} lijken beschadigd te zijn.\r\nWilt u deze toegangsrechten herstellen?",
 									"Les droits d'accès à la base de données {0} sur le serveur {1} semblent être corrompus.\r\nVoulez-vous réparer ces droits d'accès\u00A0?"
 									), MercatorDb, SqlServer));
 

@@ -6,14 +6,15 @@
  *   POST www.oksign.be/services/rest/v1/document/upload    the PDF bytes: {"status":"OK","reason":docid}
  *   POST .../formdesc/upload (x-oksign-docid)   the form: one signing URL per signer (or one for
  *        the document without signers) {"status": "OK", "docid": ..., "reason": [{name, id, url}]}
- *   GET  .../document/exists     {"status": "OK", "reason": {filename, template, status 1 active /
- *        2 signed}}, or "No document found" as reason
+ *   GET  .../document/exists     {"status": "OK", "reason": {filename, template, status 1 active}},
+ *        or "No document found" as reason
  *   GET  .../document/retrieve   the PDF's bytes;   DELETE .../document/remove   {"status":"OK"}
  *   POST www.oksign.be/sign/{docid}/{signer}   what a signer's phone does at its URL: the signature
  *        given in the body is added to the document; when all have signed, a signed copy (the PDF
- *        with an update holding the signatures) is kept under a new id
+ *        with an update holding the signatures) takes its place under a new id
  *   POST {restapi.example|restapi.vendor.example}/api/OkSignHookInfo   {SourceDocId, AccountNbr}:
- *        {SignedDocId, NbrOfSigaturesRequired, NbrOfSigaturesValid, NotFound, Error}
+ *        {SignedDocId, NbrOfSigaturesRequired, NbrOfSigaturesValid, NotFound, Error}, kept per source
+ *        document from its first signature on (NotFound before), also once the document is gone
  * Usage: OkSign <port> <certificate file> <account number>;<key>   (port 0: a free one)
  */
 using System.Collections.Concurrent;
@@ -35,6 +36,7 @@ class Document
 class OkSignStandIn(string authorization)
 {
     readonly ConcurrentDictionary<string, Document> documents = new();
+    readonly ConcurrentDictionary<string, Document> hooks = new(); // by source document, from its first signature
 
     static HttpAnswer Reply(string status, JsonNode reason) => HttpAnswer.Json(200, $"{{\"status\": \"{status}\", \"reason\": {reason?.ToJsonString() ?? "null"}}}");
 
@@ -52,12 +54,14 @@ class OkSignStandIn(string authorization)
             lock (signing)
             {
                 signing.Signatures[parts[3]] = request.Text;
+                hooks[parts[2]] = signing;
                 if (signing.Signatures.Count == signing.Signers.Count && signing.SignedId == null)
                 {
                     string update = "\n%Signed " + string.Join(", ", signing.Signatures.Select(s => s.Key + ": " + s.Value)) + "\n%%EOF\n";
                     var signed = new Document { Pdf = signing.Pdf.Concat(Encoding.ASCII.GetBytes(update)).ToArray(), FileName = signing.FileName };
                     signing.SignedId = Guid.NewGuid().ToString("N");
                     documents[signing.SignedId] = signed;
+                    documents.TryRemove(parts[2], out _);
                 }
             }
             return Reply("OK", null);
@@ -85,7 +89,7 @@ class OkSignStandIn(string authorization)
                 var urls = new JsonArray(document.Signers.Select(s => (JsonNode)new JsonObject { ["name"] = document.FileName, ["id"] = s, ["url"] = $"https://www.oksign.be/sign/{docId}/{s}" }).ToArray());
                 return HttpAnswer.Json(200, $"{{\"status\": \"OK\", \"docid\": \"{docId}\", \"reason\": {urls.ToJsonString()}}}");
             case "document/exists" when request.Method == "GET":
-                return Reply("OK", new JsonObject { ["filename"] = document.FileName, ["template"] = false, ["status"] = document.SignedId == null ? 1 : 2 });
+                return Reply("OK", new JsonObject { ["filename"] = document.FileName, ["template"] = false, ["status"] = 1 });
             case "document/retrieve" when request.Method == "GET":
                 return new HttpAnswer(200, "application/pdf", document.Pdf);
             case "document/remove" when request.Method == "DELETE":
@@ -99,7 +103,7 @@ class OkSignStandIn(string authorization)
     {
         if ((int?)info["AccountNbr"] != int.Parse(authorization.Split(';')[0]))
             return HttpAnswer.Json(200, new JsonObject { ["Error"] = "Unknown account!" }.ToJsonString());
-        if (!documents.TryGetValue((string)info["SourceDocId"] ?? "", out Document document))
+        if (!hooks.TryGetValue((string)info["SourceDocId"] ?? "", out Document document))
             return HttpAnswer.Json(200, new JsonObject { ["NotFound"] = true, ["Error"] = null }.ToJsonString());
         lock (document)
             return HttpAnswer.Json(200, new JsonObject

@@ -4,7 +4,8 @@
  * with named parameters, attention) and that hands each statement to SQLite, with the few
  * rewrites the project's own T-SQL needs: (NOLOCK), TOP n, ISNULL, GETDATE(), CONVERT(type, x),
  * DECLARE / SET / IF on variables, SELECT @variable = column, WHILE and IF over BEGIN ... END
- * blocks, WAITFOR DELAY, RETURN, RAISERROR (error 50000), DATEDIFF, "+" between strings,
+ * blocks, WAITFOR DELAY, RETURN, RAISERROR (error 50000), DATEDIFF, "+" between strings (in SET
+ * on a string variable, and beside a string literal anywhere),
  * SET CONTEXT_INFO (accepted) and the scalar function dbo.FIELD_EXISTS(table, field) answered from
  * SQLite's own schema.
  * Results go back as COLMETADATA / ROW / DONE, failures as ERROR tokens (number, message).
@@ -548,9 +549,27 @@ class Session
         return sb.ToString();
     }
 
+    /// <summary>
+    /// "+" beside a string literal ('%'+@p+'|%', @a+' ('+@b+')') joins strings: SQLite's "||".
+    /// </summary>
+    static string LiteralPlus(string sql)
+    {
+        var sb = new StringBuilder();
+        bool quoted = false;
+        char last = ' ';
+        for (int i = 0; i < sql.Length; i++)
+        {
+            char c = sql[i];
+            if (c == '\'') quoted = !quoted;
+            sb.Append(!quoted && c == '+' && (last == '\'' || sql.Substring(i + 1).TrimStart().StartsWith("'")) ? "||" : c.ToString());
+            if (!char.IsWhiteSpace(c)) last = c;
+        }
+        return sb.ToString();
+    }
+
     static string Rewrite(string sql)
     {
-        sql = DateDiff(sql);
+        sql = LiteralPlus(DateDiff(sql));
         sql = Regex.Replace(sql, @"(with\s*)?\(\s*nolock\s*\)", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bdbo\.", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);

@@ -4,7 +4,7 @@ create table devises (nom char(3) collate nocase, cours float, dec int);
 create table STOCK (s_id char(20) collate nocase, lib varchar(60) collate nocase);
 create table PARAMSMEMO (type char(10) collate nocase, valeur text collate nocase);
 create table FILES (filepath varchar(254) collate nocase, filename varchar(254) collate nocase, filecontent varbinary, modif datetime);
-create table USERS (id char(10) collate nocase, nom varchar(40) collate nocase, cashierid char(10) collate nocase);
+create table USERS (id char(10) collate nocase, nom varchar(40) collate nocase, cashierid char(10) collate nocase, penguin_bundles text collate nocase);
 create table HOLIDAYS (date datetime);
 create table PIEDS_V (id char(10) collate nocase, boncadeau text collate nocase, penguinpayterm text collate nocase);
 create table LIGNES_V (id char(10) collate nocase, idboncadpayterm char(20) collate nocase, tot_net_ti float, dateboncadeaupayterm datetime);

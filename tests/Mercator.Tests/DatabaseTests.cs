@@ -233,6 +233,7 @@ namespace Mercator.Tests
             string folder = ControllerTests.EmptyDataFolder();
             File.WriteAllText(Path.Combine(folder, "mercator.connection"), $"[Mercator]\nSqlServer=127.0.0.1,{server.Port}\nDataBase=REPDB\nComplSqlPwdDb=\n");
             // the questions (repair? really?) are answered yes, the administrator logs in
+            var questions = new List<string>();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
@@ -245,7 +246,10 @@ namespace Mercator.Tests
                         ((Button)dialog.Controls.Find("buttonOk", true)[0]).PerformClick();
                     }
                     else if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        questions.Add((string)form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form));
                         form.DialogResult = DialogResult.Yes;
+                    }
             };
             timer.Start();
             try
@@ -258,6 +262,7 @@ namespace Mercator.Tests
             {
                 timer.Stop();
             }
+            Assert.StartsWith("The access rights to database REPDB", questions[0]); // an English session is asked in English
             Assert.NotEqual("lost", Api.ZselectDirect(server.ConnectionString, "select password from logins where name = 'REPDB'"));
         }
     }

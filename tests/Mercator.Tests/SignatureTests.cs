@@ -136,13 +136,37 @@ namespace Mercator.Tests
         }
 
         [Fact]
+        public void An_e_signature_document_awaits_its_signers_then_is_signed_by_all_parties()
+        {
+            string pdf = Path.Combine(ControllerTests.EmptyDataFolder(), "contract.pdf");
+            File.WriteAllText(pdf, "%PDF-1.4\n%%EOF\n");
+            using var service = new TlsStandIn("OkSign", "0 \"{0}\" \"1234;key-1\"");
+            using (MercatorUi.Program.Start(ControllerTests.EmptyDataFolder(), ApiLangues.E, "", ""))
+            {
+                var form = new OkSign.FormDescriptor { FileName = "contract.pdf", SignersInfo = new List<OkSign.FormDescriptor.Signersinfo> { new() { Id = "ann", Name = "Ann" }, new() { Id = "bob", Name = "Bob" } } };
+                OkSign.OkSignResponse upload = OkSign.UploadPdfForSignature(pdf, form, "1234;key-1", out string error);
+                Assert.True(upload != null, error);
+                Assert.Equal("Awaiting signature.", OkSign.DocumentStatus(upload.DocId, "1234;key-1", out error).Message);
+                using (var phone = new System.Net.Http.HttpClient())
+                    foreach (OkSign.OkSignResponse.ResultDescriptor signer in upload.Result)
+                        Assert.True(phone.PostAsync(signer.Url, new System.Net.Http.StringContent(signer.Id + "'s signature")).Result.IsSuccessStatusCode);
+                OkSign.DocumentStatusRet status = OkSign.DocumentStatus(upload.DocId, "1234;key-1", out error);
+                Assert.True(status != null, error);
+                Assert.Equal("Document signed by all parties.", status.Message);
+                Assert.Contains("bob: bob's signature", System.Text.Encoding.ASCII.GetString(OkSign.DocumentRetrieve(status.SignedDocId, "1234;key-1", out error)));
+            }
+        }
+
+        [Fact]
         public void A_notification_reaches_the_registered_devices_and_a_refused_token_is_pruned()
         {
             using var gateway = new TlsStandIn("PushGateway", "0 \"{0}\" fcm-kept apns-kept");
             exec("delete from PENGUIN_PLAYERS");
             exec("delete from USERS where id = 'PUSH'");
             exec("insert into USERS (id, nom) values ('PUSH', 'Push')");
-            exec("insert into PENGUIN_PLAYERS (id, id_user, config, provider) values ('fcm-kept', 'PUSH', 'C1', 'GoogleFirebase'), ('fcm-gone', 'PUSH', 'C1', 'GoogleFirebase'), ('apns-kept', 'PUSH', 'C1', 'AppleDev')");
+            exec("insert into PENGUIN_PLAYERS (id, id_user, config, provider) values ('fcm-kept', 'PUSH', 'C1', 'GoogleFirebase'), ('fcm-gone', 'PUSH', 'C1', 'GoogleFirebase'), ('apns-kept', 'PUSH', 'C1', 'AppleDev'), ('apns-gone', 'PUSH', 'C1', 'AppleDev')");
+            exec("delete from PENGUIN_BUNDLES");
+            exec("insert into PENGUIN_BUNDLES (id, type, titre) values ('5b0c6f2e-8d3a-4a8e-9a43-2f1d6c7e9b10', 'NOTIF', 'Stock')");
             exec("insert into OPTIONS (type, valeur) values ('NOM_UTIL', 'Shop'), ('NOM_SITE', 'Main')");
             try
             {
@@ -151,6 +175,11 @@ namespace Mercator.Tests
                     Api.IsWeb = true;
                     var data = new Dictionary<string, object> { { "title", "Stock" }, { "action", "Info" } };
                     Assert.True(2 == NotificationClient.Send("Stock is low", Guid.Empty, data, null, NotificationClient.ResultMode.none), Api.GetLastError() + " / " + MercatorController.xFunctions.xCallWebServiceLastError);
+                    // a bundle reaches the users who subscribed to it
+                    Guid bundle = new Guid("5b0c6f2e-8d3a-4a8e-9a43-2f1d6c7e9b10");
+                    Assert.Equal(0, NotificationClient.Send("Stock is low", bundle, new Dictionary<string, object> { { "action", "Info" } }, null, NotificationClient.ResultMode.none));
+                    exec("update USERS set penguin_bundles = '5b0c6f2e-8d3a-4a8e-9a43-2f1d6c7e9b10|' where id = 'PUSH'");
+                    Assert.True(2 == NotificationClient.Send("Stock is low", bundle, new Dictionary<string, object> { { "action", "Info" } }, null, NotificationClient.ResultMode.none), Api.GetLastError());
                 }
                 Assert.Equal(new[] { "apns-kept", "fcm-kept" }, Api.Zselect(server.ConnectionString, "select id from PENGUIN_PLAYERS order by id").Tables[0].Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim()));
             }
