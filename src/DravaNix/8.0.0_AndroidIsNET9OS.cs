@@ -339,13 +339,13 @@ namespace DravaNix
             {
                 objMail.IsBodyHtml = false;
 
-                AlternateView alternateViewText = AlternateView.CreateAlternateViewFromString(MercatorApi.Api.RemoveHtmlTags(Message),Encoding.UTF8, MediaTypeNames.Text.Plain);
+                // The plain text is the body and the html its alternative view, so that the views
+                // are written in one multipart/alternative part beside the attachments.
+                objMail.Body = MercatorApi.Api.RemoveHtmlTags(Message);
                 AlternateView alternateViewHtml = AlternateView.CreateAlternateViewFromString(Message, Encoding.UTF8, MediaTypeNames.Text.Html);
 
-                alternateViewText.TransferEncoding = TransferEncoding.Base64;
                 alternateViewHtml.TransferEncoding = TransferEncoding.Base64;
 
-                objMail.AlternateViews.Add(alternateViewText);
                 objMail.AlternateViews.Add(alternateViewHtml);
 
                 objMail.BodyEncoding = Encoding.UTF8;

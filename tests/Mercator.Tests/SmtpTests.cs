@@ -37,7 +37,7 @@ namespace Mercator.Tests
             File.WriteAllBytes(attachment, new byte[] { 0x25, 0x50, 0x44, 0x46 });
             Smtp smtp = mail();
             smtp.Recipient = "anne@example.org,bob@example.org";
-            smtp.Message = "<p>Hello <b>Anne</b></p>";
+            smtp.Message = "<html><p>Hello <b>Anne</b></p></html>";
             smtp.Filenames = attachment;
             smtp.BytesAttachments = new Dictionary<string, byte[]> { { "note.txt", new byte[] { 0x41 } } };
             Assert.True(smtp.SendMail(), smtp.Error);
@@ -49,6 +49,9 @@ namespace Mercator.Tests
             Assert.Contains("application/pdf", received);
             Assert.Contains("JVBERg==", received);
             Assert.Contains("name=note.txt", received);
+            // a mail reader finds the html view beside the attachments
+            var reader = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-c \"import email,email.policy,sys; print([p.get_content() for p in email.message_from_file(open(sys.argv[1]), policy=email.policy.default).walk() if p.get_content_type() == 'text/html'][0])\" \"" + Directory.GetFiles(Path.Combine(maildir, "new")).Single() + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            Assert.Equal("<html><p>Hello <b>Anne</b></p></html>", reader.StandardOutput.ReadToEnd().Trim());
         }
 
         [Fact]
