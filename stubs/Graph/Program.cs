@@ -13,9 +13,14 @@
  *        tasks kept in memory: GET lists them ({"value":[...]}, $filter on a single-value
  *        extended property id and value), POST creates with an id, GET/PATCH/PUT/DELETE
  *        /{id} reads, merges, replaces or removes one (404 when unknown)
- *   /v1.0/drives/{drive}/root:{path}:/content   PUT stores a file, GET gives its bytes back
- *   GET /v1.0/drives/{drive}/root:{folder}:/children   its files and subfolders, two a page,
- *        the next page named by @odata.nextLink
+ *   /v1.0/drives/{drive}/...: the drive's files and folders, kept with their ids, reached by path
+ *        (root:{path}) or by id (root, items/{id}): PUT .../content stores a file (by path, with the
+ *        folders on its way), GET .../content gives its bytes back, GET an item its properties,
+ *        GET .../children its files and subfolders, two a page, the next named by @odata.nextLink;
+ *        POST .../children makes a folder (an item of the same name is replaced), PATCH on a path
+ *        with a folder facet makes the nested folders, PATCH on an item renames or moves it,
+ *        DELETE removes it with what it holds, POST .../copy copies it (202), 404 when unknown
+ *   GET /v1.0/sites   one site, the tenant's root; GET /v1.0/sites/root/drives   the drives used
  * The certificate (for login.microsoftonline.com and graph.microsoft.com) is its own authority;
  * with a fourth argument it is written there as PEM, for the client to trust.
  * Usage: Graph <port> <client id> <client secret> [certificate file]   (port 0: a free one);
@@ -59,10 +64,17 @@ class GraphStandIn(string clientId, string clientSecret)
                 return (401, new JsonObject { ["error"] = "invalid_client", ["error_description"] = "Invalid client secret provided." });
             return (200, new JsonObject { ["token_type"] = "Bearer", ["expires_in"] = 3599, ["access_token"] = token });
         }
-        if (parts.Length < 3 || parts[0] != "v1.0" || (parts[1] != "users" && parts[1] != "drives"))
+        if (parts.Length < 2 || parts[0] != "v1.0" || (parts[1] != "users" && parts[1] != "drives" && parts[1] != "sites") || (parts.Length < 3 && parts[1] != "sites"))
             return (404, GraphError("ResourceNotFound", "Resource not found."));
         if (!headers.TryGetValue("authorization", out string authorization) || authorization.Replace("Bearer ", "") != token)
             return (401, GraphError("InvalidAuthenticationToken", "Access token is empty or invalid."));
+        // one site, the tenant's root, whose document libraries are the drives used so far
+        if (parts[1] == "sites" && method == "GET" && parts.Length == 2)
+            return (200, new JsonObject { ["value"] = new JsonArray(new JsonObject { ["id"] = "root", ["name"] = "root", ["displayName"] = "Documents", ["isPersonalSite"] = false, ["webUrl"] = "https://drive.example/" }) });
+        if (parts[1] == "sites" && method == "GET" && parts.Length == 4 && parts[2] == "root" && parts[3] == "drives")
+            return (200, new JsonObject { ["value"] = new JsonArray(drives.Keys.OrderBy(d => d).Select(d => (JsonNode)new JsonObject { ["id"] = d, ["name"] = d, ["driveType"] = "documentLibrary", ["webUrl"] = "https://drive.example/" + d }).ToArray()) });
+        if (parts[1] == "sites")
+            return (404, GraphError("itemNotFound", "The resource could not be found."));
         if (parts[1] == "drives")
             return DriveFile(method, string.Join("/", parts.Skip(2)), query, bodyBytes);
         string user = parts[2];
@@ -89,7 +101,6 @@ class GraphStandIn(string clientId, string clientSecret)
 
     static readonly HashSet<string> collections = new() { "contacts", "contactFolders", "events", "calendars", "lists", "tasks" };
     readonly ConcurrentDictionary<string, ConcurrentDictionary<string, JsonObject>> resources = new();
-    readonly ConcurrentDictionary<string, byte[]> files = new(StringComparer.OrdinalIgnoreCase);
 
     (int, JsonNode) Resource(string method, string path, string query, string body)
     {
@@ -125,48 +136,158 @@ class GraphStandIn(string clientId, string clientSecret)
     }
 
     /// <summary>
-    /// drives/{drive}/root:{path}:/content — PUT keeps the bytes, GET gives them back.
+    /// drives/{drive}/...: the drive's items, reached by path (root:{path}[:/content|:/children])
+    /// or by id (root, items/{id}[/children|/content|/copy]).
     /// </summary>
     (int, JsonNode) DriveFile(string method, string path, string query, byte[] content)
     {
-        var children = System.Text.RegularExpressions.Regex.Match(path, @"^([^/]+)/root:(.+):/children$");
-        if (method == "GET" && children.Success)
-            return (200, Children(children.Groups[1].Value, children.Groups[2].Value.TrimEnd('/'), query));
-        var m = System.Text.RegularExpressions.Regex.Match(path, @"^([^/]+)/root:(.+):/content$");
-        if (!m.Success)
-            return (404, GraphError("itemNotFound", "The resource could not be found."));
-        string key = m.Groups[1].Value + m.Groups[2].Value;
-        if (method == "PUT")
+        string drive = path.Split('/')[0], rest = path.Substring(drive.Length).TrimStart('/'), action = "";
+        var items = drives.GetOrAdd(drive, _ => new Dictionary<string, DriveItem> { ["root"] = new DriveItem { Id = "root", Name = "root", IsFolder = true } });
+        JsonObject sent = method == "PUT" || content.Length == 0 ? null : JsonNode.Parse(content).AsObject();
+        lock (items)
         {
-            files[key] = content;
-            string name = m.Groups[2].Value.Substring(m.Groups[2].Value.LastIndexOf('/') + 1);
-            return (201, new JsonObject { ["id"] = Guid.NewGuid().ToString("N"), ["name"] = name, ["size"] = content.Length, ["webUrl"] = "https://drive.example/" + name });
+            DriveItem item;
+            string itemPath = null;
+            if (rest.StartsWith("root:"))
+            {
+                var m = System.Text.RegularExpressions.Regex.Match(rest.Substring(5), @"^(.*?)(:/(children|content))?:?$");
+                itemPath = m.Groups[1].Value;
+                action = m.Groups[3].Value;
+                item = Find(items, itemPath);
+            }
+            else
+            {
+                string[] parts = rest.Split('/');
+                string id = parts[0] == "items" && parts.Length > 1 ? parts[1] : parts[0];
+                action = parts.Length > (parts[0] == "items" ? 2 : 1) ? parts[parts.Length - 1] : "";
+                item = items.GetValueOrDefault(id == "root" || parts[0] == "items" ? id : "");
+            }
+            if (method == "PUT" && action == "content" && (item != null || itemPath != null))
+            {
+                bool isNew = item == null;
+                if (isNew)
+                {
+                    DriveItem parent = Ensure(items, itemPath.Substring(0, itemPath.LastIndexOf('/')));
+                    item = Add(items, parent, itemPath.Substring(itemPath.LastIndexOf('/') + 1), false);
+                }
+                item.Content = content;
+                return (isNew ? 201 : 200, Json(drive, items, item));
+            }
+            if (method == "PATCH" && item == null && itemPath != null && sent?["folder"] != null)
+                return (200, Json(drive, items, Ensure(items, itemPath)));
+            if (item == null)
+                return (404, GraphError("itemNotFound", "The resource could not be found."));
+            switch (method, action)
+            {
+                case ("GET", "content") when !item.IsFolder:
+                    return (200, JsonValue.Create(item.Content));
+                case ("GET", "children") when item.IsFolder:
+                    return (200, Children(drive, items, item, itemPath, query));
+                case ("GET", ""):
+                    return (200, Json(drive, items, item));
+                case ("POST", "children") when item.IsFolder:
+                    foreach (DriveItem same in items.Values.Where(i => i.ParentId == item.Id && string.Equals(i.Name, (string)sent["name"], StringComparison.OrdinalIgnoreCase)).ToList())
+                        Remove(items, same);
+                    return (201, Json(drive, items, Add(items, item, (string)sent["name"], sent["folder"] != null)));
+                case ("PATCH", ""):
+                    if ((string)sent["parentReference"]?["id"] is string parentId)
+                    {
+                        if (!items.TryGetValue(parentId, out DriveItem parent) || !parent.IsFolder)
+                            return (400, GraphError("invalidRequest", "Invalid parent reference."));
+                        item.ParentId = parentId;
+                    }
+                    item.Name = (string)sent["name"] ?? item.Name;
+                    return (200, Json(drive, items, item));
+                case ("DELETE", ""):
+                    Remove(items, item);
+                    return (204, null);
+                case ("POST", "copy"):
+                    string target = (string)sent["parentReference"]?["id"] ?? item.ParentId;
+                    if (!items.TryGetValue(target, out DriveItem folder) || !folder.IsFolder)
+                        return (400, GraphError("invalidRequest", "Invalid parent reference."));
+                    Copy(items, item, folder, (string)sent["name"] ?? item.Name);
+                    return (202, null);
+                case ("PUT", "content") when !item.IsFolder:
+                    item.Content = content;
+                    return (200, Json(drive, items, item));
+            }
+            return (400, GraphError("invalidRequest", method + " " + action));
         }
-        return files.TryGetValue(key, out byte[] bytes) ? (200, JsonValue.Create(bytes)) : (404, GraphError("itemNotFound", "The resource could not be found."));
+    }
+
+    class DriveItem
+    {
+        public string Id, Name, ParentId;
+        public bool IsFolder;
+        public byte[] Content = [];
+    }
+
+    readonly ConcurrentDictionary<string, Dictionary<string, DriveItem>> drives = new();
+
+    static DriveItem Child(Dictionary<string, DriveItem> items, DriveItem parent, string name) =>
+        items.Values.FirstOrDefault(i => i.ParentId == parent.Id && string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+
+    static DriveItem Find(Dictionary<string, DriveItem> items, string path) =>
+        path.Split('/', StringSplitOptions.RemoveEmptyEntries).Aggregate(items["root"], (parent, name) => parent == null ? null : Child(items, parent, name));
+
+    /// <summary>The folder at path, made with the folders missing on the way.</summary>
+    static DriveItem Ensure(Dictionary<string, DriveItem> items, string path) =>
+        path.Split('/', StringSplitOptions.RemoveEmptyEntries).Aggregate(items["root"], (parent, name) => Child(items, parent, name) ?? Add(items, parent, name, true));
+
+    static DriveItem Add(Dictionary<string, DriveItem> items, DriveItem parent, string name, bool isFolder)
+    {
+        var item = new DriveItem { Id = Guid.NewGuid().ToString("N"), Name = name, ParentId = parent.Id, IsFolder = isFolder };
+        items[item.Id] = item;
+        return item;
+    }
+
+    static void Remove(Dictionary<string, DriveItem> items, DriveItem item)
+    {
+        foreach (DriveItem child in items.Values.Where(i => i.ParentId == item.Id).ToList())
+            Remove(items, child);
+        items.Remove(item.Id);
+    }
+
+    static void Copy(Dictionary<string, DriveItem> items, DriveItem item, DriveItem folder, string name)
+    {
+        var children = items.Values.Where(i => i.ParentId == item.Id).ToList();
+        DriveItem copy = Add(items, folder, name, item.IsFolder);
+        copy.Content = item.Content;
+        foreach (DriveItem child in children)
+            Copy(items, child, copy, child.Name);
+    }
+
+    static string PathOf(Dictionary<string, DriveItem> items, DriveItem item) =>
+        item.ParentId == null ? "" : PathOf(items, items[item.ParentId]) + "/" + item.Name;
+
+    static JsonObject Json(string drive, Dictionary<string, DriveItem> items, DriveItem item)
+    {
+        var json = new JsonObject
+        {
+            ["id"] = item.Id,
+            ["name"] = item.Name,
+            ["size"] = item.IsFolder ? 0 : item.Content.Length,
+            ["webUrl"] = "https://drive.example/" + drive + PathOf(items, item),
+            [item.IsFolder ? "folder" : "file"] = item.IsFolder ? new JsonObject { ["childCount"] = items.Values.Count(i => i.ParentId == item.Id) } : new JsonObject(),
+        };
+        if (item.ParentId != null)
+            json["parentReference"] = new JsonObject { ["driveId"] = drive, ["id"] = item.ParentId, ["path"] = "/drive/root:" + PathOf(items, items[item.ParentId]) };
+        return json;
     }
 
     ConcurrentQueue<JsonNode> Folder(string user, string folder) => folders.GetOrAdd(user.ToLowerInvariant() + "/" + folder, _ => new ConcurrentQueue<JsonNode>());
 
     /// <summary>
-    /// The files right in folder and its direct subfolders, two a page from $skiptoken.
+    /// The files and subfolders right in folder, two a page from $skiptoken.
     /// </summary>
-    JsonObject Children(string drive, string folder, string query)
+    static JsonObject Children(string drive, Dictionary<string, DriveItem> items, DriveItem folder, string folderPath, string query)
     {
-        var names = files.Keys.Where(k => k.StartsWith(drive + folder + "/", StringComparison.OrdinalIgnoreCase)).Select(k => k.Substring(drive.Length + folder.Length + 1))
-            .Select(rest => rest.Contains('/') ? (name: rest.Substring(0, rest.IndexOf('/')), isFile: false) : (name: rest, isFile: true))
-            .Distinct().OrderBy(n => n.name).ToList();
+        var children = items.Values.Where(i => i.ParentId == folder.Id).OrderBy(i => i.Name).ToList();
         int skip = int.TryParse(System.Text.RegularExpressions.Regex.Match(query, @"\$skiptoken=(\d+)").Groups[1].Value, out int n) ? n : 0;
-        var page = new JsonObject
-        {
-            ["value"] = new JsonArray(names.Skip(skip).Take(2).Select(c => (JsonNode)new JsonObject
-            {
-                ["id"] = drive + folder + "/" + c.name,
-                ["name"] = c.name,
-                [c.isFile ? "file" : "folder"] = new JsonObject(),
-            }).ToArray())
-        };
-        if (skip + 2 < names.Count)
-            page["@odata.nextLink"] = $"https://graph.microsoft.com/v1.0/drives/{drive}/root:{folder}:/children?$skiptoken={skip + 2}";
+        var page = new JsonObject { ["value"] = new JsonArray(children.Skip(skip).Take(2).Select(c => (JsonNode)Json(drive, items, c)).ToArray()) };
+        if (skip + 2 < children.Count)
+            page["@odata.nextLink"] = folderPath != null ? $"https://graph.microsoft.com/v1.0/drives/{drive}/root:{folderPath}:/children?$skiptoken={skip + 2}"
+                : $"https://graph.microsoft.com/v1.0/drives/{drive}/items/{folder.Id}/children?$skiptoken={skip + 2}";
         return page;
     }
 

@@ -75,6 +75,30 @@ namespace Mercator.Tests
         }
 
         [Fact]
+        public void Onedrive_folders_are_made_and_a_file_renamed_moved_copied_and_deleted()
+        {
+            var month = OneDrive365.CreateNestedFolders("drive-3", "Archive/2026/12", out string error);
+            Assert.True(month != null, error);
+            Assert.Equal("12", month.name);
+            var inbox = OneDrive365.CreateFolderAtRoot("drive-3", "Inbox", out error);
+            Assert.NotNull(OneDrive365.UploadFile("drive-3", "Inbox/scan.pdf", new byte[] { 1, 2 }, out error));
+            var scan = OneDrive365.FileInfo("drive-3", "Inbox/scan.pdf", out error);
+            Assert.Equal(inbox.id, scan.parentReference.id);
+            Assert.True(OneDrive365.RenameItem("drive-3", scan.id, "invoice-42.pdf", out error), error);
+            Assert.True(OneDrive365.ChangeParentFolder("drive-3", scan.id, month.id, out error), error);
+            Assert.True(OneDrive365.UpdateFileContent("drive-3", scan.id, new byte[] { 3 }, out error), error);
+            Assert.Equal(new byte[] { 3 }, OneDrive365.DownloadFile("drive-3", "Archive/2026/12/invoice-42.pdf", out error));
+            Assert.True(OneDrive365.CopyItem("drive-3", scan.id, new OneDrive365.ChangeRequest(inbox.id) { name = "copy.pdf" }, out error), error);
+            Assert.Equal(new[] { "copy.pdf" }, OneDrive365.GetFolderContent("drive-3", "Inbox", out error).value.Select(v => v.name).ToArray());
+            Assert.True(OneDrive365.DeleteItem("drive-3", month.id, out error), error);
+            Assert.Null(OneDrive365.FileInfo("drive-3", "Archive/2026/12/invoice-42.pdf", out error));
+            Assert.NotNull(OneDrive365.FileInfo("drive-3", "Archive/2026", out error));
+            Assert.False(OneDrive365.RenameItem("drive-3", month.id, "gone", out error));
+            // the site's libraries are the drives in use
+            Assert.Equal("drive-3", OneDrive365.ListDrives(OneDrive365.ListSites(out error).Single().id, out error).Single().id);
+        }
+
+        [Fact]
         public void Outlook_over_com_reports_that_it_is_not_there()
         {
             MercatorApi.Api.IsWeb = true;
