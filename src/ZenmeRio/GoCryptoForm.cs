@@ -30,6 +30,10 @@ namespace ZenmeRio
         /// Message left for the caller, set when the request could not be sent.
         /// </summary>
         internal string ret;
+        /// <summary>
+        /// The service's id of the payment sent, which the status and cancel requests name.
+        /// </summary>
+        string transactionId;
 
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Label labelAmount;
@@ -109,13 +113,56 @@ namespace ZenmeRio
             timer.Enabled = true;
         }
 
+        /// <summary>
+        /// Sends the payment (the amount in cents, this form's id as its reference); 1 once the
+        /// service has given it a transaction id, 0 otherwise.
+        /// </summary>
         private async Task<int> sendRequest()
         {
-            return 1;
+            var request = new PayTermGoCrypto.PaiementRequest
+            {
+                amount = (int)Math.Round(_montant * 100),
+                currency = "EUR",
+                payment_reference = guid.ToString(),
+            };
+            var r = await _payTermGoCrypto.requestAsync<PayTermGoCrypto.PaiementResponse>("payment/", PayTermGoCrypto.HttpWebRequestMethodEnum.POST, request);
+            transactionId = r.Result?.transaction_id;
+            return string.IsNullOrEmpty(transactionId) ? 0 : 1;
         }
 
+        /// <summary>
+        /// Asks the payment's status every second until it leaves IN_PROGRESS. When the payment
+        /// time-out passes, or the form is closed, first, the payment is cancelled through the
+        /// cancel request.
+        /// </summary>
         internal async void listenResult()
         {
+            if (transactionId == null)
+                return;
+            System.Threading.CancellationToken token = cancellationTokenSource.Token;
+            while (!token.IsCancellationRequested && !IsDisposed)
+            {
+                var r = await _payTermGoCrypto.requestAsync<PayTermGoCrypto.StatutPaiementResponse>("payment/" + transactionId + "/", PayTermGoCrypto.HttpWebRequestMethodEnum.GET);
+                if (r.Result == null)
+                {
+                    ret = r.Error;
+                    DialogResult = DialogResult.No;
+                    return;
+                }
+                if (r.Result.status != PayTermGoCrypto.statusEnum.IN_PROGRESS)
+                {
+                    bool paid = r.Result.status == PayTermGoCrypto.statusEnum.SUCCESS;
+                    ret = paid ? $"<transaction_id>{transactionId}</transaction_id><status>{r.Result.status}</status>" : r.Result.status.ToString();
+                    DialogResult = paid ? DialogResult.OK : DialogResult.No;
+                    return;
+                }
+                try { await Task.Delay(1000, token); } catch (TaskCanceledException) { }
+            }
+            await _payTermGoCrypto.requestAsync<PayTermGoCrypto.StatutPaiementResponse>("payment/", PayTermGoCrypto.HttpWebRequestMethodEnum.DELETE, new PayTermGoCrypto.AbordCancelPaiementRequest { transaction_id = transactionId });
+            if (IsDisposed)
+                return;
+            ret = Api.Iif_langue(Api.ApiLangue, "No answer from GoCrypto !", "Geen antwoord van GoCrypto !", "Pas de réponse de GoCrypto !");
+            DialogResult = DialogResult.No;
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)

@@ -5,7 +5,8 @@
  * instance. The constructor checks a hash tied to the current day and calls init, which reads the
  * timeouts and sets enabled. At run time pair trades a terminal code for client credentials, and
  * getAuthentification turns those credentials into a cached bearer token that UnPair uses when
- * Dispose releases the pairing. GetRetIsPaymentReady decides whether a payment line belongs to
+ * Dispose releases the pairing; AfterLogin pairs. RequestDebit opens GoCryptoForm, which sends the
+ * payment and waits for its status. GetRetIsPaymentReady decides whether a payment line belongs to
  * this terminal and can go ahead.
  */
 using MercatorApi;
@@ -313,8 +314,34 @@ namespace ZenmeRio
             authentification = repon; return authentification;
         }
 
+        /// <summary>
+        /// The cashier pairs the till with the terminal code once logged in; Dispose unpairs it.
+        /// </summary>
         public override void AfterLogin()
         {
+            if (enabled)
+                pair();
+        }
+
+        /// <summary>
+        /// One call of the payment API with the bearer token, its body sent as JSON; the error is
+        /// null on success.
+        /// </summary>
+        internal async System.Threading.Tasks.Task<(T Result, string Error)> requestAsync<T>(string path, HttpWebRequestMethodEnum method, object body = null)
+        {
+            AuthResponse auth = getAuthentification();
+            if (auth == null)
+                return (default(T), Api.Iif_langue(Api.ApiLangue, "GoCrypto authentication failed!", "GoCrypto-authenticatie mislukt!", "Echec de l'authentification GoCrypto !"));
+            HttpClient req = HttpClient.Create(baseUrl + path);
+            req.Headers.Add("authorization", auth.token_type + " " + auth.access_token);
+            if (_timeOutUrl != -1)
+                req.Timeout = _timeOutUrl * 1000;
+            req.ContentType = "application/json";
+            if (method == HttpWebRequestMethodEnum.GET)
+                return await req.GetDataAsync<T>();
+            if (method == HttpWebRequestMethodEnum.POST)
+                return await req.PostDataAsync<T>(Api.JsonConvertSerializeObject(body), System.Text.Encoding.UTF8);
+            return await req.DeleteDataAsync<T>(Api.JsonConvertSerializeObject(body), System.Text.Encoding.UTF8);
         }
 
         public override void AfterLogoff()
@@ -364,7 +391,24 @@ namespace ZenmeRio
                 Api.Stop(Api.Iif_langue(Api.ApiLangue, "Amount is not allowed!", "Bedrag niet geldig!", "Montant non autorisé !"), billingForm);
                 return null;
             }
-            return null;
+
+            using (GoCryptoForm form = new GoCryptoForm(this, montant, billingForm))
+            {
+                form.InSelfScan = InSelfScan;
+                form.ShowDialog(billingForm);
+
+                // No means the request failed or the payment did not succeed; form.ret then holds
+                // the reason. Cancel closes silently.
+                if (form.DialogResult == DialogResult.No)
+                    Api.Stop(Api.Iif_langue(Globals.Langue, "Impossible to send the payment!", "Onmogelijk de betaling te sturen!", "Impossible d'envoyer le paiement !") + "\r\n" + form.ret, billingForm);
+                if (form.DialogResult != DialogResult.OK)
+                    return null;
+
+                string s = Api.Iif_langue(Api.ApiLangue, "GoCrypto transaction : OK !", "GoCrypto verrichting : OK !", "Transaction GoCrypto : OK !")
+                        + "\r\n" + Api.Transform(montant, "### ### ##0.00") + " EUR";
+                if (requestDebitStopDelegate != null) requestDebitStopDelegate(s, billingForm, "GCPAY_STOP"); else Api.Stop(s, billingForm);
+                return form.ret;
+            }
         }
 
         private string buildResult(ResponseBonCadeau bonCadeau)

@@ -185,17 +185,6 @@ namespace Mercator.Tests
             Assert.True(terminal.ChangeAmountAfterDebit(BillingDataSet(Pieds("GLORY", result)), 1, out double kept));
             Assert.Equal(20, kept);
         }
-
-        [Fact]
-        public void GoCrypto_refuses_an_amount_over_the_limit_and_pays_nothing()
-        {
-            PayTermGoCrypto terminal = new PayTermGoCrypto("OPT", Api.Xsha1Internal("OPT<INSTANCE_SALT>" + Today));
-            Assert.Equal("Option GOCRYPTO not found !", Api.GetLastError());
-            Enabled(terminal);
-            Assert.Null(terminal.RequestDebit(30000000, 0, "", "", null, null, 1));
-            Assert.Equal("Amount is not allowed!", Api.GetLastError());
-            Assert.Null(terminal.RequestDebit(12.5, 0, "", "", null, null, 1));
-        }
     }
 }
 
@@ -374,6 +363,66 @@ namespace Mercator.Tests
                     Assert.Null(terminal.RequestDebit(8, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 2));
                     Assert.Equal("Impossible to send the payment!\r\nCancelled by the customer", Api.GetLastError());
                     Assert.Empty(Api.Zselect(server.ConnectionString, "select * from PENGUIN_PAYMENTS").Tables[0].Rows);
+                }
+                finally
+                {
+                    Api.IsWeb = false;
+                }
+            }
+        }
+    }
+}
+
+namespace Mercator.Tests
+{
+    /// <summary>
+    /// The GoCrypto terminal against stubs/GoCrypto (terminal code 4711, a wallet of 20.00 EUR, the
+    /// payer answering after 1.5 s); its form opens a connection to the database before it listens.
+    /// </summary>
+    [Collection("database")]
+    public class GoCryptoTests
+    {
+        private readonly SqlServerFixture server;
+        public GoCryptoTests(SqlServerFixture server) { this.server = server; }
+
+        [Fact]
+        public void A_paired_till_pays_is_declined_cancels_and_refuses_an_amount_over_the_limit()
+        {
+            using var service = new TlsStandIn("GoCrypto", "0 \"{0}\" 4711 2000 1500");
+            using (var host = MercatorUi.Program.Start(server.DataFolder(), ApiLangues.E, "", ""))
+            {
+                Assert.NotEqual(IntPtr.Zero, host.Handle);
+                Api.IsWeb = true;
+                try
+                {
+                    using var continuations = new PayTermTests.ContinuationsOnThisThread(host);
+                    PayTermGoCrypto terminal = new PayTermGoCrypto("OPT", Api.Xsha1Internal("OPT<INSTANCE_SALT>" + PayTermTests.Today));
+                    Assert.Equal("Option GOCRYPTO not found !", Api.GetLastError());
+                    terminal._timeOutPayment = 10; // what the licensed init reads from GC4_TO and GC3_TO
+                    terminal._timeOutUrl = 5;
+                    PayTermTests.Enabled(terminal);
+                    PayTermTests.WhenOpen("Form", form =>
+                    {
+                        form.Controls.OfType<TextBox>().First().Text = "4711";
+                        PayTermTests.Click(form, "OK");
+                    });
+                    terminal.AfterLogin();
+
+                    string message = null;
+                    Assert.Matches("^<transaction_id>[0-9a-f]{32}</transaction_id><status>SUCCESS</status>$", terminal.RequestDebit(12.5, 0, "", "", (m, owner, k) => message = m, null, 1));
+                    Assert.StartsWith("GoCrypto transaction : OK !", message);
+
+                    Assert.Null(terminal.RequestDebit(40, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 2));
+                    Assert.Equal("Impossible to send the payment!\r\nDECLINED", Api.GetLastError());
+
+                    Api.SetLastError("");
+                    PayTermTests.WhenOpen("GoCryptoForm", form => PayTermTests.Click(form, "Cancel"));
+                    Assert.Null(terminal.RequestDebit(5, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 3));
+                    Assert.Equal("", Api.GetLastError());
+
+                    Assert.Null(terminal.RequestDebit(30000000, 0, "", "", null, null, 4));
+                    Assert.Equal("Amount is not allowed!", Api.GetLastError());
+                    terminal.Dispose();
                 }
                 finally
                 {
