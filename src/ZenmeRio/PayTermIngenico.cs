@@ -845,8 +845,10 @@ namespace ZenmeRio {
                 AddMessage("No transaction information! (transaction ID not found?)", false, Color.Orange, Color.Empty);
                 if (ingenicoForm == null)
                     stopInMainThread(Api.Iif_langue(Api.ApiLangue, IifLangueEnum.NoRecordFound), () => { menuLastTransaction.Enabled = enabled; });
-                else
+                else {
+                    ingenicoForm.visibleButtonRetry();
                     ingenicoForm.enableButtonRetry();
+                }
             }
 
             return true;
@@ -879,6 +881,7 @@ namespace ZenmeRio {
             }
             if (numValidTickets == 0) {// no ticket information
                 SetMerchantMessage("No ticket information! (transaction ID not found?)");
+                ingenicoForm.visibleButtonRetry();
                 ingenicoForm.enableButtonRetry();
             } else {
                 TransactionResult transactionResult = (TransactionResult)ingenicoForm.tlvResponseMessage.FindTlv((uint)Tag.ActionResultCode).GetValueUInt8FromHex(); // action_result_code

@@ -5,7 +5,8 @@
  * closed), the pending transaction and the shift's totals:
  *   open-request    status (activation 1), open-response with the request's device-id as terminal id
  *   close-request   status (activation 0), close-response with the shift's totals
- *   transaction-start   status (card loaded), then after the PIN delay transaction-auth; refused
+ *   transaction-start   status (card loaded), then after the PIN delay transaction-auth (a
+ *                   refund's reference, ref-number, given back); refused
  *                   with an exception while the shift is closed; abort during the delay: exception 405
  *   transaction-finish  transaction-end; a committed amount counts in the shift's totals
  *   balance-request balance-response with the totals' receipt; the totals start again
@@ -83,7 +84,7 @@ while (true)
                     }
                     string function = request.GetAttribute("function");
                     trxSeq++;
-                    Send(stream, $"<transaction-auth id=\"{id}\" amount=\"{amount}\" auth-code=\"A{trxSeq:00000}\" aid=\"A0000000031010\" application-name=\"VISA\" brand-id=\"2\" printable-card-number=\"XXXX XXXX XXXX 1234\" trx-ref-num=\"{100000 + trxSeq}\" trx-seq-num=\"{trxSeq}\" terminal-id=\"{X(request.GetAttribute("device-id"))}\" ecrseq=\"{++ecrseq}\" time=\"{DateTime.Now:s}\"><receipt>VISA {function.ToUpperInvariant()} EUR {amount / 100}.{amount % 100:00} AUTH A{trxSeq:00000}</receipt></transaction-auth>");
+                    Send(stream, $"<transaction-auth id=\"{id}\" amount=\"{amount}\" auth-code=\"A{trxSeq:00000}\" aid=\"A0000000031010\" application-name=\"VISA\" brand-id=\"2\" printable-card-number=\"XXXX XXXX XXXX 1234\" ref-number=\"{X(request.GetAttribute("ref-number"))}\" trx-ref-num=\"{100000 + trxSeq}\" trx-seq-num=\"{trxSeq}\" terminal-id=\"{X(request.GetAttribute("device-id"))}\" ecrseq=\"{++ecrseq}\" time=\"{DateTime.Now:s}\"><receipt>VISA {function.ToUpperInvariant()} EUR {amount / 100}.{amount % 100:00} AUTH A{trxSeq:00000}</receipt></transaction-auth>");
                     pending = (amount, function == "reversal" ? -1 : 1);
                     break;
                 }

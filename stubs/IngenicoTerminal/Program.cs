@@ -3,8 +3,11 @@
  * the till: it connects to the till's TCP port on 127.0.0.1, says hello with its terminal id, and
  * answers transaction, cancel, last-transaction status and ticket requests. Its card pays up to a
  * limit: a larger payment is declined; a refund is always accepted. The cardholder takes
- * "PIN delay" to enter the PIN, during which a cancel request stops the transaction.
- * Usage: IngenicoTerminal <till port> <terminal id> <card limit in cents> <PIN delay ms> [nohello]
+ * "PIN delay" to enter the PIN, during which a cancel request stops the transaction and a
+ * last-transaction status request is answered "not available" (the transaction isn't over). With
+ * "lostanswer" the transactions' responses are lost on the way, as on a broken link: the till
+ * learns the outcome by asking for the last transaction.
+ * Usage: IngenicoTerminal <till port> <terminal id> <card limit in cents> <PIN delay ms> [nohello] [lostanswer]
  * Exit code 0 when the till closes the link after serving it, 2 when it refuses the hello.
  */
 using System.Collections.Concurrent;
@@ -18,6 +21,7 @@ string terminalId = args[1];
 uint limit = uint.Parse(args[2]);
 int pinDelay = int.Parse(args[3]);
 bool hello = !args.Contains("nohello");
+bool lostAnswer = args.Contains("lostanswer");
 
 TcpClient client = new TcpClient();
 for (int i = 0; ; i++)
@@ -63,6 +67,7 @@ foreach (var message in incoming.GetConsumingEnumerable())
                 if (last != null)
                 {
                     response.Body.AddTlvUInt64AsHex((uint)Tag.TransactionId, last.Id);
+                    response.Body.AddTlvUInt8AsHex((uint)Tag.ActionResultCode, (byte)last.Result); // also in the result block
                     var result = new TlvConstructed((uint)Tag.TransactionResult);
                     result.AddTlvUInt8AsHex((uint)Tag.ActionResultCode, (byte)last.Result);
                     result.AddTlvUInt32AsBcd((uint)Tag.Amount, last.Cents);
@@ -107,7 +112,7 @@ void Transaction(TlvMessageEcr request)
     report.Body.AddTlvAsString((uint)Tag.TransactionStageInformation, "Enter PIN");
     Send(report);
 
-    if (incoming.TryTake(out var interrupt, pinDelay))
+    for (var pin = System.Diagnostics.Stopwatch.StartNew(); incoming.TryTake(out var interrupt, Math.Max(0, pinDelay - (int)pin.ElapsedMilliseconds));)
     {
         if (Type(interrupt) == MessageType.CancelRequest)
         {
@@ -115,6 +120,8 @@ void Transaction(TlvMessageEcr request)
             Send(Answer(MessageType.CancelResponse, EcrResultCode.ResultOK));
             return;
         }
+        if (Type(interrupt) == MessageType.LastTransactionStatusRequest)
+            Send(Answer(MessageType.LastTransactionStatusResponse, EcrResultCode.NotAvailable));
     }
     var result = type == TransactionType.Refund || cents <= limit ? TransactionResult.Ok : TransactionResult.Declined;
     last = new Last(id, cents, type, result, width);
@@ -124,7 +131,7 @@ void Transaction(TlvMessageEcr request)
     response.Body.AddTlv(Tickets(last));
     response.Body.AddTlvUInt8AsHex((uint)Tag.ActionResultCode, (byte)result);
     if (result == TransactionResult.Ok) response.Body.AddTlvUInt16AsHex(0xDF5F, 0x2002); // the card's brand: Visa
-    Send(response);
+    if (!lostAnswer) Send(response);
 }
 
 TlvConstructed Tickets(Last t)

@@ -109,6 +109,9 @@ namespace Mercator.Tests
                 Assert.Equal("CTREL_STOP", key);
                 Assert.StartsWith("Cetrel transaction : OK !\r\nVISA\r\n", message);
 
+                // a refund names the payment it pays back
+                Assert.Contains("<RefNumber>123</RefNumber>", terminal.RequestDebit(-2.5, 0, "", "00123", (m, owner, k) => { }, null, 0));
+
                 PayTermTests.WhenOpen("CetrelForm", form => PayTermTests.Click(form, "Cancel"));
                 Assert.Null(terminal.RequestDebit(20, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 0));
                 Assert.Contains("aborted", Api.GetLastError());

@@ -42,7 +42,7 @@ namespace Mercator.Tests
         }
 
         /// <summary>The till's side, as Init builds it, and the terminal's, connected.</summary>
-        void Connect(string cardLimitCents, string pinDelayMs, bool hello)
+        void Connect(string cardLimitCents, string pinDelayMs, bool hello, string options = "")
         {
             int port = LocalServer.FreePort();
             terminal = new PayTermIngenico("", port, "115200/8/None/One/RequestToSend", "ECR", "36", -1,
@@ -52,7 +52,7 @@ namespace Mercator.Tests
             var thread = new Thread(() => typeof(PayTermIngenico).GetMethod("ThreadFunction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(terminal, null)) { IsBackground = true };
             typeof(PayTermIngenico).GetField("mThread", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(terminal, thread);
             thread.Start();
-            standIn = Process.Start(new ProcessStartInfo("dotnet", $"\"{LocalServer.StubDll("IngenicoTerminal")}\" {port} {TerminalId} {cardLimitCents} {pinDelayMs}" + (hello ? "" : " nohello")) { UseShellExecute = false, RedirectStandardOutput = true });
+            standIn = Process.Start(new ProcessStartInfo("dotnet", $"\"{LocalServer.StubDll("IngenicoTerminal")}\" {port} {TerminalId} {cardLimitCents} {pinDelayMs}" + (hello ? "" : " nohello") + options) { UseShellExecute = false, RedirectStandardOutput = true });
             Assert.True(SpinWait.SpinUntil(() => terminal.Enabled, 10000));
             if (!hello) typeof(PayTermIngenico).GetField("mTerminalId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(terminal, TerminalId);
             Api.SetLastError("");
@@ -95,6 +95,34 @@ namespace Mercator.Tests
             Assert.True(Until(() => Api.GetLastError().Contains("Transaction result: Ok")), Api.GetLastError());
             Assert.Contains("Amount: € 12.5", Api.GetLastError());
             Assert.True(Until(() => last.Enabled));
+        }
+
+        [Fact]
+        public void A_lost_answer_is_asked_again_through_the_retry_button_with_its_last_ticket()
+        {
+            Connect("10000", "1500", false, " lostanswer");
+            terminal.ToolsMenu(new MercatorUi.MenuElement(host.ToolsMenu));
+            ToolStripItem last = host.ToolsMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Last Transaction");
+            // asked during the PIN entry, the last transaction isn't there yet: the form offers a
+            // retry, pressed once the cardholder is done
+            PayTermTests.WhenOpen("IngenicoForm", form =>
+            {
+                last.PerformClick();
+                Button retry = form.Controls.Find("buttonRetry", true).OfType<Button>().Single();
+                var timer = new System.Windows.Forms.Timer { Interval = 2000 };
+                int ticks = 0;
+                timer.Tick += (s, e) =>
+                {
+                    if ((!retry.Visible || !retry.Enabled) && ++ticks < 5) return;
+                    timer.Stop();
+                    if (retry.Visible && retry.Enabled) retry.PerformClick(); else PayTermTests.Click(form, "Cancel");
+                };
+                timer.Start();
+            });
+            string result = terminal.RequestDebit(12.5, 0, "", "", (m, owner, k) => { }, null, 0);
+            Assert.True(result != null, Api.GetLastError());
+            Assert.Contains("<ActionResultCode>0</ActionResultCode>", result);
+            Assert.Contains("<CardholderTicket>VISA\nPAYMENT\nEUR 12.50\n", result);
         }
 
         [Fact]
