@@ -62,7 +62,8 @@ namespace CalvoRia
             footer = document.Result.Tables[0].Rows[0];
             common.Lignes = new DataTableContainer(document.Result.Tables[1]);
             var layout = new VerticalStackLayout();
-            foreach (DataColumn column in footer.Table.Columns)
+            // the key names the document and its lines: it is neither edited nor saved
+            foreach (DataColumn column in footer.Table.Columns.Cast<DataColumn>().Where(c => !c.ColumnName.Equals("id", StringComparison.OrdinalIgnoreCase)))
             {
                 var entry = new EditEntry(column.ColumnName, footer[column]);
                 var defaultValue = descriptor.DefaultValues?.FirstOrDefault(d => d.ColumnName == column.ColumnName);

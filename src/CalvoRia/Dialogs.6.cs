@@ -26,10 +26,11 @@ public static partial class Dialogs
 
             Controls.DecimalEntry lDecimalEntry = new()
             {
+                Decimals = pDecimals,
+                Value = pDefault,
                 Text = pDefault.ToString().Replace(".", lDecimalSeparator),
                 BackgroundColor = Colors.White,
                 TextColor = Colors.Black,
-                Decimals = pDecimals,
             };
 
             Controls.Button lButtonOk = new()

@@ -28,18 +28,20 @@ namespace CalvoRia
 
                 var iifsaisieLatitude = new DecimalEntry
                 {
+                    Decimals = dLat,
+                    Value = lat,
                     Text = lat.ToString().Replace(".", separator),
                     BackgroundColor = Colors.White,
-                    TextColor = Colors.Black,
-                    Decimals = dLat
+                    TextColor = Colors.Black
                 };
 
                 var iifsaisieLongitude = new DecimalEntry
                 {
+                    Decimals = dLng,
+                    Value = lng,
                     Text = lng.ToString().Replace(".", separator),
                     BackgroundColor = Colors.White,
-                    TextColor = Colors.Black,
-                    Decimals = dLng
+                    TextColor = Colors.Black
                 };
 
                 var btnok = new Controls.Button

@@ -71,15 +71,17 @@ namespace ValreZo
         /// </summary>
         public static IEnumerable<T> RowsEnumerable<T>(this DataTable dataTable)
         {
-            System.Reflection.MemberInfo[] members = typeof(T).GetMembers().Where(m => m is System.Reflection.FieldInfo || m is System.Reflection.PropertyInfo p && p.CanWrite).ToArray();
+            // each column fills the public field or writable property of its name
+            var members = dataTable.Columns.Cast<DataColumn>().Select(c => (column: c.Ordinal, member: typeof(T).GetMember(c.ColumnName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase)
+                .FirstOrDefault(m => m is System.Reflection.FieldInfo || m is System.Reflection.PropertyInfo p && p.CanWrite))).Where(c => c.member != null).ToArray();
             foreach (DataRow row in dataTable.Rows)
             {
                 object item = Activator.CreateInstance(typeof(T));
-                for (int i = 0; i < Math.Min(members.Length, dataTable.Columns.Count); i++)
+                foreach (var (i, member) in members)
                 {
                     object value = row[i] == DBNull.Value ? null : row[i];
-                    if (members[i] is System.Reflection.FieldInfo f) f.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(f.FieldType) ?? f.FieldType));
-                    else if (members[i] is System.Reflection.PropertyInfo p) p.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType));
+                    if (member is System.Reflection.FieldInfo f) f.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(f.FieldType) ?? f.FieldType));
+                    else if (member is System.Reflection.PropertyInfo p) p.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType));
                 }
                 yield return (T)item;
             }

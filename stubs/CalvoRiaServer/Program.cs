@@ -6,6 +6,10 @@
  *                           the query's tables as a DataSet written in XML with its schema.
  *   POST /api/SqlFile       SqlFileDescriptor {FileFullName} -> SqlFileResult {FileContent, FileExtension, Error}:
  *   POST /api/ProcessFile   the file of table FILES (path and name as Api.SqlFileToBytes splits them).
+ *   POST /api/TargetSig     TargetSigDescriptor {Module STOCK, Key, ComplWhere, ReqSql2, Params2} ->
+ *                           TargetSigResult {Result, Xml, Error}: the records of the key (by id, else
+ *                           by the start of the label, with ComplWhere), and ReqSql2 run with Params2
+ *                           as RunSql runs a query, its tables in Xml.
  * A request is answered when its Key header is the half of SHA-256(device key + its Guid header + "!@")
  * that CalvoRiaClient.GetHttpClient sends (the first 32 hex digits for a Guid starting with an even
  * character code, else the last 32); otherwise 401.
@@ -52,7 +56,7 @@ async Task answer(HttpListenerContext context)
             result = report((string)request["ReportId"], request["Parameters"] as JArray);
             break;
         case "/api/TargetSig":
-            result = targetSig((string)request["Module"], (string)request["Key"]);
+            result = targetSig((string)request["Module"], (string)request["Key"], (string)request["ComplWhere"], (string)request["ReqSql2"], request["Params2"] as JObject);
             break;
         case "/api/SqlFile":
         case "/api/ProcessFile":
@@ -113,16 +117,18 @@ object report(string reportId, JArray parameters)
     return new { DocumPdfContent = Encoding.Latin1.GetBytes(pdf.ToString()), DocumPdfTitle = reportId, Error = (string)null };
 }
 
-object targetSig(string module, string key)
+object targetSig(string module, string key, string complWhere, string reqSql2, JObject params2)
 {
     if (module != "STOCK")
-        return new { Result = (object)null, Error = "Module " + module + " is not served by this stand-in" };
+        return new { Result = (object)null, Xml = (string)null, Error = "Module " + module + " is not served by this stand-in" };
+    if (!string.IsNullOrWhiteSpace(complWhere) && !complWhere.TrimStart().StartsWith("and", StringComparison.OrdinalIgnoreCase))
+        complWhere = "and (" + complWhere + ")";
     using var connection = new SqlConnection(connectionString);
     connection.Open();
     var records = new List<object>();
     foreach (var (where, value) in new[] { ("s_id = @key", key), ("lib like @key", key + "%") })
     {
-        using var command = new SqlCommand("select s_id, lib from STOCK where " + where + " order by s_id", connection);
+        using var command = new SqlCommand("select s_id, lib from STOCK where " + where + " " + complWhere + " order by s_id", connection);
         command.Parameters.AddWithValue("@key", value);
         using (var reader = command.ExecuteReader())
             while (reader.Read())
@@ -130,7 +136,11 @@ object targetSig(string module, string key)
         if (records.Count > 0)
             break;
     }
-    return new { Result = records, Error = (string)null };
+    // the caller's second query, run as RunSql runs one, comes back as the DataSet's XML
+    if (string.IsNullOrWhiteSpace(reqSql2))
+        return new { Result = records, Xml = (string)null, Error = (string)null };
+    var second = (dynamic)runSql(reqSql2, new JArray((params2 ?? new JObject()).Properties().Select(p => new JObject { ["Name"] = p.Name, ["Value"] = p.Value })));
+    return new { Result = records, Xml = (string)second.Xml, Error = (string)second.Error };
 }
 
 object sqlFile(string fileFullName)

@@ -24,7 +24,7 @@ public class ClientTests(Client client)
     public class User
     {
         public string id { get; set; }
-        public string nom { get; set; }
+        public string nom; // a field: each column goes to the member of its name, not of its place
     }
 
     [Fact]
@@ -34,9 +34,9 @@ public class ClientTests(Client client)
             [new("id", "U1"), new("nom", "Dupont")]);
         Assert.Null(written.Error);
 
-        var users = await BaseCustomPage.GetRunSqlData<User>("select id, nom from USERS where id = @id", [new("id", "U1")]);
+        var users = await BaseCustomPage.GetRunSqlData<User>("select nom, id from USERS where id = @id", [new("id", "U1")]);
         Assert.Null(users.Error);
-        Assert.Equal("Dupont", Assert.Single(users.Result).nom);
+        Assert.Equal(("U1", "Dupont"), (Assert.Single(users.Result).id.Trim(), users.Result[0].nom));
 
         var two = await BaseCustomPage.GetRunSqlData<User>("select id from USERS; select nom from USERS");
         Assert.Equal("The query should return one DataTable only!", two.Error);
@@ -124,6 +124,16 @@ public class TargetSigTests(Client client)
         list.SelectedItem = ((IEnumerable<Classes.TargetSigResult.RecordDescriptor>)list.ItemsSource).Single(r => r.Lib == "Tabouret");
         await searching;
         Assert.Equal(("T2", "Tabouret"), (entry.Text, label.Text));
+
+        // the page's own condition and its second query, whose tables come back with the record
+        entry.TargetSigComplWhere = "lib like 'Tabo%'";
+        entry.BeforeTargetSigSearch += (_, e) => (e.ReqSql2, e.Params2) = ("select count(*) as n from STOCK where s_id like @p", new() { ["p"] = "T%" });
+        DataSet ds2 = null;
+        entry.AfterTargetSigSearch += (_, e) => ds2 = e.Ds2;
+        entry.Text = "Ta";
+        await entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);
+        Assert.Equal(("T2", "Tabouret"), (entry.Text, label.Text));
+        Assert.Equal(2, Convert.ToInt32(ds2.Tables[0].Rows[0]["n"]));
 
         entry.Text = "zz";
         await entry.OnEditEntryTargetSigCompleted(entry, EventArgs.Empty);

@@ -65,6 +65,16 @@ public class DialogTests(Client client)
         ((IView)entry).IsFocused = false;
         entry.SendCompleted();
         Assert.Equal(12.34m, await asking);
+
+        // a default with more decimals than two is shown whole and given back as it is
+        asking = Dialogs.AskDecimal(client.MainPage, "Rate?", 4, 0.1875m);
+        page = await client.Modal();
+        Assert.Equal("0" + separator + "1875", Client.Find<DecimalEntry>(page).Text);
+        click(page, "OK");
+        Assert.Equal(0.1875m, await asking);
+        var both = Dialogs.Ask2Decimals(client.MainPage, "Position?", 4, 4, 50.8503m, 4.3517m);
+        click(await client.Modal(), "OK");
+        Assert.Equal(new[] { 50.8503m, 4.3517m }, await both);
     }
 
     [Fact]

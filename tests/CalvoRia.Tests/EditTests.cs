@@ -39,6 +39,7 @@ public class EditTests(Client client)
         await BaseCustomPage.EditBilling(new EditBillingDescriptor(client.MainPage) { BillingTypeVA = Enums.TypeVAEnum.V, BillingId = "V100", BillingJournal = "VEN", BillingPiece = 100 });
         var page = Assert.IsType<EditBillingPage>(client.Window.Page.Navigation.NavigationStack.Last());
         Assert.Equal(2, customizer.LinesAtInit);
+        Assert.DoesNotContain(page.GetVisualTreeDescendants().OfType<Controls.Entry>(), e => e.Source == "id"); // the key isn't edited
         Assert.Equal("VEN", customizer.BillingJournal);
         Assert.False(customizer.IsModified);
 
