@@ -77,6 +77,30 @@ public class DialogTests(Client client)
         Assert.Equal(new[] { 50.8503m, 4.3517m }, await both);
     }
 
+    class Stroke : CommunityToolkit.Maui.Core.Views.IDrawingLine
+    {
+        public System.Collections.ObjectModel.ObservableCollection<PointF> Points { get; } = [new(10, 10), new(200, 100)];
+    }
+
+    [Fact]
+    public async Task ASignatureDrawnOnTheTouchPadBecomesTheImageAtItsSize()
+    {
+        var image = new EditableImage { PhotoAction = Enums.PhotoActionEnum.TouchPad, MaxWidth = 320, MaxHeight = 240 };
+        await client.MainPage.Navigation.PushAsync(new ContentPage { Content = image });
+        image.ButtonEdit.SendClicked();
+        Page pad = await client.Modal();
+        var drawing = Client.Find<CommunityToolkit.Maui.Views.DrawingView>(pad);
+        drawing.Layout(new Rect(0, 0, 400, 200));
+        drawing.Lines.Add(new Stroke());
+        ((IMenuItemController)pad.ToolbarItems.Last()).Activate();
+        for (int i = 0; i < 100 && image.Bytes == null; i++)
+            await Task.Delay(20);
+        using var signature = SkiaSharp.SKBitmap.Decode(image.Bytes);
+        Assert.Equal((320, 160), (signature.Width, signature.Height));
+        Assert.True(image.IsImageSignature);
+        await client.MainPage.Navigation.PopAsync();
+    }
+
     [Fact]
     public async Task AnItemIsChosenInAList()
     {

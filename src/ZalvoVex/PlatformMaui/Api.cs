@@ -57,8 +57,32 @@ public class Api
 	// no Android: no soft keyboard to hide, no platform image or certificate picker
 	public static void HideKeyboard() { }
 	public static void CloseApp() => Application.Current?.Quit();
+	/// <summary>
+	/// The Android code's work on SkiaSharp: the image turned as its EXIF orientation says, scaled to
+	/// width (a portrait one to height) with its ratio kept, as JPEG.
+	/// </summary>
 	public static byte[] ResizeImage(byte[] imageData, float width, float height, bool fixRotation = false, ExifOrientationEnum exifOrientation = ExifOrientationEnum.Orientation_unknown)
-		=> throw new PlatformNotSupportedException();
+	{
+		using SkiaSharp.SKBitmap original = SkiaSharp.SKBitmap.Decode(imageData);
+		int degrees = !fixRotation ? 0 : exifOrientation switch
+		{
+			ExifOrientationEnum.Orientation_180_degrees or ExifOrientationEnum.Orientation_180_degrees_mirrored => 180,
+			ExifOrientationEnum.Orientation_90_degrees or ExifOrientationEnum.Orientation_90_degrees_mirrored => 90,
+			ExifOrientationEnum.Orientation_270_degrees or ExifOrientationEnum.Orientation_270_degrees_mirrored => -90,
+			_ => 0
+		};
+		using var bitmap = degrees == 180 || degrees == 0 ? new SkiaSharp.SKBitmap(original.Width, original.Height) : new SkiaSharp.SKBitmap(original.Height, original.Width);
+		using (var canvas = new SkiaSharp.SKCanvas(bitmap))
+		{
+			canvas.Translate(bitmap.Width / 2f, bitmap.Height / 2f);
+			canvas.RotateDegrees(degrees);
+			canvas.DrawBitmap(original, -original.Width / 2f, -original.Height / 2f);
+		}
+		var (newWidth, newHeight) = bitmap.Height > bitmap.Width ? (bitmap.Width / (bitmap.Height / height), height) : (width, bitmap.Height / (bitmap.Width / width));
+		using SkiaSharp.SKBitmap resized = bitmap.Resize(new SkiaSharp.SKImageInfo((int)newWidth, (int)newHeight), new SkiaSharp.SKSamplingOptions(SkiaSharp.SKFilterMode.Linear));
+		using SkiaSharp.SKData jpeg = resized.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 100);
+		return jpeg.ToArray();
+	}
 	public static ExifOrientationEnum ExifOrientation(System.IO.Stream stream) => ExifOrientationEnum.Orientation_unknown;
 #endif
 
