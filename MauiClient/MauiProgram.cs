@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui;
+using MauiHost;
 
 namespace CalvoRia
 {
@@ -7,7 +8,7 @@ namespace CalvoRia
         public static MauiApp CreateMauiApp()
         {
             var builder = MauiApp.CreateBuilder();
-            builder.UseMauiApp<App>().UseMauiCommunityToolkit();
+            builder.UseMauiApp<App>().UseMauiCommunityToolkit().UseMauiHost();
             builder.Services.AddSingleton<MainPage>();
             return builder.Build();
         }
@@ -20,8 +21,9 @@ namespace CalvoRia
         {
             (App.ServerUrl, App.Key, App.Config) = (args[0], args[1], args[2]);
             MauiHost.DispatcherProvider.Install(args.Length > 3 ? args[3] : Path.Combine(Path.GetTempPath(), "CalvoRia"));
-            var app = (IApplication)CreateMauiApp().Services.GetRequiredService<IApplication>();
-            var window = (Window)app.CreateWindow(null);
+            var services = CreateMauiApp().Services;
+            var window = (Window)services.GetRequiredService<IApplication>().CreateWindow(null);
+            Alerts.Attach(window, services);
             Console.WriteLine(((NavigationPage)window.Page).CurrentPage.Title);
         }
     }

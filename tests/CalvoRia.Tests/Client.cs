@@ -27,8 +27,9 @@ public sealed class Client : IDisposable
         server = LocalServer.StartStub("CalvoRiaServer", $"{port} \"{SqlConnectionString}\" device-key-1", out _);
         (App.ServerUrl, App.Key, App.Config) = ($"http://127.0.0.1:{port}", "device-key-1", "DEPOT1");
         MauiHost.DispatcherProvider.Install(AppFolder);
-        var app = (IApplication)MauiProgram.CreateMauiApp().Services.GetRequiredService<IApplication>();
-        Window = (Window)app.CreateWindow(null);
+        var services = MauiProgram.CreateMauiApp().Services;
+        Window = (Window)services.GetRequiredService<IApplication>().CreateWindow(null);
+        MauiHost.Alerts.Attach(Window, services);
     }
 
     /// <summary>The modal page on top once there are count of them.</summary>

@@ -102,6 +102,21 @@ public class DialogTests(Client client)
     }
 
     [Fact]
+    public async Task AQuestionIsAnsweredYesOrLeftToCancelAndALongTextIsShared()
+    {
+        MauiHost.Alerts.Answers.Enqueue(MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, MercatorApi.IifLangueEnum.Yes));
+        Assert.True(await Dialogs.AnswerYesNo(client.MainPage, "Print the ticket?"));
+        Assert.False(await Dialogs.AnswerYesNo(client.MainPage, "Print a copy?"));
+        Assert.Equal("|Print a copy?", MauiHost.Alerts.Shown.Last());
+
+        var showing = Dialogs.ShowLargeString(client.MainPage, "Ticket 42", "line 1", allowShare: true);
+        ((IMenuItemController)(await client.Modal()).ToolbarItems.First()).Activate();
+        await showing;
+        var shared = Assert.IsType<Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest>(MauiHost.Alerts.Shared.Last());
+        Assert.Equal(("line 1", "Ticket 42"), (shared.Text, shared.Title));
+    }
+
+    [Fact]
     public async Task AnItemIsChosenInAList()
     {
         var choosing = Dialogs.AskList(client.MainPage, "Depot?", new[] { "D1", "D2", "D3" });
