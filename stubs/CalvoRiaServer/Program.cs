@@ -73,7 +73,7 @@ async Task answer(HttpListenerContext context)
     context.Response.Close();
 }
 
-object runSql(string reqSql, JArray parameters)
+SqlAnswer runSql(string reqSql, JArray parameters)
 {
     try
     {
@@ -85,11 +85,11 @@ object runSql(string reqSql, JArray parameters)
         new SqlDataAdapter(command).Fill(ds);
         using var xml = new StringWriter();
         ds.WriteXml(xml, XmlWriteMode.WriteSchema);
-        return new { Xml = xml.ToString(), Error = (string)null };
+        return new SqlAnswer(xml.ToString(), null);
     }
     catch (Exception ex)
     {
-        return new { Xml = (string)null, Error = ex.Message };
+        return new SqlAnswer(null, ex.Message);
     }
 }
 
@@ -139,8 +139,8 @@ object targetSig(string module, string key, string complWhere, string reqSql2, J
     // the caller's second query, run as RunSql runs one, comes back as the DataSet's XML
     if (string.IsNullOrWhiteSpace(reqSql2))
         return new { Result = records, Xml = (string)null, Error = (string)null };
-    var second = (dynamic)runSql(reqSql2, new JArray((params2 ?? new JObject()).Properties().Select(p => new JObject { ["Name"] = p.Name, ["Value"] = p.Value })));
-    return new { Result = records, Xml = (string)second.Xml, Error = (string)second.Error };
+    SqlAnswer second = runSql(reqSql2, new JArray((params2 ?? new JObject()).Properties().Select(p => new JObject { ["Name"] = p.Name, ["Value"] = p.Value })));
+    return new { Result = records, second.Xml, second.Error };
 }
 
 object sqlFile(string fileFullName)
@@ -163,3 +163,6 @@ object sqlFile(string fileFullName)
         return new { FileContent = (byte[])null, FileExtension = (string)null, Error = ex.Message };
     }
 }
+
+/// <summary>A query's tables as a DataSet in XML with its schema, or the server's error.</summary>
+record SqlAnswer(string Xml, string Error);

@@ -186,7 +186,7 @@ class GraphStandIn(string clientId, string clientSecret)
                 case ("GET", ""):
                     return (200, Json(drive, items, item));
                 case ("POST", "children") when item.IsFolder:
-                    foreach (DriveItem same in items.Values.Where(i => i.ParentId == item.Id && string.Equals(i.Name, (string)sent["name"], StringComparison.OrdinalIgnoreCase)).ToList())
+                    if (Child(items, item, (string)sent["name"]) is DriveItem same)
                         Remove(items, same);
                     return (201, Json(drive, items, Add(items, item, (string)sent["name"], sent["folder"] != null)));
                 case ("PATCH", ""):

@@ -535,33 +535,19 @@ class Session
     }
 
     /// <summary>
-    /// "+" between the terms of a string expression becomes SQLite's "||".
+    /// "+" between the terms of a string expression becomes SQLite's "||"; with besideLiteralsOnly,
+    /// only a "+" beside a string literal ('%'+@p+'|%', @a+' ('+@b+')').
     /// </summary>
-    static string StringPlus(string expression)
-    {
-        var sb = new StringBuilder();
-        bool quoted = false;
-        foreach (char c in expression)
-        {
-            if (c == '\'') quoted = !quoted;
-            sb.Append(!quoted && c == '+' ? "||" : c.ToString());
-        }
-        return sb.ToString();
-    }
-
-    /// <summary>
-    /// "+" beside a string literal ('%'+@p+'|%', @a+' ('+@b+')') joins strings: SQLite's "||".
-    /// </summary>
-    static string LiteralPlus(string sql)
+    static string StringPlus(string expression, bool besideLiteralsOnly = false)
     {
         var sb = new StringBuilder();
         bool quoted = false;
         char last = ' ';
-        for (int i = 0; i < sql.Length; i++)
+        for (int i = 0; i < expression.Length; i++)
         {
-            char c = sql[i];
+            char c = expression[i];
             if (c == '\'') quoted = !quoted;
-            sb.Append(!quoted && c == '+' && (last == '\'' || sql.Substring(i + 1).TrimStart().StartsWith("'")) ? "||" : c.ToString());
+            sb.Append(!quoted && c == '+' && (!besideLiteralsOnly || last == '\'' || expression.Substring(i + 1).TrimStart().StartsWith("'")) ? "||" : c.ToString());
             if (!char.IsWhiteSpace(c)) last = c;
         }
         return sb.ToString();
@@ -569,7 +555,7 @@ class Session
 
     static string Rewrite(string sql)
     {
-        sql = LiteralPlus(DateDiff(sql));
+        sql = StringPlus(DateDiff(sql), true);
         sql = Regex.Replace(sql, @"(with\s*)?\(\s*nolock\s*\)", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bdbo\.", "", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);

@@ -71,13 +71,15 @@ public class Api
 			ExifOrientationEnum.Orientation_270_degrees or ExifOrientationEnum.Orientation_270_degrees_mirrored => -90,
 			_ => 0
 		};
-		using var bitmap = degrees == 180 || degrees == 0 ? new SkiaSharp.SKBitmap(original.Width, original.Height) : new SkiaSharp.SKBitmap(original.Height, original.Width);
-		using (var canvas = new SkiaSharp.SKCanvas(bitmap))
+		using SkiaSharp.SKBitmap turned = degrees == 0 ? null : degrees == 180 ? new SkiaSharp.SKBitmap(original.Width, original.Height) : new SkiaSharp.SKBitmap(original.Height, original.Width);
+		if (turned != null)
 		{
-			canvas.Translate(bitmap.Width / 2f, bitmap.Height / 2f);
+			using var canvas = new SkiaSharp.SKCanvas(turned);
+			canvas.Translate(turned.Width / 2f, turned.Height / 2f);
 			canvas.RotateDegrees(degrees);
 			canvas.DrawBitmap(original, -original.Width / 2f, -original.Height / 2f);
 		}
+		SkiaSharp.SKBitmap bitmap = turned ?? original;
 		var (newWidth, newHeight) = bitmap.Height > bitmap.Width ? (bitmap.Width / (bitmap.Height / height), height) : (width, bitmap.Height / (bitmap.Width / width));
 		using SkiaSharp.SKBitmap resized = bitmap.Resize(new SkiaSharp.SKImageInfo((int)newWidth, (int)newHeight), new SkiaSharp.SKSamplingOptions(SkiaSharp.SKFilterMode.Linear));
 		using SkiaSharp.SKData jpeg = resized.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 100);
