@@ -68,7 +68,6 @@ public class DatePicker : Microsoft.Maui.Controls.DatePicker
                 if (!NullableDate.HasValue)
                 {
                     NullableDate = DateTime.Today;
-                    NullableDateChanged?.Invoke(this, EventArgs.Empty);
                 }
             };
         }
@@ -84,7 +83,8 @@ public class DatePicker : Microsoft.Maui.Controls.DatePicker
             }
             else
             {
-                _defaultFormat = Format;
+                if (Format != "__/__/____")
+                    _defaultFormat = Format;
                 Format = "__/__/____";
             }
         }
