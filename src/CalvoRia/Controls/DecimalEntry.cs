@@ -35,6 +35,7 @@ public class DecimalEntry : Entry
     private static void OnValuePropertyChanged(BindableObject bindable, object? oldValue, object? newValue)
     {
         DecimalEntry entry = (DecimalEntry)bindable;
+        entry._OldValue = (decimal)newValue;
         string text = Api.Transform((decimal)newValue, entry.Decimals);
         if (text != entry.Text)
         {
@@ -129,7 +130,7 @@ public class DecimalEntry : Entry
 
     public void ApplyMinus()
     {
-        if (!((InputView)(object)this).Text.StartsWith("-"))
+        if (!(((InputView)(object)this).Text ?? "").StartsWith("-"))
         {
             ((InputView)(object)this).Text = "-" + ((InputView)(object)this).Text;
             _LastMinus = true;
