@@ -165,6 +165,7 @@ namespace CalvoRia.Controls
       set
       {
         this._upperCase = value;
+        this.Unfocused -= new EventHandler<FocusEventArgs>(this.ToUpperOnUnfocused);
         if (!this._upperCase)
           return;
         this.Keyboard = Keyboard.Create(KeyboardFlags.CapitalizeCharacter | KeyboardFlags.Suggestions);
@@ -266,6 +267,7 @@ namespace CalvoRia.Controls
       this.ActivityIndicator?.SetActive(true);
       Entry.BeforeTargetSigSearchEventArgs beforeArgs = new Entry.BeforeTargetSigSearchEventArgs();
       this.BeforeTargetSigSearch?.Invoke((object) this, beforeArgs);
+      await this.OnBeforeTargetSigSearchAsync(beforeArgs);
       TargetSigDescriptor descriptor = new TargetSigDescriptor()
       {
         IdUser = BaseCustomPage.IdUser,
