@@ -31,6 +31,16 @@ namespace CalvoRia.Controls
         }
 
 #if ANDROID
+        protected override void OnHandlerChanging(HandlerChangingEventArgs args)
+        {
+            base.OnHandlerChanging(args);
+
+            if (args.OldHandler?.PlatformView is Android.Widget.ListView oldLv)
+            {
+                oldLv.ItemLongClick -= Lv_ItemLongClick;
+            }
+        }
+
         protected override void OnHandlerChanged()
         {
             base.OnHandlerChanged();
