@@ -58,7 +58,7 @@ namespace CalvoRia.Controls
                     StopAnimation();
                     StartAnimation();
                }
-               else
+               else if (propertyName == ProgressProperty.PropertyName)
                {
                     _drawable.End = Progress;
                     Invalidate();
@@ -149,7 +149,13 @@ namespace CalvoRia.Controls
                               return RunCompletionEnum.Canceled;
                          }
 
-                         await Task.Delay(LI_delay, cancellationTokenSource.Token);
+                         try
+                         {
+                              await Task.Delay(LI_delay, cancellationTokenSource.Token);
+                         }
+                         catch (OperationCanceledException)
+                         {
+                         }
 
                          if (LB_pageDisappeared == true)
                          {
