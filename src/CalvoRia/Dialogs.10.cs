@@ -108,6 +108,11 @@ public static partial class Dialogs
                 await page.Navigation.PopModalAsync();
                 HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
                 if (delete) DownloadThenDelete(file);
+                else
+                {
+                    var saveResult = await FileSaver.Default.SaveAsync(file, new MemoryStream(File.ReadAllBytes(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file))));
+                    if (saveResult.Exception != null) StopException(page, saveResult.Exception);
+                }
                 if (cls) await page.Navigation.PopAsync();
             };
 
