@@ -105,6 +105,7 @@ namespace CalvoRia
                 public Entry Input;
                 public BackButtonPage DialogPage;
                 public EventHandler AppearingHandler;
+                private bool Closing;
                 public Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogState State;
 
                 internal void OnInputUnfocused(object? s, FocusEventArgs e)
@@ -113,11 +114,15 @@ namespace CalvoRia
                 }
                 internal async void OnOkClicked(object? s, EventArgs e)
                 {
+                    if (this.Closing) return;
+                    this.Closing = true;
                     await this.State.Parent.Navigation.PopModalAsync();
                     this.State.Dialog.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(this.Input.Text);
                 }
                 internal async void OnInputCompleted(object? s, EventArgs e)
                 {
+                    if (this.Closing) return;
+                    this.Closing = true;
                     await this.State.Parent.Navigation.PopModalAsync();
                     this.State.Dialog.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(this.Input.Text);
                 }
