@@ -38,8 +38,11 @@ namespace CalvoRia
                     BackgroundColor = BaseCustomPage.ThemeColor,
                     HorizontalOptions = LayoutOptions.End
                 };
+                var closing = false;
                 okButton.Clicked += async (s, e) =>
                 {
+                    if (closing) return;
+                    closing = true;
                     await page.Navigation.PopModalAsync();
                     Completion.SetResult(editor.Text);
                 };
@@ -53,6 +56,8 @@ namespace CalvoRia
                 };
                 EventHandler cancel = async (s, e) =>
                 {
+                    if (closing) return;
+                    closing = true;
                     await page.Navigation.PopModalAsync();
                     Completion.SetResult(null);
                 };
