@@ -42,6 +42,8 @@ public static partial class Dialogs
                 HorizontalOptions = LayoutOptions.End,
             };
 
+            bool lOkHandled = false;
+
             lButtonOk.Clicked += HandleOK;
 
             async void HandleOnCancel(object? s, EventArgs e)
@@ -52,6 +54,9 @@ public static partial class Dialogs
 
             async void HandleOK(object? s, EventArgs e)
             {
+                if (lOkHandled)
+                    return;
+                lOkHandled = true;
                 await pPage.Navigation.PopModalAsync();
                 HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(lDecimalEntry.Value);
             }
