@@ -52,6 +52,7 @@ namespace CalvoRia
                     BackgroundColor = BaseCustomPage.ThemeColor,
                     HorizontalOptions = LayoutOptions.End
                 };
+                bool closed = false;
                 btnok.Clicked += onClicked;
 
                 iifsaisieLatitude.Completed += fcsLongitude;
@@ -114,6 +115,8 @@ namespace CalvoRia
 
                 async void onClicked(object s, EventArgs e)
                 {
+                    if (closed) return;
+                    closed = true;
                     await page.Navigation.PopModalAsync();
 
                     HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(new decimal[] 
@@ -136,6 +139,8 @@ namespace CalvoRia
 
                 async void onClicked1(object s, EventArgs e)
                 {
+                    if (closed) return;
+                    closed = true;
                     await page.Navigation.PopModalAsync();
 
                     HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(new decimal[] 
