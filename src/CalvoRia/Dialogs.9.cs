@@ -60,28 +60,32 @@ public static partial class Dialogs {
             if (button is not null) {
                 contentPage.Disappearing += (o, ee) => button.IsEnabled = true;// Réactiver le bouton.
             }
+            contentPage.Disappearing += (o, ee) => HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
             contentPage.SetUseSafeArea();
             ToolbarItem toolbarItemQuit = new() {
                 Text = Api.Iif_langue(Api.ApiLangue, IifLangueEnum.Cancel)
             };
             toolbarItemQuit.Clicked += async (s, e) => {
                 await page.Navigation.PopModalAsync(); // Fermer la feuille modale (Retirer du Stack)
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null!);
+                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
             };
             contentPage.ToolbarItems.Add(toolbarItemQuit);
             ToolbarItem toolbarItemOK = new() {
                 Text = "OK"
             };
+            bool okClicked = false;
             toolbarItemOK.Clicked += async (s, e) => {
+                if (okClicked) return;
+                okClicked = true;
                 using Stream stream = await DrawingView.GetImageStream(ImageLineOptions.FullCanvas(drawingView.Lines, new Size(drawingView.Width, drawingView.Height), Colors.White.AsPaint(), new Size(drawingView.Width, drawingView.Height)));
                 if (stream is null) {
+                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null!);
                 } else {
                     using MemoryStream memoryStream = new();
                     stream.CopyTo(memoryStream);
+                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(memoryStream.ToArray());
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(memoryStream.ToArray());
                 }
             };
             contentPage.ToolbarItems.Add(toolbarItemOK);
