@@ -403,7 +403,7 @@ namespace CalvoRia
                 modal.Close();
                 decimal? result1 = decimal.TryParse(modal.Text1, out decimal output1) ? output1 : null;
                 decimal? result2 = decimal.TryParse(modal.Text2, out decimal output2) ? output2 : null;
-                result.SetResult(new decimal[2] { output1, output2 });
+                result.SetResult(result1.HasValue && result2.HasValue ? new decimal[2] { result1.Value, result2.Value } : null);
             };
 
             btn_cancel.Clicked += (s, e) =>
