@@ -352,8 +352,8 @@ select @nom_util+' ('+@nom_site+')' as licence
                 return null;
             }
 
-            dicoParams.Add("XyzBundleId", bundleId.ToString());
-            dicoParams.Add("XyzClientConfig", "");
+            dicoParams.AddOrUpdate("XyzBundleId", bundleId.ToString());
+            dicoParams.AddOrUpdate("XyzClientConfig", "");
 
             DataView dataView = new DataView(ds.Tables[0], "", "", DataViewRowState.CurrentRows);
             DataTable table = dataView.ToTable(true, "config", "provider");
@@ -690,7 +690,8 @@ select @nom_util+' ('+@nom_site+')' as licence
                     int bytesSent = await sender.SendAsync(msg);
 
                     byte[] bytes = new byte[1024];
-                    int bytesRec = await sender.ReceiveAsync(bytes);
+                    // The synchronous Receive keeps to ReceiveTimeout, which an asynchronous one ignores.
+                    int bytesRec = sender.Receive(bytes);
                     string receive = Encoding.UTF8.GetString(bytes, 0, bytesRec);
 
                     sender.Close();

@@ -146,8 +146,6 @@ namespace ValreZo
 
 #if NETFRAMEWORK
         public static Task<int> SendAsync(this Socket socket, byte[] buffer) => socket.SendAsync(new ArraySegment<byte>(buffer), SocketFlags.None);
-
-        public static Task<int> ReceiveAsync(this Socket socket, byte[] buffer) => socket.ReceiveAsync(new ArraySegment<byte>(buffer), SocketFlags.None);
 #endif
     }
 }
