@@ -57,7 +57,7 @@ internal static class PickerTextColorExtensions
 
 			// Reusing the same animation name for every call on one element ties them to a single
 			// handle.
-			animation.Commit(element, "TextColorTo", rate, length, easing, (_, _) => tcs.SetResult(true), (Func<bool>?) null);
+			animation.Commit(element, "TextColorTo", rate, length, easing, (_, aborted) => tcs.SetResult(!aborted), (Func<bool>?) null);
 		}
 		catch (ArgumentException e)
 		{
