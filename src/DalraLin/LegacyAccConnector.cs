@@ -128,7 +128,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'initialiser le module métier... ",
                     "Initialization of the business component failed...") + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -164,7 +164,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible de charger le module métier... ",
                     "Loading of the business component failed...") + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -183,7 +183,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible de créer l' IHM... ",
                     "Error while creating the worker GUI... ") + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -203,7 +203,7 @@ namespace DalraLin
                 }
                 catch (Exception exx)
                 {
-                    m_Worker = null;
+                    ReleaseWorker();
                     Api.Stop(Api.Iif_langue(Globals.Langue,
                         "Impossible de cacher l' IHM... ",
                         "Error while hiding the worker GUI") + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -230,6 +230,13 @@ namespace DalraLin
 
             if (Disposing != null)
                 Disposing(this, new System.EventArgs());
+        }
+
+        private void ReleaseWorker()
+        {
+            if (m_Worker != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_Worker);
+            m_Worker = null;
         }
 
         private int GetExpectedApiVersion(out string Version)
@@ -327,7 +334,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'appeler la méthode ",
                     "Error while calling the method ") + Api.Proper(method) + " : " + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -354,7 +361,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'appeler la méthode ",
                     "Error while calling the method ") + "CustomerBalances : " + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -377,7 +384,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'appeler la méthode ",
                     "Error while calling the method ") + "CustomerStatement : " + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -402,10 +409,11 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'atteindre le dictionnaire de données comptables... ",
                     "Error while getting accounting datas...") + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
+                return null;
             }
 
             List<string> cursorAliases = new List<string>();
@@ -445,7 +453,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'appeler la méthode ",
                     "Error while calling the method ") + "CursorToDataTable(" + alias + " : " + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
@@ -522,7 +530,7 @@ namespace DalraLin
             }
             catch (Exception exx)
             {
-                m_Worker = null;
+                ReleaseWorker();
                 Api.Stop(Api.Iif_langue(Globals.Langue,
                     "Impossible d'appeler la méthode ",
                     "Error while calling the method ") + "PostIntoAccounting : " + exx.Message + (exx.InnerException != null ? " " + exx.InnerException.Message : ""));
