@@ -50,6 +50,7 @@ namespace DalsaTia {
             get => _UserAgent;
             set {
                 _UserAgent = value;
+                DefaultRequestHeaders.Remove("User-Agent");
                 DefaultRequestHeaders.Add("User-Agent", value);
             }
         } string _UserAgent;
@@ -423,7 +424,7 @@ namespace DalsaTia {
                     if (KV.Key == "Authorization" && KV.Value.StartsWith("key="))
                         requestMessage.Headers.TryAddWithoutValidation(KV.Key, KV.Value);
                     else if (KV.Key == "Content-Disposition")
-                        requestMessage.Content.Headers.Add(KV.Key, KV.Value);
+                        requestMessage.Content?.Headers.Add(KV.Key, KV.Value);
                     else
                         requestMessage.Headers.Add(KV.Key, KV.Value);
                 }
@@ -488,11 +489,11 @@ namespace DalsaTia {
                 using (var response = await this.GetAsync(uri, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, _cancellationTokenSource.Token)) {
                     response.EnsureSuccessStatusCode();
                     using (var stream = await response.Content.ReadAsStreamAsync()) {
-                        int totalBytes = System.Convert.ToInt32(response.Content.Headers.ContentLength.GetValueOrDefault(-1));
+                        long totalBytes = response.Content.Headers.ContentLength.GetValueOrDefault(-1);
                         if (totalBytes <= 0) throw new System.ApplicationException("Content length not readable!");
-                        int totalBytesRead = 0;
+                        long totalBytesRead = 0;
 
-                        using (var fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None, totalBytes, true)) {
+                        using (var fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None, totalBytes > int.MaxValue ? 1024 : (int)totalBytes, true)) {
                             while (true) {
                                 if (_cancellationTokenSource.IsCancellationRequested)
                                     break;
@@ -501,7 +502,7 @@ namespace DalsaTia {
                                 if (read == 0) break;
                                 await fileStream.WriteAsync(bytes, 0, read);
                                 totalBytesRead += read;
-                                this.DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs(totalBytesRead, totalBytes));
+                                this.DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs((int)System.Math.Round(100m * totalBytesRead / totalBytes, 0), 100));
                             }
                         }
                     }
