@@ -679,17 +679,15 @@ namespace DalsaTia
                     using (Stream responseStream = await response.Content.ReadAsStreamAsync())
                     {
                         // A missing Content-Length becomes -1 and is rejected, which also keeps
-                        // the progress percentage from dividing by zero; a length beyond int range
-                        // makes Convert.ToInt32 throw, and that too is reported through the
-                        // completion event.
-                        int totalBytes = Convert.ToInt32(response.Content.Headers.ContentLength ?? -1);
+                        // the progress percentage from dividing by zero.
+                        long totalBytes = response.Content.Headers.ContentLength ?? -1;
                         if (!(totalBytes > 0)) throw new ApplicationException("Content length not readable!");
-                        int totalBytesRead = 0;
+                        long totalBytesRead = 0;
                         // FileMode.Create overwrites an existing file; the file's buffer size is
-                        // set to the full content length, and a cancelled download leaves the
-                        // bytes written so far in the file.
+                        // set to the full content length (at most int's range), and a cancelled
+                        // download leaves the bytes written so far in the file.
                         using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None,
-                            totalBytes, true))
+                            (int)Math.Min(totalBytes, int.MaxValue), true))
                         {
                             while (true)
                             {
@@ -718,7 +716,7 @@ namespace DalsaTia
                                 await fs.WriteAsync(buffer, 0, read);
                                 totalBytesRead += read;
                                 // For example, 512 bytes read out of 2048 reports 25.
-                                DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs(totalBytesRead, totalBytes));
+                                DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs((int)Math.Round(100m * totalBytesRead / totalBytes, 0), 100));
                             }
                         }
                     }
@@ -807,7 +805,7 @@ namespace DalsaTia
                     if (kvp.Key == "Authorization" && kvp.Value.StartsWith("key="))
                         request.Headers.TryAddWithoutValidation(kvp.Key, kvp.Value);
                     else if (kvp.Key == "Content-Disposition")
-                        request.Content.Headers.Add(kvp.Key, kvp.Value);
+                        request.Content?.Headers.Add(kvp.Key, kvp.Value);
                     else
                         request.Headers.Add(kvp.Key, kvp.Value);
                 }
