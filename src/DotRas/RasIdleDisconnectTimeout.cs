@@ -14,6 +14,6 @@ namespace DotRas
         /// <summary>
         /// Timeout is disabled.
         /// </summary>
-        public const int Disabled = int.MaxValue;
+        public const int Disabled = -1;
     }
 }
