@@ -836,7 +836,7 @@ namespace DravaNix
         internal string GetTokenOffice365Graph(out string error)
         {
             error = null;
-            if(RequestAccessTokenResponses != null && RequestAccessTokenResponses.TryGetValue(SendMailOffice365GraphParams.ClientId, out Smtp.RequestAccessTokenResponseOffice365Graph requestAccessTokenResponse))
+            if(RequestAccessTokenResponses != null && RequestAccessTokenResponses.TryGetValue(SendMailOffice365GraphParams.Tenant + "|" + SendMailOffice365GraphParams.ClientId, out Smtp.RequestAccessTokenResponseOffice365Graph requestAccessTokenResponse))
             {
                 if(requestAccessTokenResponse.expirationDate > DateTime.Now)
                     return requestAccessTokenResponse.access_token;
@@ -853,7 +853,7 @@ namespace DravaNix
                 if (RequestAccessTokenResponses == null)
                     RequestAccessTokenResponses = new ConcurrentDictionary<string, Smtp.RequestAccessTokenResponseOffice365Graph>();
                 
-                RequestAccessTokenResponses.AddOrUpdate(SendMailOffice365GraphParams.ClientId, responseAccessToken, (k, v) => { return responseAccessToken; });
+                RequestAccessTokenResponses.AddOrUpdate(SendMailOffice365GraphParams.Tenant + "|" + SendMailOffice365GraphParams.ClientId, responseAccessToken, (k, v) => { return responseAccessToken; });
             }
 
             return responseAccessToken?.access_token;
@@ -865,7 +865,7 @@ namespace DravaNix
         /// <returns></returns>
         internal async Task<(string accessToken, string error)> GetTokenOffice365GraphAsync()
         {
-            if (RequestAccessTokenResponses != null && RequestAccessTokenResponses.TryGetValue(SendMailOffice365GraphParams.ClientId, out Smtp.RequestAccessTokenResponseOffice365Graph requestAccessTokenResponse))
+            if (RequestAccessTokenResponses != null && RequestAccessTokenResponses.TryGetValue(SendMailOffice365GraphParams.Tenant + "|" + SendMailOffice365GraphParams.ClientId, out Smtp.RequestAccessTokenResponseOffice365Graph requestAccessTokenResponse))
             {
                 if (requestAccessTokenResponse.expirationDate > DateTime.Now)
                     return (requestAccessTokenResponse.access_token, null);
@@ -882,7 +882,7 @@ namespace DravaNix
                 if (RequestAccessTokenResponses == null)
                     RequestAccessTokenResponses = new ConcurrentDictionary<string, Smtp.RequestAccessTokenResponseOffice365Graph>();
 
-                RequestAccessTokenResponses.AddOrUpdate(SendMailOffice365GraphParams.ClientId, responseAccessToken, (k, v) => { return responseAccessToken; });
+                RequestAccessTokenResponses.AddOrUpdate(SendMailOffice365GraphParams.Tenant + "|" + SendMailOffice365GraphParams.ClientId, responseAccessToken, (k, v) => { return responseAccessToken; });
             }
 
             return (responseAccessToken?.access_token, error) ;
@@ -992,13 +992,13 @@ namespace DravaNix
 
             if (Email.IndexOf("<") > 1)
             {
-                Name=Email.Substring(0, Email.IndexOf("<"));
+                Name=Email.Substring(0, Email.IndexOf("<")).Trim();
 
                 Email = Email.Substring(Email.IndexOf("<") + 1, Email.Length - Email.IndexOf("<") - 1).Replace(">", "");
             }
             if (Email.IndexOf("[") > 1)
             {
-                Name = Email.Substring(0, Email.IndexOf("["));
+                Name = Email.Substring(0, Email.IndexOf("[")).Trim();
 
                 Email = Email.Substring(Email.IndexOf("[") + 1, Email.Length - Email.IndexOf("[") - 1).Replace("]", "");
             }
