@@ -914,7 +914,7 @@ namespace DravaNix
 			// The form body requests an app-level token for the Graph .default scope with the
 			// client credentials grant.
 			var r = httpRequest.PostData<RequestAccessTokenResponseOffice365Graph>(
-				$"client_id={SendMailOffice365GraphParams.ClientId}&client_secret={SendMailOffice365GraphParams.ClientSecret}&scope=https://graph.microsoft.com/.default&grant_type=client_credentials", out error);
+				$"client_id={SendMailOffice365GraphParams.ClientId}&client_secret={Uri.EscapeDataString(SendMailOffice365GraphParams.ClientSecret ?? "")}&scope=https://graph.microsoft.com/.default&grant_type=client_credentials", out error);
 
 			// Only a parsed response is cached, so a failed request does not replace an earlier
 			// entry.
@@ -948,7 +948,7 @@ namespace DravaNix
 			httpRequest.Accept = "application/json";
 
 			var r = await httpRequest.PostDataAsync<RequestAccessTokenResponseOffice365Graph>(
-				$"client_id={SendMailOffice365GraphParams.ClientId}&client_secret={SendMailOffice365GraphParams.ClientSecret}&scope=https://graph.microsoft.com/.default&grant_type=client_credentials");
+				$"client_id={SendMailOffice365GraphParams.ClientId}&client_secret={Uri.EscapeDataString(SendMailOffice365GraphParams.ClientSecret ?? "")}&scope=https://graph.microsoft.com/.default&grant_type=client_credentials");
 
 			// The helper's tuple carries a null content on failure, and then only the error is
 			// returned.
@@ -1156,14 +1156,14 @@ namespace DravaNix
 
 			if (inputEmail.IndexOf("<") > 1)
 			{
-				name = inputEmail.Substring(0, inputEmail.IndexOf("<"));
+				name = inputEmail.Substring(0, inputEmail.IndexOf("<")).Trim();
 				inputEmail = inputEmail.Substring(inputEmail.IndexOf("<") + 1, inputEmail.Length - inputEmail.IndexOf("<") - 1).Replace(">", "");
 			}
 
 			//matcha: Name [address]
 			if (inputEmail.IndexOf("[") > 1)
 			{
-				name = inputEmail.Substring(0, inputEmail.IndexOf("["));
+				name = inputEmail.Substring(0, inputEmail.IndexOf("[")).Trim();
 				inputEmail = inputEmail.Substring(inputEmail.IndexOf("[") + 1, inputEmail.Length - inputEmail.IndexOf("[") - 1).Replace("]", "");
 			}
 
