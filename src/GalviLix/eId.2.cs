@@ -119,7 +119,7 @@ namespace GalviLix
 			}
 			else if (System.IO.File.Exists(dllpath + StringTable.Get(670507)) && 
 				!readerName.ToUpper().StartsWith(StringTable.Get(629232)) && 
-				!System.Reflection.Assembly.GetCallingAssembly().FullName.StartsWith(StringTable.Get(670550)))
+				!(System.Reflection.Assembly.GetEntryAssembly()?.FullName.StartsWith(StringTable.Get(670550)) ?? false))
 			{
 				string tmpFile = TorlevikApi.Api.TmpFilename(StringTable.Get(464853));
 				Process proc = new Process();
@@ -140,6 +140,7 @@ namespace GalviLix
                     }
 					startProc = true;
                 }
+				proc.Dispose();
 
 				if (!startProc)
 				{
@@ -219,9 +220,11 @@ namespace GalviLix
 			}
             else
             {
+				cardInserted = false;
 				if (TorlevikController.Globals.DoctorsTicketEidReader != null)
                 {
 					terminalContent = TorlevikController.Globals.DoctorsTicketEidReader.RequestEid(readerName.Contains(StringTable.Get(478881)), readerName.Contains(StringTable.Get(478887)), readerName.Contains(StringTable.Get(478893)));
+					cardInserted = terminalContent != null;
 					if (terminalContent == null)
 					{
 						if (!silent)
@@ -280,6 +283,10 @@ namespace GalviLix
 
 		private void LoadId()
 		{
+			if (eidLib == null)
+			{
+				return;
+			}
 			idData = new EidData();
 			idCertificate = new EidCertificate();
 			EidStatus res = eidLib.GetID(out idData, out idCertificate);
@@ -1276,12 +1283,14 @@ namespace GalviLix
 
 		public void SavePicture(string fileName, ImageFormat format)
 		{
-			using (MemoryStream stream = new MemoryStream(Picture))
+			using (MemoryStream stream = new MemoryStream(Picture ?? new byte[0]))
 			{
 				try
 				{
-					Image image = Image.FromStream(stream);
-					image.Save(fileName, format);
+					using (Image image = Image.FromStream(stream))
+					{
+						image.Save(fileName, format);
+					}
 				}
 				catch (Exception ex)
 				{
