@@ -189,9 +189,9 @@ namespace GalviLix
                     if (!silent) Api.Stop("SmartCard sdk init : " + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
                 }
             }
-            else if (File.Exists(scriptPath + "GalviLixReader.exe") && !smartReaderName.ToUpper().StartsWith("CZAM") && !Assembly.GetCallingAssembly().FullName.StartsWith("GalviLixReader"))
+            else if (File.Exists(scriptPath + "GalviLixReader.exe") && !smartReaderName.ToUpper().StartsWith("CZAM") && !(Assembly.GetEntryAssembly() != null && Assembly.GetEntryAssembly().FullName.StartsWith("GalviLixReader")))
             {
-                // The branch is skipped when the caller's assembly name starts with the reader
+                // The branch is skipped when the entry assembly name starts with the reader
                 // program's name, so the program does not launch another copy of itself. The
                 // program gets the reader name and a temporary XML path, and this process blocks
                 // until it exits.
@@ -926,14 +926,14 @@ namespace GalviLix
         /// </summary>
         public void SavePicture(string fileName, ImageFormat format)
         {
-            using (MemoryStream ms = new MemoryStream(Picture))
+            using (MemoryStream ms = new MemoryStream(Picture ?? new byte[0]))
             {
                 try
                 {
                     // The memory stream stays open until after Save, because an Image created by
                     // Image.FromStream needs its stream for as long as it is used.
-                    Image img = Image.FromStream(ms);
-                    img.Save(fileName, format);
+                    using (Image img = Image.FromStream(ms))
+                        img.Save(fileName, format);
                 }
                 catch (Exception e) // toegevoegd voor linux environment
                 {
