@@ -225,9 +225,9 @@ namespace IxbeRen
                     return;
                 }
 
-                // The token's lifetime equals the SQL loop's own limit: both are _timeOutSignature
-                // seconds.
-                cancellationTokenSource = new CancellationTokenSource(new TimeSpan(0, 0, _signPadPenguin._timeOutSignature));
+                // The token lives twice the SQL loop's own limit of _timeOutSignature seconds, so
+                // the loop's own ending is reached first.
+                cancellationTokenSource = new CancellationTokenSource(new TimeSpan(0, 0, _signPadPenguin._timeOutSignature * 2));
 
                 display(Api.Iif_langue(Globals.Langue, "Waiting for result", "Wachtend resultaat", "Attente résultat"));
                 // Not awaited: listenSql is async void and reports only through DialogResult,
