@@ -209,12 +209,9 @@ namespace IxbeRen
             // loop in listenWebService stop at its next check.
             Disposed -= PenguinViaOkSignForm_Disposed;
 
-            Task.Run(() =>
-            {
-                cancellationTokenSource?.Cancel();
-                cancellationTokenSource?.Dispose();
-                cancellationTokenSource = null;
-            });
+            cancellationTokenSource?.Cancel();
+            cancellationTokenSource?.Dispose();
+            cancellationTokenSource = null;
 
             // The removal is started without being awaited, and its result is discarded.
             if (!string.IsNullOrEmpty(idDocToRemoveOnOkSignPortal))
@@ -350,7 +347,7 @@ namespace IxbeRen
             if (DialogResult != DialogResult.None)
                 return;
 
-            if (cancellationTokenSource.IsCancellationRequested || cancellationTokenSource.Token.IsCancellationRequested)
+            if (cancellationTokenSource == null || cancellationTokenSource.IsCancellationRequested || cancellationTokenSource.Token.IsCancellationRequested)
             {
                 retString = Api.Iif_langue(Api.ApiLangue,"The operation has been cancelled!", "De operatie werd geannuleerd!", "L'opération a été annulée !");
                 DialogResult = DialogResult.No;
@@ -456,7 +453,7 @@ namespace IxbeRen
             }
 
             MethodInfo methodPdfToSign = owningForm.GetType().GetMethod("PdfToSign", BindingFlags.Instance | BindingFlags.Public);
-            string pdfToSign = methodPdfToSign.Invoke(owningForm, null).ToString();
+            string pdfToSign = methodPdfToSign.Invoke(owningForm, null)?.ToString();
             if (string.IsNullOrEmpty(pdfToSign))
             {
                 Api.Stop("PdfToSign is null or empty!", owningForm);
