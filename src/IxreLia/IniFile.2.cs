@@ -86,13 +86,14 @@ public class IniFile
                 line.Substring(1, line.Length - 2) != currentSection)
             {
                 currentSection = line.Substring(1, line.Length - 2);
-                _sections.Add(currentSection, new Dictionary<string, string>());
+                if (!_sections.ContainsKey(currentSection))
+                    _sections.Add(currentSection, new Dictionary<string, string>());
             }
             else if (currentSection != null && line.Contains("=") &&
                      !line.StartsWith("="))
             {
                 var i = line.IndexOf('=');
-                _sections[currentSection].Add(line.Substring(0, i).TrimEnd(), line.Substring(i + 1));
+                _sections[currentSection][line.Substring(0, i).TrimEnd()] = line.Substring(i + 1);
             }
         }
     }
