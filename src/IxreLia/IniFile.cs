@@ -212,8 +212,8 @@ namespace IxreLia
         /// <summary>
         /// Lines before the first header are ignored; a header opens a section, and later key=value
         /// lines fill it. Lines without "=" or starting with "=" are skipped. A header equal to the
-        /// current section is ignored, but reopening a section name after another section, or
-        /// repeating a key within a section, makes Dictionary.Add throw.
+        /// current section is ignored, reopening a section name after another section adds to it,
+        /// and a key repeated within a section keeps its last value.
         /// </summary>
         private void readLines(string[] lines)
         {
@@ -228,7 +228,8 @@ namespace IxreLia
                 else if (line.StartsWith("[") && line.EndsWith("]") && line.Substring(1, line.Length - 2) != currentSection)
                 {
                     currentSection = line.Substring(1, line.Length - 2);
-                    content.Add(currentSection, new Dictionary<string, string>());
+                    if (!content.ContainsKey(currentSection))
+                        content.Add(currentSection, new Dictionary<string, string>());
                 }
                 else if (currentSection != null && line.Contains("=") && !line.StartsWith("="))
                 {
@@ -236,7 +237,7 @@ namespace IxreLia
                     // " db1". Leading spaces in values are kept, and any later "=" signs stay in
                     // the value.
                     int splitPos = line.IndexOf('=');
-                    content[currentSection].Add(line.Substring(0, splitPos).TrimEnd(), line.Substring(splitPos + 1));
+                    content[currentSection][line.Substring(0, splitPos).TrimEnd()] = line.Substring(splitPos + 1);
                 }
             }
         }
@@ -310,8 +311,8 @@ namespace IxreLia
                 string value = content[section][key];
                 // One pair of matching single or double quotes is removed: 'abc' and "abc" both
                 // give abc, while 'abc" stays as written.
-                if ((value.StartsWith(@"'") && value.EndsWith(@"'"))
-                    || (value.StartsWith(@"""") && value.EndsWith(@"""")))
+                if (value.Length > 1 && ((value.StartsWith(@"'") && value.EndsWith(@"'"))
+                    || (value.StartsWith(@"""") && value.EndsWith(@""""))))
                 {
                     value = value.Substring(1, value.Length - 2);
                 }
