@@ -148,6 +148,8 @@ namespace JalmeTro {
 
         public List<string> GetFileList( string ftpDir ) {
             
+            this._LastError = "";
+            
             if (!ftpDir.StartsWith("/"))
             {
                 ftpDir = "/" + ftpDir;
@@ -517,8 +519,8 @@ namespace JalmeTro {
                 if ( progressChangedEventHandler != null ) { ftpAsyncUploader.ProgressChanged += progressChangedEventHandler; }
                 ftpAsyncUploader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(  ( sender , e ) => {
                 FtpAsyncUploader _ftpAsyncUploader = ( FtpAsyncUploader ) sender;
-                    if ( this.OnProgressChanged != null ) { _ftpAsyncUploader.ProgressChanged -= this.OnProgressChanged; }
-                    if ( this.OnDispose != null ) { this.OnDispose( sender , e ); }
+                    if ( progressChangedEventHandler != null ) { _ftpAsyncUploader.ProgressChanged -= progressChangedEventHandler; }
+                    if ( runWorkerCompletedEventHandler != null ) { runWorkerCompletedEventHandler( sender , e ); }
                     _ftpAsyncUploader.Dispose(); 
                 } );
                 ftpAsyncUploader.RunWorkerAsync();
