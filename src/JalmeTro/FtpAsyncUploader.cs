@@ -48,12 +48,15 @@ namespace JalmeTro {
                                 FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                                 int bytesRead = fsInput.Read(buffer, 0, buffSize);
                                 while (bytesRead > 0) {
+                                    bool chunkWritten = false;
                                     try {
                                         if (b.CancellationPending) {
+                                            this.FtpAsyncDescriptor.FtpWebRequest.Abort();
                                             FtpAsyncDescriptor.Status.StatusText = "Upload Cancelled.";
                                             return;
                                         }
                                         reqStrm.Write(buffer, 0, bytesRead);
+                                        chunkWritten = true;
                                         totalBytesRead += bytesRead;
                                         // Update progress text block with current 
                                         // progress.
@@ -63,9 +66,10 @@ namespace JalmeTro {
                                         b.ReportProgress((int)(((decimal)totalBytesRead / (decimal)totalSize) * 100),
                                             progress);
                                     } catch (Exception readErr) {
-                                        if (errorCount++ < errorLimit) {
-                                            fsInput.Position -= bytesRead;
+                                        if (chunkWritten && errorCount++ < errorLimit) {
+                                            // Chunk already sent; only progress reporting failed.
                                         } else {
+                                            this.FtpAsyncDescriptor.FtpWebRequest.Abort();
                                             this.FtpAsyncDescriptor.Status.StatusText = "Upload Terminated due to errors: "
                                                 + readErr.Message;
                                             return;
