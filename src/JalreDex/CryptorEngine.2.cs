@@ -261,7 +261,7 @@ namespace JalreDex
         {
             using (RSA publicKey = certificate.GetRSAPublicKey())
             {
-                using (RSACng wr = new RSACng())
+                using (RSA wr = RSA.Create())
                 {
                     wr.ImportParameters(publicKey.ExportParameters(false));
                     byte[] bytesToEncrypt = System.Text.Encoding.Unicode.GetBytes(message);
@@ -274,7 +274,7 @@ namespace JalreDex
         {
             using (RSA publicKey = certificate.GetRSAPublicKey())
             {
-                using (RSACng wr = new RSACng())
+                using (RSA wr = RSA.Create())
                 {
                     wr.ImportParameters(publicKey.ExportParameters(false));
                     return wr.Encrypt(message, RSAEncryptionPadding.OaepSHA256);
