@@ -175,8 +175,13 @@ namespace JalreDex
                         return;
                     }
 
-                    using (certificate.GetRSAPrivateKey())
+                    using (RSA privateKey = certificate.GetRSAPrivateKey())
                     {
+                        if (privateKey == null)
+                        {
+                            MercatorCertificateError = "Mercator certificate has no accessible private key!";
+                            return;
+                        }
                     }
 
                     mercatorCertificate = certificate;
