@@ -122,7 +122,7 @@ namespace MellaBex
                 if (r2!.errors != null)
                     formError = string.Join("\r\n", r2.errors);
                 else if (r2.Status != "OK")
-                    formError = r2.Reason;
+                    formError = string.IsNullOrEmpty(r2.Reason) ? "Status : " + r2.Status : r2.Reason;
             }
             // When the form cannot be attached, the uploaded document is removed so that no
             // document without fields stays on the service. The outcome of that removal is not
@@ -353,6 +353,10 @@ namespace MellaBex
                     cancellationTokenSource: cancellationTokenSource);
                 if (!string.IsNullOrEmpty(rBytes.Error))
                     return (null, rBytes.Error);
+                if (rBytes.Result == null)
+                    return (null,
+                        MercatorApi.Api.Iif_langue(MercatorController.Globals.Langue,
+                        "File not found :", "Bestand niet gevonden :", "Fichier non trouvé :") + fileName);
                 fileBytes = (byte[])rBytes.Result!;
             }
             // This check comes before any request, so a cancelled call has sent nothing to the
