@@ -1,5 +1,5 @@
 /*
- * Leaf TLV element whose value is a raw byte array. It is built from bytes or ASCII text, or by
+ * Leaf TLV element whose value is a raw byte array. It is built from bytes or UTF-8 text, or by
  * flattening a TlvConstructed's encoded children into one value. Typed getters decode that value
  * through Conversions as big-endian, BCD, UTF-8 or a BCD timestamp. Serialise writes tag, length
  * and value to a stream. DeserialiseLengthValue is called after TlvUtils has already read the tag
@@ -28,7 +28,7 @@ namespace MelraTec.TlvLib
         public Tlv(uint tag, string value)
             : base(tag)
         {
-            this.mValue = Encoding.ASCII.GetBytes(value);
+            this.mValue = Encoding.UTF8.GetBytes(value);
         }
         /// <summary>
         /// Keeps the group's tag but stores the children's encoding as opaque bytes. TlvMessage
