@@ -50,7 +50,7 @@ namespace MelraTec.TlvLib
             }
             System.Security.Cryptography.HashAlgorithm checksum = new CRC32();
             byte[] output = checksum.ComputeHash(data);
-            Tlv tlv = this.mFooterGroup.FindTlv(0x1C);
+            Tlv tlv = this.mFooterGroup != null ? this.mFooterGroup.FindTlv(0x1C) : null;
             if (tlv == null)
             {
                 // A message without a 0x1C footer element is always rejected.
