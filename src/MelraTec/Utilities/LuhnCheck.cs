@@ -42,6 +42,8 @@ namespace MelraTec.Utilities
                 if (!char.IsDigit(c))
                     return false;
 
+            if (code.Length == 0)
+                return false;
             checkDigit = code.Substring(code.Length - 1);
             panWithoutCheck = code.Substring(0, code.Length - 1);
 
