@@ -137,10 +137,11 @@ namespace MercatorApi
 					}
 					try
 					{
-						// Example: "Server=s;Database=d" with decrypted password P becomes
-						// "Server=s;Database=d;pwd=P;App=MercatorMajuroConnection;". A string that
+						// Example: "Server=s;Database=d" becomes
+						// "Server=s;Database=d;App=MercatorMajuroConnection;" and the decrypted
+						// password is then set through Password. A string that
 						// already ends with a semicolon gets no second one.
-						sqlConnectionStringBuilderPassedInConstructor = new SqlConnectionStringBuilder($"{connectionString}{(!connectionString.EndsWith(";") ? ";" : "")}pwd={pwdDec};App=MercatorMajuroConnection;");
+						sqlConnectionStringBuilderPassedInConstructor = new SqlConnectionStringBuilder($"{connectionString}{(!connectionString.EndsWith(";") ? ";" : "")}App=MercatorMajuroConnection;") { Password = pwdDec };
 					}
 					catch (Exception ex)
 					{
