@@ -190,8 +190,8 @@ public class MercatorSqlConnectionIni
     _sqlConnectionStringBuilder = sqlConnectionStringBuilder;
     SqlServer                   = sqlConnectionStringBuilder.DataSource;
     DataBase                    = sqlConnectionStringBuilder.InitialCatalog;
-    sqlConnectionStringBuilder.TrustServerCertificate   = true;
-    sqlConnectionStringBuilder.Encrypt                  = false;
+    if (!sqlConnectionStringBuilder.ShouldSerialize("Trust Server Certificate")) sqlConnectionStringBuilder.TrustServerCertificate = true;
+    if (!sqlConnectionStringBuilder.ShouldSerialize("Encrypt")) sqlConnectionStringBuilder.Encrypt = false;
     sqlConnectionStringBuilder.ConnectTimeout           = 4;
     sqlConnectionStringBuilder.ApplicationName          = "MercatorCore";
   }
@@ -274,6 +274,7 @@ public class MercatorSqlConnectionIni
 
   public async Task<SqlConnectionStringBuilder?> GetSqlConnectionStringBuilderAsync()
   {
+    if (_sqlConnectionStringBuilder is not null) return _sqlConnectionStringBuilder;
     if (_listOfSqlConnectionStringBuilder.TryGetValue(key!, out SqlConnectionStringBuilder? sqlConnectionStringBuilderSaved)) return sqlConnectionStringBuilderSaved;
     var sqlConnectionStringBuilder = SqlConnectionStringBuilder();
     if (!string.IsNullOrEmpty(CertThumbPrint))
