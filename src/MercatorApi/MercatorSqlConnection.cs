@@ -277,6 +277,7 @@ namespace MercatorApi
 				}
 				sqlServer = rdmc.SqlServer;
 				mercatorDb = rdmc.MercatorDb;
+				isMercatorIntegratedSecurity = rdmc.IsMercatorIntegratedSecurity;
 
 			}
 			else
@@ -389,8 +390,9 @@ namespace MercatorApi
 						mustAskForPassword = true;
 
 					// Example: ConnectionString "Server=S;Database=D" with a password "p" gives
-					// "Server=S;Database=D;pwd=p;App=MercatorMajuroConnection;".
-					connString = readConnStr + (!readConnStr.EndsWith(";") ? ";" : "") + "pwd=" + strClearPassword + ";App=" + ((string.IsNullOrEmpty(AppName) ? "MercatorMajuroConnection" : AppName + (AddDbToAppName ? " " + mercatorDb : ""))) + ";";
+					// "Server=S;Database=D;pwd="p";App=MercatorMajuroConnection;". The quotes keep a
+					// password with a semicolon whole.
+					connString = readConnStr + (!readConnStr.EndsWith(";") ? ";" : "") + "pwd=\"" + strClearPassword.Replace("\"", "\"\"") + "\";App=" + ((string.IsNullOrEmpty(AppName) ? "MercatorMajuroConnection" : AppName + (AddDbToAppName ? " " + mercatorDb : ""))) + ";";
 
 					CryptorEngine.SecurityKey = "";
 					// Marks the explicit-password mode. On a login failure this routes to the
@@ -399,7 +401,7 @@ namespace MercatorApi
 				}
 				// Cached before the open is tried. Both catch blocks remove the entry again, so
 				// only a connection that opened stays cached.
-				dicoCachedRepDataMercator.TryAdd(RepData, new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb });
+				dicoCachedRepDataMercator.TryAdd(RepData, new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb, IsMercatorIntegratedSecurity = isMercatorIntegratedSecurity });
 			}
 
 
@@ -440,6 +442,7 @@ namespace MercatorApi
 				if (!Api.IsWeb && ((mustAskForPassword || ex.Number == 18456) || ex.Number == 4060))
 				{
 					requestRepair = true;
+					_lasterror = string.Format("SqlException ({0}) : {1}", ex.Number, ex.Message);
 				}
 				else if (!Globals.ForcedClosing && ShowStopIfError && !Api.IsWeb && (ex.Number == 53 || ex.Number == 2))
 				{
@@ -473,7 +476,7 @@ namespace MercatorApi
 							addContextInfo();
 
 							tryAgaineUntilAbsoluteSuccess = false;
-							RepDataMercatorCache newRdmc = new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb }; 
+							RepDataMercatorCache newRdmc = new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb, IsMercatorIntegratedSecurity = isMercatorIntegratedSecurity }; 
 							// AddOrUpdate is used because the entry was removed in the catch
 							// above. The lambda replaces any entry another thread may have added
 							// meanwhile.
@@ -613,9 +616,9 @@ namespace MercatorApi
 
 					// Keeps everything before the first ";pwd=". Example:
 					// "Server=S;Database=D;pwd=old;App=X;" becomes "Server=S;Database=D" +
-					// ";pwd=new;App=X". The added ";pwd=" guarantees a match when no pwd is
+					// ";pwd="new";App=X". The added ";pwd=" guarantees a match when no pwd is
 					// present.
-					connString = Api.StrExtract("<<<" + connString + ";pwd=", "<<<", ";pwd=") + ";pwd=" + enteredPassword + ";App=" + ((string.IsNullOrEmpty(AppName) ? "MercatorMajuroConnection" : AppName + (AddDbToAppName ? " " + mercatorDb : "")));
+					connString = Api.StrExtract("<<<" + connString + ";pwd=", "<<<", ";pwd=") + ";pwd=\"" + enteredPassword.Replace("\"", "\"\"") + "\";App=" + ((string.IsNullOrEmpty(AppName) ? "MercatorMajuroConnection" : AppName + (AddDbToAppName ? " " + mercatorDb : "")));
 
 					try
 					{
@@ -650,7 +653,7 @@ namespace MercatorApi
 					ini.IniWriteValue("Mercator", "EncryptedPassword", (" \"" + utf8Password + "\""));
 					// Correction du mercator.connection, qui était éventuellement erroné
 
-					RepDataMercatorCache newRdmc = new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb };
+					RepDataMercatorCache newRdmc = new RepDataMercatorCache { ConnString = connString, SqlServer = sqlServer, MercatorDb = mercatorDb, IsMercatorIntegratedSecurity = true };
 					// The working string replaces any cached one for the folder.
 					dicoCachedRepDataMercator.AddOrUpdate(RepData, newRdmc, (k, v) => newRdmc);
 
@@ -809,6 +812,7 @@ namespace MercatorApi
 			internal string ConnString { get; set; }
 			internal string SqlServer { get; set; }
 			internal string MercatorDb { get; set; }
+			internal bool IsMercatorIntegratedSecurity { get; set; }
 		}
 
 		/// <summary>
@@ -954,6 +958,7 @@ namespace MercatorApi
 		public static string GetDynamicSqlServer(DynamicSqlServerContext context, string sqlServer, string repData, out string lastError)
 		{
 			lastError = "";
+			isLastSqlServerDynamic = false;
 			string defaultSqlServer = null;
 
 			string pathOfConnectionFile = "";
@@ -966,6 +971,7 @@ namespace MercatorApi
 				// The upper-cased folder path keys a cache, so a folder's first resolved server is
 				// reused for the rest of the process.
 				string repKey = Api.AddBS(repData).ToUpper();
+				lock (dicoDynamicSql)
 				try
 				{
 					if (dicoDynamicSql.ContainsKey(repKey))
