@@ -55,6 +55,7 @@ namespace MercatorClientServer
                 }
                 catch (Exception e)
                 {
+                    socketSend.Close();
                     return "<ERR>Connection to " + ip + ":" + port.ToString() + " : " + e.Message + "</ERR>";
                 }
 
@@ -64,22 +65,33 @@ namespace MercatorClientServer
                     byte[] CB = encoding.GetBytes(cmd.Trim() + "<EOF>");
                     int envoiResult = socketSend.Send(CB);
                     byte[] IdCnx = new byte[1024];
-                    int recResult1 = socketSend.Receive(IdCnx);
-                    cmdRet = encoding.GetString(IdCnx, 0, recResult1);
+                    int recResult1;
+                    using (MemoryStream ms = new MemoryStream())
+                    {
+                        do
+                        {
+                            recResult1 = socketSend.Receive(IdCnx);
+                            ms.Write(IdCnx, 0, recResult1);
+                        } while (recResult1 > 0 && socketSend.Available > 0);
+                        cmdRet = encoding.GetString(ms.ToArray());
+                    }
                 }
                 catch (Exception E)
                 {
-                    socketSend.Disconnect(false);
+                    try { socketSend.Disconnect(false); } catch (Exception) { }
+                    socketSend.Close();
                     return "<ERR>Request \"" + cmd + "\" to " + ip + ":" + port.ToString() + " : " + E.Message + "</ERR>";
                 }
                 if (cmdRet == "Unknown command")
                 {
                     socketSend.Disconnect(false);
+                    socketSend.Close();
                     return "<ERR>Request \"" + cmd + "\" to " + ip + ":" + port.ToString() + " : unknown command !</ERR>";
                 }
                 else
                 {
                     socketSend.Disconnect(false);
+                    socketSend.Close();
                     return "<RET>" + cmdRet + "</RET>";
                 }
             }
