@@ -41,6 +41,7 @@ namespace MercatorClientServer
             }
             catch (System.Exception e)
             {
+                s.Close();
                 return "<ERR>Connection to " + sip + ":" + port.ToString() + " : " + e.Message + "</ERR>";
             }
 
@@ -55,12 +56,22 @@ namespace MercatorClientServer
                 int nbytes_sent = s.Send(encoded);
 
                 byte[] buf = new byte[1024];
-                int nb = s.Receive(buf);
-                rep = encoding.GetString(buf, 0, nb);
+                int nb;
+                // The answer is read while more of it has arrived, so one longer than the buffer
+                // comes whole.
+                using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+                {
+                    do
+                    {
+                        nb = s.Receive(buf);
+                        ms.Write(buf, 0, nb);
+                    } while (nb > 0 && s.Available > 0);
+                    rep = encoding.GetString(ms.ToArray());
+                }
             }
             catch (System.Exception e)
             {
-                s.Disconnect(false);
+                s.Close();
                 return "<ERR>Request \"" + cmd + "\" to " + sip + ":" + port.ToString() + " : " + e.Message + "</ERR>";
             }
 
@@ -70,11 +81,13 @@ namespace MercatorClientServer
             if (rep == "Unknown command")
             {
                 s.Disconnect(false);
+                s.Close();
                 return "<ERR>Request \"" + cmd + "\" to " + sip + ":" + port.ToString() + " : unknown command !</ERR>";
             }
 
             // Reception of OK mess from server
             s.Disconnect(false);
+            s.Close();
             return "<RET>" + rep + "</RET>";
         }
     }

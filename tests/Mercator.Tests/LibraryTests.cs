@@ -102,18 +102,19 @@ namespace Mercator.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Task peer = Task.Run(() =>
             {
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < 3; i++)
                     using (Socket client = listener.AcceptSocket())
                     {
                         byte[] buffer = new byte[1024];
                         string cmd = Encoding.UTF8.GetString(buffer, 0, client.Receive(buffer));
-                        client.Send(Encoding.UTF8.GetBytes(cmd == "VERSION<EOF>" ? "10.10" : "Unknown command"));
+                        client.Send(Encoding.UTF8.GetBytes(cmd == "VERSION<EOF>" ? "10.10" : cmd == "LIST<EOF>" ? new string('x', 3000) : "Unknown command"));
                     }
             });
             try
             {
                 Assert.Equal("<RET>10.10</RET>", MercatorImmediateClient.Request("127.0.0.1:" + port, " VERSION ", Encoding.UTF8));
                 Assert.Contains("unknown command", MercatorImmediateClient.Request("127.0.0.1:" + port, "FOO", Encoding.UTF8));
+                Assert.Equal("<RET>" + new string('x', 3000) + "</RET>", MercatorImmediateClient.Request("127.0.0.1:" + port, "LIST", Encoding.UTF8));
                 peer.Wait(5000);
             }
             finally
