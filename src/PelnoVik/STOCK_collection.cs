@@ -44,7 +44,8 @@ namespace PelnoVik
             {
                 // Example: "A1  " becomes "A1", which matches S_ID "a1" because case is ignored.
                 s_id = s_id.TrimEnd();
-                var res = this.FirstOrDefault(s => s_id.Equals(s.S_ID, StringComparison.InvariantCultureIgnoreCase));
+                STOCK res;
+                lock (this.DataTable) { res = this.FirstOrDefault(s => s_id.Equals(s.S_ID, StringComparison.InvariantCultureIgnoreCase)); }
                 if ((null == res) && (null != Globals.MercatorUi) && !this.noHopeNotFoundS_ID.Contains(s_id))
                 {
                     var sQueryFields = Globals.MercatorUi.SigStockFieldsListForSelectRtrimNoBytes;
