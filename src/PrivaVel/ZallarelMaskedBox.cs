@@ -22,12 +22,12 @@ namespace PrivaVel
             base.OnKeyPress(e);
             string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-            if (this.Mask.IndexOf(decimalSeparator) > 0)
+            if (this.Mask.IndexOf(".") > 0)
             {
                 if (e.KeyChar == decimalSeparator[0])
                 {
-                    int decPos = this.Mask.IndexOf(decimalSeparator);
-                    int righLen = this.Mask.Length - this.Mask.IndexOf(decimalSeparator) - 1;
+                    int decPos = this.Mask.IndexOf(".");
+                    int righLen = this.Mask.Length - this.Mask.IndexOf(".") - 1;
                     string txt = this.Text.Substring(0, this.SelectionStart) + decimalSeparator + Api.Replicate("0", righLen);
                     int txtPos = txt.IndexOf(decimalSeparator);
 
