@@ -105,7 +105,7 @@ namespace QualaLor
                     address = Convert.ToBase64String(datasAdr);
 
                     string uri = "/groups/" + _groupId;
-                    string sfields = "/groups/" + _groupId + "/customers?foto=" + img + "&address=" + address;
+                    string sfields = "/groups/" + _groupId + "/customers?foto=" + Uri.EscapeDataString(img) + "&address=" + Uri.EscapeDataString(address);
                     if (!string.IsNullOrEmpty(token))
                         sfields += "&token=" + token;
 
@@ -180,6 +180,8 @@ namespace QualaLor
             }
 
             HttpWebResponse resp = Request(uri, "POST", patch);
+            if (resp != null)
+                resp.Close();
 
             return !(resp == null);
         }
@@ -201,7 +203,10 @@ namespace QualaLor
 
             HttpWebResponse resp = Request(uri, "PATCH", patch);
             if (resp != null)
+            {
+                resp.Close();
                 return true;
+            }
             return false;
 
         }
@@ -234,7 +239,10 @@ namespace QualaLor
 
             HttpWebResponse resp = Request(uri, "PATCH", patch);
             if (resp != null)
+            {
+                resp.Close();
                 return true;
+            }
             return false;
 
         }
@@ -289,7 +297,7 @@ namespace QualaLor
             sContent.AppendFormat("&PACK[0][Total_Pay]={0}", TorlevikApi.Api.Transform(Convert.ToDouble(pied["Mnt_Client"])).Replace(".", ""));
             sContent.AppendFormat("&PACK[0][Mnt_Corr_Vat]={0}", Uri.EscapeDataString(pied["Mnt_Corr_Vat"].ToString()));
             sContent.AppendFormat("&PACK[0][Off_Loyavte][0][Line]={0}", 1);
-            sContent.AppendFormat("&PACK[0][Off_Loyavte][0][Type]={0}&PACK[0][Off_Loyavte][0][Compte]={1}&PACK[0][Off_Loyavte][0][Ref]={2}", pied["Av_mod"], pied["Av_Cpt"], pied["Av_Ref"]);
+            sContent.AppendFormat("&PACK[0][Off_Loyavte][0][Type]={0}&PACK[0][Off_Loyavte][0][Compte]={1}&PACK[0][Off_Loyavte][0][Ref]={2}", Uri.EscapeDataString(pied["Av_mod"].ToString()), Uri.EscapeDataString(pied["Av_Cpt"].ToString()), Uri.EscapeDataString(pied["Av_Ref"].ToString()));
 
             sContent.AppendFormat("&PACK[0][Off_Loyavte][0][Motif]={0}", pied["Av_Loy_Permise"]);
 
@@ -369,7 +377,7 @@ namespace QualaLor
 
         public retFreedelityVoucher GetVoucherById(long id)
         {
-            string uri = "/stores/" + id;
+            string uri = "/vouchers/" + id;
 
             HttpWebResponse resp = Request(uri, "GET", null, true);
             if (resp != null)
@@ -420,6 +428,7 @@ namespace QualaLor
             XmlDocument docS = new XmlDocument();
             docS.Load(resp.GetResponseStream());
 
+            resp.Close();
             XmlNode data = docS.GetElementsByTagName("customer").Item(0);
 
             retFreedelityCustomer ret = new retFreedelityCustomer();
@@ -482,6 +491,7 @@ namespace QualaLor
             XmlDocument docS = new XmlDocument();
             docS.Load(resp.GetResponseStream());
 
+            resp.Close();
             List<retFreedelityReward> ret = new List<retFreedelityReward>();
 
             XmlNodeList datas = docS.GetElementsByTagName("voucher");
@@ -506,6 +516,7 @@ namespace QualaLor
             XmlDocument docS = new XmlDocument();
             docS.Load(resp.GetResponseStream());
 
+            resp.Close();
             XmlNode data = docS.GetElementsByTagName("vouchers").Item(0);
 
             retFreedelityVoucher ret = new retFreedelityVoucher();
@@ -534,12 +545,13 @@ namespace QualaLor
         private HttpWebResponse Request(string endpoint, string method, string sfields, bool img = false)
         {
             System.Net.ServicePointManager.Expect100Continue = false;
+            errorCode = default(HttpStatusCode);
 
             string url = img ? url_api_upload : url_api;
 
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url + endpoint + "?authkey=" + _key);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url + endpoint + (endpoint.Contains("?") ? "&" : "?") + "authkey=" + _key);
             request.Method = method;
-            request.ContentType = "application/html";
+            request.ContentType = "application/x-www-form-urlencoded";
 
             if (!string.IsNullOrEmpty(_key))
                 request.Headers.Add("Authorization", _key);
