@@ -49,19 +49,24 @@ namespace SolneTro
         {
             ZipProgressDelegateUnzip = ProgressDelegate;
             
-            using (ZipFile zip = new ZipFile(ZipFileToUnzip))
+            try
             {
-                CheckEntriesInDirectory(zip, DirectoryWhereToUnzip);
-            	// Set so the progress handler does not enforce a single entry here.
-            	IsUnZipToString = true;
-                zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip1_ExtractProgress);
-                zip.ExtractAll(DirectoryWhereToUnzip, ExtractExistingFileAction.OverwriteSilently);
+                using (ZipFile zip = new ZipFile(ZipFileToUnzip))
+                {
+                    CheckEntriesInDirectory(zip, DirectoryWhereToUnzip);
+                	// Set so the progress handler does not enforce a single entry here.
+                	IsUnZipToString = true;
+                    zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip1_ExtractProgress);
+                    zip.ExtractAll(DirectoryWhereToUnzip, ExtractExistingFileAction.OverwriteSilently);
 				
-                // Sends a final 100 when the last event stopped short, so the caller's display
-                // always ends full.
-                if ( ZipProgressDelegateUnzip != null && PercentUnZip != 100 )
-                	ZipProgressDelegateUnzip(100, 100);
-                	
+                    // Sends a final 100 when the last event stopped short, so the caller's display
+                    // always ends full.
+                    if ( ZipProgressDelegateUnzip != null && PercentUnZip != 100 )
+                    	ZipProgressDelegateUnzip(100, 100);
+                }
+            }
+            finally
+            {
                 // Reset so the next call neither reuses this delegate nor skips its first
                 // percentage.
                 ZipProgressDelegateUnzip = null;
@@ -148,11 +153,26 @@ namespace SolneTro
             
             FileNameToGetContent = null;
             
-            using (ZipFile zip = new ZipFile(localFileToUnzip))
+            try
             {
-                CheckEntriesInDirectory(zip, StrTempRep);
-                zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip1_ExtractProgress);
-                zip.ExtractAll(StrTempRep, ExtractExistingFileAction.OverwriteSilently);
+                using (ZipFile zip = new ZipFile(localFileToUnzip))
+                {
+                    CheckEntriesInDirectory(zip, StrTempRep);
+                    zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip1_ExtractProgress);
+                    zip.ExtractAll(StrTempRep, ExtractExistingFileAction.OverwriteSilently);
+                }
+            }
+            catch
+            {
+                if ( IsPath )
+                {
+                    try { System.IO.File.Delete(localFileToUnzip); } catch { }
+                }
+                if ( FileNameToGetContent != null )
+                {
+                    try { System.IO.File.Delete(StrTempRep + FileNameToGetContent); } catch { }
+                }
+                throw;
             }
 
             if ( ZipProgressDelegateUnzip != null && PercentUnZip != 100 )
