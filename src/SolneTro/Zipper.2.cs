@@ -173,7 +173,7 @@ namespace SolneTro
             		
             using (ZipFile zip = new ZipFile())
             {
-            	bool res = true;
+            	bool res = false;
             	
             	if ( ProgressDelegate != null )
             	{
@@ -194,6 +194,7 @@ namespace SolneTro
                         
                     zip.ParallelDeflateThreshold = -1;
                     zip.Save(ZipFileTpCreate);
+                    res = true;
                 }
                 catch (Exception e)
                 {
@@ -209,7 +210,8 @@ namespace SolneTro
                     {
                         // The result of this copy becomes the return value. The temp file is then
                         // removed, and a failed delete is ignored.
-                        res = Api.FileCopyOrReplace(ZipFileTpCreate, ZipFileToCreate);
+                        if (res)
+                            res = Api.FileCopyOrReplace(ZipFileTpCreate, ZipFileToCreate);
 
                         try
                         {
