@@ -78,18 +78,23 @@ namespace SolneTro
                 // bookkeeping for this full-directory extraction; it is set back to false after
                 // ExtractAll.
                 allowMultipleFiles = true;
-                zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip_ExtractProgress);
-                zip.ExtractAll(DirectoryWhereToUnzip, ExtractExistingFileAction.OverwriteSilently);
-                // Rounding may never land on exactly 100, and an archive of empty files gives no
-                // event with nonzero byte counts, so completion is signalled explicitly.
-                if (last_step != 100)
-                    currentUnzipProgressDelegate(100, 100);
-                
-                // Resetting these shared fields returns the class to its idle state: no callback,
-                // nothing reported yet, single-entry check on.
-                currentUnzipProgressDelegate = null;
-                last_step = -1;
-                allowMultipleFiles = false;
+                try
+                {
+                    zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip_ExtractProgress);
+                    zip.ExtractAll(DirectoryWhereToUnzip, ExtractExistingFileAction.OverwriteSilently);
+                    // Rounding may never land on exactly 100, and an archive of empty files gives no
+                    // event with nonzero byte counts, so completion is signalled explicitly.
+                    if (last_step != 100)
+                        currentUnzipProgressDelegate(100, 100);
+                }
+                finally
+                {
+                    // Resetting these shared fields returns the class to its idle state: no callback,
+                    // nothing reported yet, single-entry check on.
+                    currentUnzipProgressDelegate = null;
+                    last_step = -1;
+                    allowMultipleFiles = false;
+                }
             }
         }
 
@@ -178,26 +183,44 @@ namespace SolneTro
 
             String tmpDir = Api.AddBS(Path.GetTempPath());
             UnzipToStringFileExtracted = null;
-            using (ZipFile zip = new ZipFile(localZipFile))
+            try
             {
-                CheckEntriesInsideDirectory(zip, tmpDir);
-                zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip_ExtractProgress);
-                zip.ExtractAll(tmpDir, ExtractExistingFileAction.OverwriteSilently);
-            }
-            // The final (100, 100) call is made only when a callback was given; last_step is reset
-            // either way for the next call.
-            if (currentUnzipProgressDelegate != null)
-                if (last_step != 100)
-                    currentUnzipProgressDelegate(100, 100);
-            currentUnzipProgressDelegate = null;
-            last_step = -1;
-            if (IsLocalCopy)
-            {
-                try
+                using (ZipFile zip = new ZipFile(localZipFile))
                 {
-                    File.Delete(localZipFile);
+                    CheckEntriesInsideDirectory(zip, tmpDir);
+                    zip.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(zip_ExtractProgress);
+                    zip.ExtractAll(tmpDir, ExtractExistingFileAction.OverwriteSilently);
                 }
-                catch { }
+                // The final (100, 100) call is made only when a callback was given; last_step is reset
+                // either way for the next call.
+                if (currentUnzipProgressDelegate != null)
+                    if (last_step != 100)
+                        currentUnzipProgressDelegate(100, 100);
+            }
+            catch
+            {
+                if (UnzipToStringFileExtracted != null)
+                {
+                    try
+                    {
+                        File.Delete(tmpDir + UnzipToStringFileExtracted);
+                    }
+                    catch { }
+                }
+                throw;
+            }
+            finally
+            {
+                currentUnzipProgressDelegate = null;
+                last_step = -1;
+                if (IsLocalCopy)
+                {
+                    try
+                    {
+                        File.Delete(localZipFile);
+                    }
+                    catch { }
+                }
             }
 
             // This test comes after the local copy is removed, so an empty archive still leaves no
@@ -514,7 +537,7 @@ namespace SolneTro
             currentZipProgressDelegate = ProgressDelegate;
             using (ZipFile zip = new ZipFile())
             {
-                isReallyCopied = true;
+                isReallyCopied = false;
                 if (ProgressDelegate != null)
                     zip.SaveProgress += new EventHandler<SaveProgressEventArgs>(zip_SaveProgress);
                 try
@@ -532,6 +555,7 @@ namespace SolneTro
                         zip.AddFiles(FilesToZip, false, "");
                     zip.ParallelDeflateThreshold = -1;
                     zip.Save(localZipFile);
+                    isReallyCopied = true;
                 }
                 catch (Exception e)
                 {
@@ -546,10 +570,9 @@ namespace SolneTro
                     //In this case we will zip into a tmp file and copy the result at the end
                     if (Api.IsPathForSqlFileView(ZipFileToCreate))
                     {
-                        // This copy runs even after the catch has returned false; that false still
-                        // stands, because assigning isReallyCopied in finally does not change a
-                        // return already taken.
-                        isReallyCopied = Api.FileCopyOrReplace(localZipFile, ZipFileToCreate);
+                        // Only a saved archive is copied, so a failed save leaves the target as it was.
+                        if (isReallyCopied)
+                            isReallyCopied = Api.FileCopyOrReplace(localZipFile, ZipFileToCreate);
                         try {
                             File.Delete(localZipFile);
                         }catch { }
@@ -638,7 +661,7 @@ namespace SolneTro
             currentZipProgressDelegate = ProgressDelegate;
             using (ZipFile zip = new ZipFile())
             {
-                isReallyCopied = true;
+                isReallyCopied = false;
                 if (ProgressDelegate != null)
                     zip.SaveProgress += new EventHandler<SaveProgressEventArgs>(zip_SaveProgress);
                 try
@@ -678,6 +701,7 @@ namespace SolneTro
                     }
                     zip.ParallelDeflateThreshold = -1;
                     zip.Save(localZipFile);
+                    isReallyCopied = true;
                 }
                 catch (Exception e)
                 {
@@ -692,7 +716,8 @@ namespace SolneTro
                     //In this case we will zip into a tmp file and copy the result at the end
                     if (Api.IsPathForSqlFileView(ZipFileToCreate))
                     {
-                        isReallyCopied = Api.FileCopyOrReplace(localZipFile, ZipFileToCreate);
+                        if (isReallyCopied)
+                            isReallyCopied = Api.FileCopyOrReplace(localZipFile, ZipFileToCreate);
                         try
                         {
                             File.Delete(localZipFile);
