@@ -73,7 +73,7 @@ namespace SqlCertificates {
         /// either the password or an "ERROR:" message.
         /// </summary>
         public void Alias(string alias){
-            _chosenAlias = alias;
+            _chosenAlias = null;
             String ret;
             if (alias == null) ret = "ERROR:Certificate not found or not selected by user!";
             else{
