@@ -175,7 +175,7 @@ namespace TelveVio
 		            // Loaded by reflection. A load or creation failure is reported with Api.Stop
 		            // and returns null.
 		            Assembly dll = Assembly.LoadFrom(dllDir + "TelveVio.dll");
-		            xlsxImp = dll.CreateInstance("TelveVio.XlsxImporter" + (IsOldExcelFormat ? "" : "2003"), true); 
+		            xlsxImp = dll.CreateInstance("TelveVio.XlsxImporter" + (IsOldExcelFormat ? "2003" : ""), true); 
 	            }
 	            catch ( Exception ex )
 	            {
