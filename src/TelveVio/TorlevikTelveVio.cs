@@ -200,7 +200,8 @@ internal class ExcelHelper
 	{
 		// Add would throw on a repeated key. The first extraction covers a single row, so each
 		// column name is added at most once.
-		dico_mapping.Add(e.Mapping.DataSetColumn, targetType(e.ExcelValue.GetType()));
+		if (e.ExcelValue != null)
+			dico_mapping.Add(e.Mapping.DataSetColumn, targetType(e.ExcelValue.GetType()));
 		e.Action = ExtractDataEventAction.Continue;
 	}
 
@@ -460,9 +461,9 @@ public static class Importer
             else if (ch == delimiter && !inLitteral) { values.Add(sb.ToString()); sb.Length = 0; }
             else sb.Append(ch);
         }
-        // A trailing empty field is not added, so "a,b," yields two values and an empty line
-        // yields none.
-        if (sb.Length > 0) values.Add(sb.ToString());
+        // A trailing empty field is not added unless a literal is still open, so "a,b," yields
+        // two values and an empty line yields none.
+        if (sb.Length > 0 || inLitteral) values.Add(sb.ToString());
         return values;
     }
 }
