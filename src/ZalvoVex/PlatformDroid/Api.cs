@@ -59,6 +59,7 @@ namespace ZalvoVex.PlatformDroid
 
 			dlg.SetButton("OK", dlgClick);
 			dlg.SetButton2(MercatorApi.Api.Iif_langue(MercatorApi.Api.ApiLangue, 1), (sender, e) => tcs.TrySetResult(null!));
+			dlg.CancelEvent += (sender, e) => tcs.TrySetResult(null!);
 			dlg.Show();
 			return tcs.Task;
 		}
@@ -70,6 +71,7 @@ namespace ZalvoVex.PlatformDroid
 			dlg.SetTitle("");
 			dlg.SetMessage(message);
 			dlg.SetButton("OK", (s, e) => tcs.TrySetResult());
+			dlg.CancelEvent += (s, e) => tcs.TrySetResult();
 
 			dlg.Show();
 
@@ -194,7 +196,8 @@ namespace ZalvoVex.PlatformDroid
 			}
 
 			using Bitmap resizedBitmap = Bitmap.CreateScaledBitmap(bitmap, (int)newWidth, (int)newHeight, true);
-			bitmap.Recycle();
+			if (resizedBitmap != bitmap)
+				bitmap.Recycle();
 
 			using MemoryStream ms = new MemoryStream();
 			resizedBitmap.Compress(Bitmap.CompressFormat.Jpeg!, 100, ms);
@@ -292,7 +295,8 @@ namespace ZalvoVex.PlatformDroid
 				if (ms_outer_stream.CanSeek)
 					ms_outer_stream.Seek(position, SeekOrigin.Begin);
 
-				return ms_outer_stream.Read(buffer, offset, count);
+				int read = ms_outer_stream.Read(buffer, offset, count);
+				return read > 0 || count == 0 ? read : -1;
 			}
 			public override void Close()
 			{
@@ -324,8 +328,18 @@ namespace ZalvoVex.PlatformDroid
 				}
 
 				var source = new MediaDataSourceWrapper(new MemoryStream(data));
-				player.SetDataSource(source);
-				player.Prepare();
+				try
+				{
+					player.SetDataSource(source);
+					player.Prepare();
+				}
+				catch
+				{
+					player.Release();
+					player.Dispose();
+					source.Close();
+					throw;
+				}
 				player.Completion += (s, e) =>
 				{
 					player.Release();
@@ -341,8 +355,18 @@ namespace ZalvoVex.PlatformDroid
 				{
 					s.CopyTo(fileStream);
 				}
-				player.SetDataSource(tmpFilename);
-				player.Prepare();
+				try
+				{
+					player.SetDataSource(tmpFilename);
+					player.Prepare();
+				}
+				catch
+				{
+					player.Release();
+					player.Dispose();
+					File.Delete(tmpFilename);
+					throw;
+				}
 				player.Completion += (s, e) =>
 				{
 					player.Release();
