@@ -109,7 +109,10 @@ namespace ZalvoVex.SqlDialogs
 			}
 			if (rbSqlAuth.Checked)
 			{
-				m_csAdmin = "Data Source=" + m_SqlServer + ";Network Library=dbmssocn;User ID=" + txtSqlLogin.Text + ";password=" + txtSqlPwd.Text + ";";
+				SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder();
+				csb.UserID = txtSqlLogin.Text;
+				csb.Password = txtSqlPwd.Text;
+				m_csAdmin = "Data Source=" + m_SqlServer + ";Network Library=dbmssocn;" + csb.ConnectionString + ";";
 			}
 			else
 			{
