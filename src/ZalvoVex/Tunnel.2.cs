@@ -250,13 +250,19 @@ namespace  ZalvoVex
 		private object EvalMethod2(string methode, string var1)
 		{
 			this._isBusy = true;
-			object[] parameters = new object[] { var1 };
+			try
+			{
+				object[] parameters = new object[] { var1 };
 
-			object returnValue = this._FoxObject.GetType().InvokeMember(methode,
-				System.Reflection.BindingFlags.InvokeMethod
-				, null, this._FoxObject, parameters);
-			this._isBusy = false;
-			return returnValue;
+				object returnValue = this._FoxObject.GetType().InvokeMember(methode,
+					System.Reflection.BindingFlags.InvokeMethod
+					, null, this._FoxObject, parameters);
+				return returnValue;
+			}
+			finally
+			{
+				this._isBusy = false;
+			}
 		}
 
 		// EvalMethod
@@ -282,13 +288,19 @@ namespace  ZalvoVex
 		private object EvalMethod3(string methode, string var1, string var2)
 		{
 			this._isBusy = true;
-			object[] parameters = new object[] { var1, var2 };
+			try
+			{
+				object[] parameters = new object[] { var1, var2 };
 
-			object returnValue = this._FoxObject.GetType().InvokeMember(methode,
-				System.Reflection.BindingFlags.InvokeMethod
-				, null, this._FoxObject, parameters);
-			this._isBusy = false;
-			return returnValue;
+				object returnValue = this._FoxObject.GetType().InvokeMember(methode,
+					System.Reflection.BindingFlags.InvokeMethod
+					, null, this._FoxObject, parameters);
+				return returnValue;
+			}
+			finally
+			{
+				this._isBusy = false;
+			}
 		}
 
 
@@ -309,14 +321,20 @@ namespace  ZalvoVex
 		private object EvalProp2(string var)
 		{
 			this._isBusy = true;
-			object returnValue;
-			// get propertiy
-			returnValue = this._FoxObject.GetType().InvokeMember(var,
-				System.Reflection.BindingFlags.GetProperty
-				, null, this._FoxObject, null);
+			try
+			{
+				object returnValue;
+				// get propertiy
+				returnValue = this._FoxObject.GetType().InvokeMember(var,
+					System.Reflection.BindingFlags.GetProperty
+					, null, this._FoxObject, null);
 			
-			this._isBusy = false;
-			return returnValue;
+				return returnValue;
+			}
+			finally
+			{
+				this._isBusy = false;
+			}
 		}
 
 		// SetProp
@@ -336,20 +354,26 @@ namespace  ZalvoVex
 		private object SetProp2(string var, object value)
 		{
 			this._isBusy = true;
-			object[] parameters = new object[] { value };
+			try
+			{
+				object[] parameters = new object[] { value };
 
-			object returnValue = this._FoxObject.GetType().InvokeMember(var,
-				System.Reflection.BindingFlags.SetProperty
-				, null, this._FoxObject,
-				parameters, null);
-			this._isBusy = false;
-			return returnValue;
+				object returnValue = this._FoxObject.GetType().InvokeMember(var,
+					System.Reflection.BindingFlags.SetProperty
+					, null, this._FoxObject,
+					parameters, null);
+				return returnValue;
+			}
+			finally
+			{
+				this._isBusy = false;
+			}
 		}
 
 		// *** MemFile manager ***
 		private Object GetMemFileProperty(string MemFile, string Var)
 		{
-			return this.EvalMethod3("GetMemFileProperty", MemFile, Var);
+			return this.EvalMethod("GetMemFileProperty", MemFile, Var);
 		}
 
 		public string MemFileReadString(string MemFile, string Var)
@@ -479,7 +503,7 @@ namespace  ZalvoVex
 
 			ds = this.DataSetFromXml(l_alias1);
 			if (ds != null)
-				ds.Tables.Add(DataTableFromXml(l_alias2));
+				ds.Tables.Add(DataTableFromXml(l_alias2).Copy());
 
 			return ds;
 		}
@@ -497,7 +521,7 @@ namespace  ZalvoVex
 
 			ds = this.DataSetFromXml(l_alias1, l_alias2);
 			if (ds != null)
-				ds.Tables.Add(DataTableFromXml(l_alias3));
+				ds.Tables.Add(DataTableFromXml(l_alias3).Copy());
 
 			return ds;
 		}
@@ -516,7 +540,7 @@ namespace  ZalvoVex
 
 			ds = this.DataSetFromXml(l_alias1, l_alias2, l_alias3);
 			if (ds != null)
-				ds.Tables.Add(DataTableFromXml(l_alias4));
+				ds.Tables.Add(DataTableFromXml(l_alias4).Copy());
 
 			return ds;
 		}
@@ -536,7 +560,7 @@ namespace  ZalvoVex
 
 			ds = this.DataSetFromXml(l_alias1, l_alias2, l_alias3, l_alias4);
 			if (ds != null)
-				ds.Tables.Add(DataTableFromXml(l_alias5));
+				ds.Tables.Add(DataTableFromXml(l_alias5).Copy());
 
 			return ds;
 		}
@@ -700,6 +724,8 @@ namespace  ZalvoVex
 
 				if (dc.DataType == typeof(string))
 					cmd.AppendFormat("{0} = \"{1}\"\r\n", dc.ColumnName, MercatorApi.Api.UnquoteFox(dr[dc].ToString()));
+				else if (dr.IsNull(dc) && (dc.DataType == typeof(Boolean) || dc.DataType == typeof(DateTime)))
+					cmd.AppendFormat("{0} = .NULL.\r\n", dc.ColumnName);
 				else if (dc.DataType == typeof(Boolean))
 				{
 					cmd.AppendFormat("{0} = {1}\r\n", dc.ColumnName
@@ -714,7 +740,7 @@ namespace  ZalvoVex
 				}
 				else if (dc.DataType == typeof(byte) || dc.DataType == typeof(Int16) || dc.DataType == typeof(Int32) || dc.DataType == typeof(Int64) || dc.DataType == typeof(float) || dc.DataType == typeof(double) || dc.DataType == typeof(decimal))
 				{
-					cmd.AppendFormat("{0} = {1}\r\n", dc.ColumnName, dr[dc]);
+					cmd.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} = {1}\r\n", dc.ColumnName, dr[dc]);
 				}
 			} // each dc in dt.Columns...
 			if (MercatorApi.Api.IsNull(cmdAfter) != "")
