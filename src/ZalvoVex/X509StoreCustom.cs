@@ -74,9 +74,9 @@ namespace ZalvoVex
 				return false;
 			}
 
-			if (password.Length > 255)
+			if (Encoding.UTF8.GetByteCount(password) > 255)
 			{
-				error = "Certificate password max length = 255!";
+				error = "Certificate password max length = 255 bytes (UTF-8)!";
 				return false;
 			}
 
