@@ -161,7 +161,7 @@ namespace ZenmeRio
 
         /// <summary>
         /// Each tick reads one byte first, which either waits for the reply or times out, then
-        /// reads the rest of the reply in one more Receive of up to 1024 bytes.
+        /// reads the rest of the reply until no more data arrives within the socket timeout.
         /// </summary>
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -207,18 +207,26 @@ namespace ZenmeRio
                 try
                 {
                     byte[] bytes = new byte[1024];
-                    // Only one further Receive is made, so any part of the reply arriving after it
-                    // is not read.
+                    // The byte used for the first read is put back in front so the frame is
+                    // complete.
+                    List<byte> reply = new List<byte>(bufferAck);
+                    // Further Receives are made while data keeps arriving within the socket
+                    // timeout, so a reply split over several segments is read whole.
                     bytesRec = senderSocket?.Receive(bytes) ?? 0;
+                    while (bytesRec > 0)
+                    {
+                        reply.AddRange(bytes.Take(bytesRec));
+                        if (!(senderSocket?.Poll(_payTermConcert.TO_SOCKET * 1000, SelectMode.SelectRead) ?? false))
+                            break;
+                        bytesRec = senderSocket?.Receive(bytes) ?? 0;
+                    }
                     if (senderSocket == null)
                     {
                         timer.Enabled = false;
                         return;
                     }
 
-                    // The byte used for the first read is put back in front so the frame is
-                    // complete.
-                    string receive = Encoding.UTF8.GetString(bufferAck, 0, 1) + Encoding.UTF8.GetString(bytes, 0, bytesRec);
+                    string receive = Encoding.UTF8.GetString(reply.ToArray());
                     // The connection is released straight after one reply; no further reads are
                     // made on it.
                     senderSocket?.Close();
