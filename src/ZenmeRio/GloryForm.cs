@@ -131,6 +131,12 @@ namespace ZenmeRio
             // decides how the form closes.
             buttonCancel.Enabled = false;
 
+            if (this.ChangeResponse == null)
+            {
+                DialogResult = DialogResult.Cancel;
+                return;
+            }
+
             if (this.ChangeResponse.result < 0)
             {
                 MercatorApi.Api.LastError = "ChangeOperationCompleted Error.\nMsg=" + this.ChangeResponse.ErrorMessage;
