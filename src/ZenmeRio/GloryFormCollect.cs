@@ -78,7 +78,7 @@ namespace ZenmeRio
 
             // Collect
             CollectRequest objCollectRequest = new CollectRequest();
-            objCollectRequest.Id = _payTermGlory.GetId();
+            objCollectRequest.Id = _id;
             objCollectRequest.SeqNo = _payTermGlory.GetSequenceNumber();
             objCollectRequest.Option = 0;
             objCollectRequest.Partial = 2;
@@ -101,7 +101,7 @@ namespace ZenmeRio
 
             // Inventory
             InventoryRequest objInventoryRequest = new InventoryRequest();
-            objInventoryRequest.Id = _payTermGlory.GetId();
+            objInventoryRequest.Id = _id;
             objInventoryRequest.SeqNo = _payTermGlory.GetSequenceNumber();
             objInventoryRequest.Option = 2;
             
@@ -118,7 +118,7 @@ namespace ZenmeRio
 
             // GetStatus
             StatusRequest request = new StatusRequest();
-            request.Id = _payTermGlory.GetId();
+            request.Id = _id;
             request.SeqNo = _payTermGlory.GetSequenceNumber();
             request.Option = 0;         // 0：All
 
@@ -140,7 +140,7 @@ namespace ZenmeRio
               
 
             CollectRequest objCollectRequest = new CollectRequest();
-            objCollectRequest.Id = _payTermGlory.GetId();
+            objCollectRequest.Id = _id;
             objCollectRequest.SeqNo = _payTermGlory.GetSequenceNumber();
             objCollectRequest.Option = 0;
             
@@ -174,9 +174,9 @@ namespace ZenmeRio
         {
             // A negative result is a communication failure; it is only written to the console
             // before closing.
-            if (collectResponse.result < 0)
+            if (collectResponse == null || collectResponse.result < 0)
             {
-                Console.WriteLine("Communication Error." + collectResponse.ErrorMessage);
+                Console.WriteLine("Communication Error." + (collectResponse == null ? "" : collectResponse.ErrorMessage));
                 Close();
                 return;
             }
@@ -194,7 +194,7 @@ namespace ZenmeRio
             while (true)
             {
                 StatusRequest request = new StatusRequest();
-                request.Id = _payTermGlory.GetId();
+                request.Id = _id;
                 request.SeqNo = _payTermGlory.GetSequenceNumber();
                 request.Option = 0;
 
@@ -209,11 +209,11 @@ namespace ZenmeRio
                 if (response.Status.Code == 1 || response.Status.Code == 18)
                     break;
 
-                System.Threading.Thread.Sleep(1000);
+                await System.Threading.Tasks.Task.Delay(1000);
             }
             
             InventoryRequest objInventoryRequest = new InventoryRequest();
-            objInventoryRequest.Id = _payTermGlory.GetId();
+            objInventoryRequest.Id = _id;
             objInventoryRequest.SeqNo = _payTermGlory.GetSequenceNumber();
             // Option 0 is asked for here because the result is read from CashUnits, while the
             // Option 2 inventory in btnComplet_Click is read from Cash.
