@@ -114,7 +114,7 @@ namespace ZenmeRio
         {
             ReplenishmentFromEntranceCancelRequest objReplenishmentFromEntranceCancelRequest = new ReplenishmentFromEntranceCancelRequest();
             
-            objReplenishmentFromEntranceCancelRequest.Id =_payTermGlory.GetId();
+            objReplenishmentFromEntranceCancelRequest.Id = _id;
             objReplenishmentFromEntranceCancelRequest.SeqNo = _payTermGlory.GetSequenceNumber();
 
             try
@@ -141,14 +141,13 @@ namespace ZenmeRio
             // End  Replenishment entrance
             EndReplenishmentFromEntranceRequest objEndReplenishmentFromEntranceRequest = new EndReplenishmentFromEntranceRequest();
 
-            objEndReplenishmentFromEntranceRequest.Id = _payTermGlory.GetId();
+            objEndReplenishmentFromEntranceRequest.Id = _id;
             objEndReplenishmentFromEntranceRequest.SeqNo = _payTermGlory.GetSequenceNumber();
             try
             {
                 EndReplenishmentFromEntranceResponse = _payTermGlory.fccOperator.EndReplenishmentFromEntrance(
                     objEndReplenishmentFromEntranceRequest);
-                // A non-zero end result sets both LastError and errorDeposit; an exception sets
-                // only LastError.
+                // A non-zero end result or an exception sets both LastError and errorDeposit.
                 if (EndReplenishmentFromEntranceResponse.result != 0)
                 {
                     MercatorApi.Api.LastError = "erreur end";
@@ -158,6 +157,7 @@ namespace ZenmeRio
             catch
             {
                 MercatorApi.Api.LastError = "erreur end";
+                errorDeposit = true;
             }
             DialogResult = DialogResult.OK; // closes once the replenishment has ended (a button's DialogResult closes Mono's modal forms before its Click handlers run)
         }
