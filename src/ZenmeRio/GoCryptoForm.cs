@@ -100,12 +100,17 @@ namespace ZenmeRio
                 {
                     ret = Api.Iif_langue(Globals.Langue, "Failed to send the notification!", "Kan Notificatie niet verzenden!", "Echec lors de l'envoi de la notification !");
                     this.DialogResult = DialogResult.No;
+                    return;
                 }
                 conn = new MercatorSqlConnection(Globals.RepData, false);
-                // Without a connection the handler stops here: no token is created and listening
-                // never starts, so only the cancel button can close the dialog.
+                // Without a connection the handler stops here with the connection's error: no token
+                // is created and listening never starts.
                 if (conn.Connection == null)
+                {
+                    ret = conn.LastError;
+                    this.DialogResult = DialogResult.No;
                     return;
+                }
                 cancellationTokenSource = new System.Threading.CancellationTokenSource(new TimeSpan(0, 0, _payTermGoCrypto._timeOutPayment));
                 display(Api.Iif_langue(Globals.Langue, "Waiting for result", "Wachtend resultaat", "Attente résultat"));
                 listenResult();
