@@ -344,8 +344,9 @@ namespace ZenmeRio
 				{
 					try
 					{
-						retour.Add((PayTerm)MInfo.Invoke(null, new object[] { ds.Tables[ds.Tables.Count-1] }));
-						ds.Tables.Remove(ds.Tables[ds.Tables.Count - 1]);
+						DataTable table = ds.Tables[ds.Tables.Count - 1];
+						ds.Tables.Remove(table);
+						retour.Add((PayTerm)MInfo.Invoke(null, new object[] { table }));
 					}
 					catch
 					{ }
