@@ -76,6 +76,7 @@ namespace ZenmeRio
                 if (!Globals.session.PiedvContains("Dynamic"))
                 {
                     Api.Stop("The code must be executed from a Dynamic linked business");
+                    return;
                 }
             }
 
@@ -292,7 +293,7 @@ namespace ZenmeRio
             {
                 if (dev == null || dev.ToString() != Globals.__root__["DV_MONAIE_COM_REF"])
                 {
-                    Api.Stop(Api.Iif_langue(langue, "This payment method cannot be used with a device other than the main one [{0}]", "Ce mode de paiement ne peut être utilisé avec un autre dispositif que le principal [{0}]", "Diese Zahlungsmethode kann nicht mit einem anderen Gerät als dem Hauptgerät [{0}] verwendet werden"));
+                    Api.Stop(string.Format(Api.Iif_langue(langue, "This payment method cannot be used with a device other than the main one [{0}]", "Ce mode de paiement ne peut être utilisé avec un autre dispositif que le principal [{0}]", "Diese Zahlungsmethode kann nicht mit einem anderen Gerät als dem Hauptgerät [{0}] verwendet werden"), Globals.__root__["DV_MONAIE_COM_REF"]));
                     ret.Error = true;
                     return ret;
                 }
@@ -301,7 +302,7 @@ namespace ZenmeRio
             {
                 if (id_dev_pieds != Globals.__root__["DV_MONAIE_COM_REF"])
                 {
-                    Api.Stop(Api.Iif_langue(langue, "This payment method cannot be used with a device other than the main one [{0}]", "Ce mode de paiement ne peut être utilisé avec un autre dispositif que le principal [{0}]", "Diese Zahlungsmethode kann nicht mit einem anderen Gerät als dem Hauptgerät [{0}] verwendet werden"));
+                    Api.Stop(string.Format(Api.Iif_langue(langue, "This payment method cannot be used with a device other than the main one [{0}]", "Ce mode de paiement ne peut être utilisé avec un autre dispositif que le principal [{0}]", "Diese Zahlungsmethode kann nicht mit einem anderen Gerät als dem Hauptgerät [{0}] verwendet werden"), Globals.__root__["DV_MONAIE_COM_REF"]));
                     ret.Error = true;
                     return ret;
                 }
