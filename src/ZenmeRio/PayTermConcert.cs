@@ -251,7 +251,7 @@ namespace ZenmeRio
         {
             RetIsPaymentReadyForPayTerm ret = new RetIsPaymentReadyForPayTerm();
             DataRow[] drs = billingEngineDataSet.Tables["PAIEM"].Select("type=" + type_paiem);
-            if (drs.Length == 0 || drs[0]["concert"].ToString() == "") return null;
+            if (drs.Length == 0 || drs[0]["concert"].ToString().Trim() == "") return null;
             if (amount.CompareTo(0d, 2) <= 0) return ret;
             ret.Amount = amount;
             if (multipleCurrency)
