@@ -231,12 +231,12 @@ namespace ZenmeRio
 
                         if (!c2ac8a32c452795cafe8977cde0d18e46.Contains(countriesAllowed))
                         {
-                            if (Api.ApiLangue == ApiLangues.E)
+                            if (Api.ApiLangue == ApiLangues.F)
                                 Api.Stop("Validité pour les pays " + countriesAllowed + " non conforme avec votre localisation", frm);
                             else if (Api.ApiLangue == ApiLangues.N)
-                                Api.Stop("Validité pour les pays " + countriesAllowed + " non conforme avec votre localisation", frm);
+                                Api.Stop("Validity for countries " + countriesAllowed + " not compliant with your location", frm);
                             else if (Api.ApiLangue == ApiLangues.D)
-                                Api.Stop("Validité pour les pays " + countriesAllowed + " non conforme avec votre localisation", frm);
+                                Api.Stop("Validity for countries " + countriesAllowed + " not compliant with your location", frm);
                             else
                                 Api.Stop("Validity for countries " + countriesAllowed + " not compliant with your location", frm);
 
@@ -269,7 +269,7 @@ namespace ZenmeRio
             lst.Add((byte)'V');
             lst.Add((byte)'M');
 
-            string bits = "1000000100000000000000101010100111100000";
+            string bits = "10000001 00000000 00000010 10101001 11100000";
 
             foreach (string item in bits.Split(' '))
                 lst.Add(Convert.ToByte(item.TrimEnd(), 2));
@@ -317,7 +317,7 @@ namespace ZenmeRio
 
                     if (storeNumber != "-00001")
                     {
-                        Api.Stop(Api.Iif_langue(Api.ApiLangue, VC_Message.MessageTelecollectError02Id, VC_Message.MessageTelecollectError02En, VC_Message.MessageTelecollectError02Es + storeNumber));
+                        Api.Stop(Api.Iif_langue(Api.ApiLangue, VC_Message.MessageTelecollectError02Id, VC_Message.MessageTelecollectError02En, VC_Message.MessageTelecollectError02Es) + storeNumber);
                         response = null;
                     }                    
                     else if (tabTerminal != "000000")
