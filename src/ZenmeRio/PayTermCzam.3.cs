@@ -89,7 +89,7 @@ namespace ZenmeRio
                                     , "Opération PCI non autorisée, valeur =  "
                                     , "Operation PCI not Allowed, value ="
                                     , "Betrieb PCI Nicht zugelassen, Wert =") + "\n" + GetResult("MONT", dt_results) + "\r\n");
-                        cmd = BufferToString(buffer);
+                        cmd = null;
                     }
                     else
                     {
