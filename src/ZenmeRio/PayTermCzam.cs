@@ -331,7 +331,7 @@ namespace ZenmeRio
         {
             List<byte> bytes = new List<byte>();
 
-            for (int i = i_start; i < Api.Min(data.Length, length - i_start); i++)
+            for (int i = i_start; i < Api.Min(data.Length, i_start + length); i++)
                 bytes.Add(data[i]);
 
             return bytes.ToArray();
