@@ -149,12 +149,22 @@ namespace ZenmeRio
         /// </summary>
         private async void GetStatus()
         {
-            StatusRequest request = new();
-            request.Id = GetId();
-            request.SeqNo = GetSequenceNumber();
-            request.Option = 0;
-            StatusResponse response = await fccOperator.GetStatusAsync(request);
-            GetStatusCompletedEventHandler(response);
+            try
+            {
+                StatusRequest request = new();
+                request.Id = GetId();
+                request.SeqNo = GetSequenceNumber();
+                request.Option = 0;
+                StatusResponse response = await fccOperator.GetStatusAsync(request);
+                GetStatusCompletedEventHandler(response);
+            }
+            catch
+            {
+                Stop(Iif_langue(ApiLangue, "No communication with CZAM terminal !", "Geen communicatie met CZAM terminal !", "Pas de communication avec le terminal CZAM !").Replace("CZAM", "Glory"));
+                Stop(Iif_langue(ApiLangue, "CZAM functions will be disabled !", "CZAM funktie zullen onbeschikbaar zijn !", "Les fonctions CZAM seront indisponibles !").Replace("CZAM", "Glory"));
+                enabled = false;
+                if (fccOperator != null) fccOperator = null;
+            }
             return;
         }
 
