@@ -277,6 +277,7 @@ namespace ZenmeRio
             Object repon = req.PostData<object>("", System.Text.Encoding.UTF8, out s);
             if (!string.IsNullOrWhiteSpace(s))
             {
+                Api.Stop(s);
             }
 
         }
@@ -536,7 +537,7 @@ namespace ZenmeRio
                 lstOptions.Add("GCPAY_STOP", new string[] { "Stop",
                     "Confirmation paiement", "Betalingsbevestiging", "Payment confirmation", "Zahlungsbestätigung" });
                 lstOptions.Add("GC4_TO", new string[] { "30",
-                    "Time-out payeur (sec.)", "Payer time-out (sec.)", "Betaler time-out (sec.)", "Payer time-out (Sek.)" });
+                    "Time-out payeur (sec.)", "Betaler time-out (sec.)", "Payer time-out (sec.)", "Payer time-out (Sek.)" });
                 lstOptions.Add("GC3_TO", new string[] { "5",
                     "Time-out internet (sec.)", "Internet time-out (sec.)", "Internet time-out (sec.)", "Internet time-out (Sek.)" });
 
