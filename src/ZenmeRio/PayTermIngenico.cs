@@ -246,6 +246,7 @@ namespace ZenmeRio {
         }
         private void ClientDisconnected() {
             SetStatusMessage("Client disconnected.");
+            this.enabled = false;
         }
         /// <summary>
         /// Refreshes the activity form text and mirrors enabled onto the Last Transaction menu. The
@@ -737,8 +738,8 @@ namespace ZenmeRio {
         }
 
         /// <summary>
-        /// Any cancel reply closes the payment form with Cancel, even a rejected or failed cancel,
-        /// and RequestDebit then returns null; the result code only changes the log line.
+        /// A cancel reply closes the payment form with Cancel, and RequestDebit then returns null,
+        /// unless the cancel was rejected or failed; the form then waits for the transaction response.
         /// </summary>
         bool IMessageHandler.HandleCancelResponse(TlvConstructed tlvResponseMessage) {
             EcrResultCode resultCode = (EcrResultCode)tlvResponseMessage.FindTlv((uint)Tag.EcrResult).GetValueUInt16FromHex(); // ecr_result_code
@@ -756,7 +757,7 @@ namespace ZenmeRio {
                     AddMessage(string.Format("Cancellation request error: {0}", resultCode), false, Color.Empty, Color.Empty);
                     break;
             }
-            if (ingenicoForm != null) ingenicoForm.DialogResult = DialogResult.Cancel;  //IngenicoForm can already been disposed
+            if (ingenicoForm != null && resultCode != EcrResultCode.Rejected && resultCode != EcrResultCode.CancelFailed) ingenicoForm.DialogResult = DialogResult.Cancel;  //IngenicoForm can already been disposed
 
             return true;
         }
@@ -1176,7 +1177,7 @@ namespace ZenmeRio {
             if (string.IsNullOrWhiteSpace(General.CheckVersion2(new Version("10.10"))) && appl_id > 9999) { //à partir de 10.10i
                 var iName = dtModes.RowsEnumerable(dr => (dr["id"].ToString() == appl_id.ToString())).FirstOrDefault();
                 if (iName != null) {
-                    TDTlv.AddTlvUInt8AsHex((uint)Tag.ActionApplication, (byte)iName["ProductCode"]); //57136
+                    TDTlv.AddTlvUInt8AsHex((uint)Tag.ActionApplication, System.Convert.ToByte(iName["ProductCode"])); //57136
                     idApplication = iName["id"].ToString();
                 }
             }
@@ -1219,7 +1220,7 @@ namespace ZenmeRio {
                             if (value.Length == 1) formattedTags.Append(ingenicoForm.tlvResponseMessage.FindTlv((uint)Itag).GetValueUInt8FromHex());
                             else if (value.Length == 2) formattedTags.Append(ingenicoForm.tlvResponseMessage.FindTlv((uint)Itag).GetValueUInt16FromHex());
                             else if (value.Length == 8) formattedTags.Append(ingenicoForm.tlvResponseMessage.FindTlv((uint)Itag).GetValueUInt64FromHex());
-                            else formattedTags.Append((object)value);
+                            else formattedTags.Append(BitConverter.ToString(value));
                             formattedTags.Append("</" + Itag.ToString() + ">");
                         }
                     }
