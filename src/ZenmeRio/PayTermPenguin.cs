@@ -425,14 +425,20 @@ namespace ZenmeRio
                 {
                     ret = Api.Iif_langue(Globals.Langue, "Failed to send the notification!", "Kan Notificatie niet verzenden!", "Echec lors de l'envoi de la notification !");
                     DialogResult = DialogResult.No;
+                    return;
                 }
 
                 conn = new MercatorSqlConnection(Globals.RepData, false);
-                if (conn.Connection == null) return;
+                if (conn.Connection == null)
+                {
+                    ret = conn.LastError;
+                    DialogResult = DialogResult.No;
+                    return;
+                }
 
-                // The token cancels the reader after the same number of seconds the SQL loop
-                // allows, so the client side also gives up.
-                cancellationTokenSource = new CancellationTokenSource(new TimeSpan(0, 0, _payTermPenguin._timeOutPayment));
+                // The token lives twice the SQL loop's own limit of _timeOutPayment seconds, so the
+                // loop's own ending is reached first.
+                cancellationTokenSource = new CancellationTokenSource(new TimeSpan(0, 0, _payTermPenguin._timeOutPayment * 2));
 
                 display(Api.Iif_langue(Globals.Langue, "Waiting for result", "Wachtend resultaat", "Attente résultat"));
 
