@@ -70,7 +70,7 @@ namespace ZenmeRio
             if (!serverURL.EndsWith("/"))
                 serverURL += "/";
             if (!serverURL.Contains("/" + sqrId + "/"))
-                { Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Erreur dans le fichier de configuration '{0}' : {1}/<ID-Terminal>/ExternalClientService est invalide, le terminal n'est pas associé à ce revendeur", "Error in the ini file '{0}' : The URL {1}/<Terminal-ID>/ExternalClientService is not valid, the terminal is not associated with this reseller","Errore nel file di configurazione '{0}': il link {1}/<erminale-ID>/ExternalClientService non è valido, il terminale non è associato a questo distributore."), sqrId)); return; }
+                { Api.Stop(string.Format(Api.Iif_langue(Api.ApiLangue, "Erreur dans le fichier de configuration '{0}' : {1}/<ID-Terminal>/ExternalClientService est invalide, le terminal n'est pas associé à ce revendeur", "Error in the ini file '{0}' : The URL {1}/<Terminal-ID>/ExternalClientService is not valid, the terminal is not associated with this reseller","Errore nel file di configurazione '{0}': il link {1}/<erminale-ID>/ExternalClientService non è valido, il terminale non è associato a questo distributore."), "[SEQR]", serverURL.TrimEnd('/'))); return; }
             bool noUrl = Globals.configIni.Contains("[SEQR-NOURL]");
             try
             {
@@ -86,7 +86,7 @@ namespace ZenmeRio
 
             // Read from DB
 
-            String sql = "select w_payment_terminal.* from w_payment_terminal where w_payment_terminal.terminal_uniqueid = @terminal_uniqueid  and w_payment_terminal.creator_id = @creator_id order by data_kiosk_id asc";
+            String sql = "select w_payment_terminal.* from w_payment_terminal where w_payment_terminal.terminal_uniqueid = @terminal_uniqueid  and w_payment_terminal.creator_id = @creator_id order by data_kiosk_id asc; select image from w_terminal where data_kiosk_id = @creator_id and image is not null";
             string terminalId = null;
             DataSet ds = Api.Zselect(Globals.CnDataSeqr, sql, new MercatorSqlParam("@terminal_uniqueid", machineId, SqlDbType.Char), new MercatorSqlParam("@creator_id", sqrId, SqlDbType.Char));
             if (ds != null)
@@ -105,7 +105,7 @@ namespace ZenmeRio
                     {
                         try
                         {
-                            urlImage = Image.FromStream(stream); ;
+                            using (Image img = Image.FromStream(stream)) urlImage = new Bitmap(img);
                         }
                         catch{}
                     }
@@ -155,7 +155,10 @@ namespace ZenmeRio
                     using (SqlCommand cmd = new SqlCommand(sql))
                     {
                         cmd.Parameters.AddWithValue("@terminal_uniqueid", machineId).SqlDbType = SqlDbType.Char;
-                        cmd.Parameters.AddWithValue("@terminal_password", rsp.terminalId).SqlDbType = SqlDbType.Char;
+                        cmd.Parameters.AddWithValue("@terminal_login", machineName).SqlDbType = SqlDbType.Char;
+                        cmd.Parameters.AddWithValue("@terminal_password", API_KEY).SqlDbType = SqlDbType.Char;
+                        cmd.Parameters.AddWithValue("@terminal_id", rsp.terminalId).SqlDbType = SqlDbType.Char;
+                        cmd.Parameters.AddWithValue("@creator_id", sqrId).SqlDbType = SqlDbType.Char;
                         Boolean res = Api.SqlExec(Globals.CnDataSeqr, cmd);
                     }
                 }
@@ -171,7 +174,7 @@ namespace ZenmeRio
             }
             catch (Exception ex)
             {
-                Api.Stop(Api.Iif_langue(Globals.Langue, "Erreur lors de l'enregistrement du terminal SEQR", "Error during the registration of the SEQR terminal", "Errore durante la registrazione del terminale SEQR").Replace(Environment.NewLine, ", " + ex.Message)
+                Api.Stop(Api.Iif_langue(Globals.Langue, "Erreur lors de l'enregistrement du terminal SEQR", "Error during the registration of the SEQR terminal", "Errore durante la registrazione del terminale SEQR") + ", " + ex.Message
                         + (ex.InnerException == null ? "" : Environment.NewLine + ex.InnerException.Message));
                 return;
             }
@@ -255,7 +258,8 @@ namespace ZenmeRio
                     
                 using (MemoryStream ms = new MemoryStream(byteImage))
                 {
-                    return Image.FromStream(ms);
+                    using (Image img = Image.FromStream(ms))
+                        return new Bitmap(img);
                 }
             }
         }
@@ -490,6 +494,11 @@ namespace ZenmeRio
                                 Api.Stop(Api.Iif_langue(Api.ApiLangue, "Impossible d'annuler le paiement car il a déja été effectué et accepté par le client", "Unable to cancel the payment because it was already made and accepted by the customer", "Non è possibile annullare il pagamento perchè è stato già effettuato e accettato dal cliente"), fParent); 
                                 SubmitPaymentReceipt(checkPaymentResponse.ersReference, billingEngine, fParent);
                                 receiptContentString = checkPaymentResponse.ersReference;
+                            }
+                            else
+                            {
+                                Api.Stop(Api.Iif_langue(Api.ApiLangue, "Impossible d'annuler le paiement car :", "Unable to cancel the payment reason :","Non è possibile annullare il pagamento") + Environment.NewLine + cancelInvoiceResponse.resultDescription, fParent);
+                                return null;
                             }
                         }
                         else if (cancelInvoiceResponse.resultDescription != "OK")
