@@ -29,7 +29,7 @@ namespace ZenroFen
                 {
                     // Only writable string columns are cleaned, and the result is assigned back
                     // into the caller's rows, so the source table itself is changed, not a copy.
-                    if (!dc.ReadOnly && dc.DataType == typeof(string))
+                    if (!dc.ReadOnly && dc.DataType == typeof(string) && !dr.IsNull(dc))
                         dr[dc.ColumnName] = dr[dc.ColumnName].ToString().TrimEnd().Replace(Exporter.RuptureChar, "");
                 }
             }
@@ -57,7 +57,7 @@ namespace ZenroFen
                 {
                     foreach (DataColumn dc in dt.Columns)
                     {
-                        if (!dc.ReadOnly && dc.DataType == typeof(string))
+                        if (!dc.ReadOnly && dc.DataType == typeof(string) && !dr.IsNull(dc))
                             dr[dc.ColumnName] = dr[dc.ColumnName].ToString().TrimEnd().Replace(Exporter.RuptureChar, "");
                     }
                 }
