@@ -46,11 +46,11 @@ namespace ZenroFen
             }
             else if (format == ExporterFormats.Excel)
             {
-                return "application/vnd.ms-excel";
+                return "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
             }
             else if (format == ExporterFormats.Excel2003)
             {
-                return "application/vnd-ms-excel";
+                return "application/vnd.ms-excel";
             }
             else if (format == ExporterFormats.XML)
             {
@@ -171,7 +171,7 @@ namespace ZenroFen
                                 int length = 0;
                                 foreach (DataGridViewRow row in dataGridView.Rows)
                                 {
-                                    if (row.Visible)
+                                    if (row.Visible && !row.IsNewRow)
                                     {
                                         if (!string.IsNullOrEmpty(column.DataPropertyName))
                                         {
@@ -401,7 +401,7 @@ namespace ZenroFen
                     if (dc.DataType == typeof(double) ||
                         dc.DataType == typeof(decimal))
                     {
-                        sb.Append(Convert.ToDecimal(row[dc.ColumnName]).ToString("0.#######").TrimStart(new char[] { }));
+                        sb.Append(row[dc.ColumnName] == DBNull.Value ? "" : Convert.ToDecimal(row[dc.ColumnName]).ToString("0.#######", CultureInfo.InvariantCulture).TrimStart(new char[] { }));
                     }
                     else if (dc.DataType == typeof(byte) ||
                         dc.DataType == typeof(short) ||
@@ -447,14 +447,14 @@ namespace ZenroFen
                     if (dc.DataType == typeof(double) ||
                         dc.DataType == typeof(decimal))
                     {
-                        sb.Append(Convert.ToDecimal(row[dc.ColumnName]).ToString("0.#######").PadLeft(18));
+                        sb.Append((row[dc.ColumnName] == DBNull.Value ? "" : Convert.ToDecimal(row[dc.ColumnName]).ToString("0.#######")).PadLeft(18));
                     }
                     else if (dc.DataType == typeof(byte) ||
                         dc.DataType == typeof(short) ||
                         dc.DataType == typeof(int) ||
                         dc.DataType == typeof(long))
                     {
-                        sb.Append(Convert.ToDecimal(row[dc.ColumnName]).ToString("0").PadLeft(12));
+                        sb.Append((row[dc.ColumnName] == DBNull.Value ? "" : Convert.ToDecimal(row[dc.ColumnName]).ToString("0")).PadLeft(12));
                     }
                     else if (dc.DataType == typeof(string))
                     {
@@ -475,7 +475,7 @@ namespace ZenroFen
                         {
                             length = 254;
                         }
-                        sb.Append(row[dc.ColumnName].ToString().Replace(RuptureChar, "").PadRight(length));
+                        sb.Append(row[dc.ColumnName].ToString().Replace(RuptureChar, "").PadRight(length).Substring(0, length));
                     }
                     else
                     {
