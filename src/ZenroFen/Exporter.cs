@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using GemBox.Spreadsheet;
 using MercatorApi;
@@ -218,7 +219,7 @@ namespace ZenroFen
                             int i = 0;
                             foreach (DataGridViewRow dataGridViewRow in dataGridView.Rows)
                             {
-                                if (dataGridViewRow.Visible)
+                                if (dataGridViewRow.Visible && i < dtColumns.Rows.Count)
                                 {
                                     if (dataGridViewColumn.Name == "matchingmark")
                                     {
@@ -399,17 +400,16 @@ namespace ZenroFen
                 int i = 1;
                 foreach (DataColumn dc in dt.Columns)
                 {
-                    // Numeric cells pass through Convert.ToDecimal, which throws for DBNull, so a
-                    // null in a numeric column ends the export with an exception.
+                    // A null in a numeric column gives an empty field.
                     if (dc.DataType == typeof(double) || dc.DataType == typeof(decimal))
-                        sb.Append(Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0.00000").TrimStart());
+                        sb.Append(dr.IsNull(dc) ? "" : Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0.00000", CultureInfo.InvariantCulture).TrimStart());
                     else if (dc.DataType == typeof(byte) || dc.DataType == typeof(short) || dc.DataType == typeof(int) || dc.DataType == typeof(long))
-                        sb.Append(Convert.ToDecimal(dr[dc.ColumnName]).ToString().TrimStart());
+                        sb.Append(dr.IsNull(dc) ? "" : Convert.ToDecimal(dr[dc.ColumnName]).ToString().TrimStart());
                     else
                         if (AsciiIgnoreDoubleQuotes)
                         sb.Append(dr[dc.ColumnName].ToString().TrimEnd().Replace(RuptureChar, ""));
                     else
-                        sb.Append("\"" + dr[dc.ColumnName].ToString().TrimEnd().Replace(RuptureChar, "") + "\"");
+                        sb.Append("\"" + dr[dc.ColumnName].ToString().TrimEnd().Replace(RuptureChar, "").Replace("\"", "\"\"") + "\"");
                     // i is 1-based, so the delimiter follows every field except the last, and the
                     // last field ends the line with CRLF.
                     if (i < dt.Columns.Count)
@@ -427,8 +427,7 @@ namespace ZenroFen
         /// Writes one fixed-width record per row, with no header or delimiter. Numbers are
         /// right-aligned in 18 characters for double and decimal and 12 for integer types. Strings
         /// are left-aligned to MaxLength when it is set, otherwise to 10 for names starting with
-        /// ID, 5 for JOURNAL and 254 for all others. Padding never cuts, so a longer value widens
-        /// its record and shifts later fields.
+        /// ID, 5 for JOURNAL and 254 for all others; a longer value is cut to that width.
         /// </summary>
         static bool ExportSdf(DataTable dt, string fileName)
         {
@@ -441,14 +440,14 @@ namespace ZenroFen
                     {
                         // For example, 1234.5 formats as "1234.50000", which is 10 characters, so
                         // it gains 8 leading spaces.
-                        sb.Append(Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0.00000").PadLeft(18));
+                        sb.Append((dr.IsNull(dc) ? "" : Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0.00000")).PadLeft(18));
                         continue;
                     }
                     else if (dc.DataType == typeof(byte) || dc.DataType == typeof(short) || dc.DataType == typeof(int) || dc.DataType == typeof(long))
                     {
                         // Integer values print without decimals, so 42 becomes ten spaces followed
                         // by "42".
-                        sb.Append(Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0").PadLeft(12));
+                        sb.Append((dr.IsNull(dc) ? "" : Convert.ToDecimal(dr[dc.ColumnName]).ToString("###########0")).PadLeft(12));
                         continue;
                     }
                     else if (dc.DataType == typeof(string))
@@ -466,7 +465,7 @@ namespace ZenroFen
                             length = 254;
                         // Unlike ASCII export, strings are not trimmed, so trailing spaces count
                         // toward the width.
-                        sb.Append(dr[dc.ColumnName].ToString().Replace(RuptureChar, "").PadRight(length));
+                        sb.Append(dr[dc.ColumnName].ToString().Replace(RuptureChar, "").PadRight(length).Substring(0, length));
                         continue;
                     }
                     else

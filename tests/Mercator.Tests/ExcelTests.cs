@@ -82,11 +82,23 @@ namespace Mercator.Tests
             DataTable dt = Sales();
             dt.Columns.Remove("PHOTO");
             dt.Columns.Remove("REF");
-            Assert.True(Exporter.Export(dt, ExporterFormats.ASCII, Path.Combine(folder, "sales.txt")));
+            dt.Rows.Add("C\"3", DBNull.Value, DBNull.Value, new DateTime(2026, 12, 16));
+            // a comma-decimal culture still writes points, so each number stays one field
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-BE");
+            try
+            {
+                Assert.True(Exporter.Export(dt, ExporterFormats.ASCII, Path.Combine(folder, "sales.txt")));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             string[] lines = File.ReadAllLines(Path.Combine(folder, "sales.txt"), Encoding.GetEncoding(1252));
-            Assert.Equal(2, lines.Length);
+            Assert.Equal(3, lines.Length);
             Assert.StartsWith("\"A1\",3,12.50000,\"", lines[0]);
             Assert.StartsWith("\"B2\",1,4.25000,\"", lines[1]);
+            Assert.StartsWith("\"C\"\"3\",,,\"", lines[2]);
             Assert.False(Exporter.Export(dt, ExporterFormats.None, Path.Combine(folder, "sales.none")));
         }
 
