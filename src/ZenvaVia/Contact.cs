@@ -42,7 +42,7 @@ namespace ZenvaVia
         public void Dispose()
         {
             // The null check makes a second Dispose call do nothing. It also skips the release for
-            // a wrapper built on null or already detached by a failed Save or Display.
+            // a wrapper built on null or already released by a failed Save or Display.
             if (internalObject != null)
             {
                 // Marshal.ReleaseComObject decrements the reference count of the runtime callable
@@ -74,7 +74,7 @@ namespace ZenvaVia
                 // After a failed Save the wrapper is detached: every later getter returns its
                 // default, and every setter, Save and Display call is skipped. Code that needs to
                 // keep working with the contact must build a new Contact around a fresh reference.
-                internalObject = null;
+                Dispose();
                 // The text is a prefix chosen by Iif_langue from OutlookApplication.Langue and
                 // four variants (German, English, Dutch, French), then "Contact.Save.", a CR LF,
                 // the exception message, and, if there is one, a second CR LF with the inner
@@ -102,7 +102,7 @@ namespace ZenvaVia
             {
                 // A failure here detaches the wrapper in the same way as in Save. A Display error
                 // therefore also blocks later reads, writes and Save calls on this instance.
-                internalObject = null;
+                Dispose();
                 // Same message layout as Save, but with "Contact.Display." as the member tag, so
                 // the report shows which of the two calls failed.
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Contact.Display.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
