@@ -22,26 +22,32 @@ namespace ZenvaVia
      
         public Item Add()
         {
+            object item = null;
             try
             {
-                object item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
+                item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
                 object itemnew = item.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, item, null);
                 if (itemnew == null) return null;
                 return new Item(itemnew);
             }
             catch (Exception e)
             {
-                objet_folder = null;
+                Dispose();
                 Api.Stop(Api.Iif_langue(OutlookApplication.langue_applicative, "The system is unable to create a new outlook element in the folder","Le système ne peut pas créer un nouvel élément outlook dans le répertoire","Das System ist nicht in der Lage, ein neues Outlook in der Mappe Element zu erstellen","Il sistema non è in grado di creare un nuovo elemento Outlook nella Cartella") + " " + e.Message + (e.InnerException != null ? " (" + e.InnerException.Message : "")); 
                 return null;
+            }
+            finally
+            {
+                if (item != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
             }
         }
 
         public Contact AddContact()
         {
+            object item = null;
             try
             {
-                object item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
+                item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
                 object itemnew = item.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, item, new object[] { 2 });
               
                 if (itemnew == null) return null;
@@ -49,26 +55,35 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
-                objet_folder = null;
+                Dispose();
                 Api.Stop(Api.Iif_langue(OutlookApplication.langue_applicative, "The system is unable to create a new outlook contact in the folder","Le système ne peut pas créer un nouvel contact outlook dans le répertoire","Das System ist nicht in der Lage, ein neues Outlook Kontakt in der Mappe zu erstellen","Il sistema non è in grado di creare un nuovo contatto Outlook nella Folder") + " : " + e.Message + (e.InnerException != null ? " (" + e.InnerException.Message : "")); 
                 return null;
+            }
+            finally
+            {
+                if (item != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
             }
         }
 
         public Contact FindContact(string searchString)
         {
+            object item = null;
             try
             {
-                object item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
+                item = objet_folder.GetType().InvokeMember("Items", System.Reflection.BindingFlags.GetProperty, null, objet_folder, null);
                 object itemnew = item.GetType().InvokeMember("Find", System.Reflection.BindingFlags.InvokeMethod, null, item, new object[] { searchString });
                 if (itemnew == null) return null;
                 return new Contact(itemnew);
             }
             catch (Exception e)
             {
-                objet_folder = null;
+                Dispose();
                 Api.Stop(Api.Iif_langue(OutlookApplication.langue_applicative, "The find function is not accesible on the following folder", "La fonction find n'est pas accessible sur le répertoire","Die Ermittlung-Funktion wird nicht erreichbar auf der folgenden Mappe", "La funzione di ricerca non è accesibile sulla seguente cartella") + " : " + e.Message + (e.InnerException != null ? " (" + e.InnerException.Message : ""));
                 return null;
+            }
+            finally
+            {
+                if (item != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
             }
         }
 
