@@ -51,11 +51,11 @@ namespace ZenvaVia
 
             public class Quota
             {
-                public int deleted { get; set; }
+                public long deleted { get; set; }
                 public long remaining { get; set; }
                 public string state { get; set; }
                 public long total { get; set; }
-                public int used { get; set; }
+                public long used { get; set; }
             }
 
             public class User
@@ -218,7 +218,7 @@ namespace ZenvaVia
             public string name { get; set; }
             public FolderContent.ParentReference parentReference { get; set; }
             public FolderContent.Shared shared { get; set; }
-            public int size { get; set; }
+            public long size { get; set; }
             public string webUrl { get; set; }
         }
 
@@ -311,7 +311,7 @@ namespace ZenvaVia
                 public string name { get; set; }
                 public ParentReference parentReference { get; set; }
                 public Shared shared { get; set; }
-                public int size { get; set; }
+                public long size { get; set; }
                 public string webUrl { get; set; }
                 [JsonProperty("@microsoft.graph.downloadUrl")]
                 public string microsoftgraphdownloadUrl { get; set; }
