@@ -97,6 +97,8 @@ namespace ZenvaVia
                 // After any failure the handle is cleared. Later property reads on this folder
                 // then return null or -1, and a later method call throws a null reference that
                 // lands in the same catch.
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 // Exceptions thrown inside a COM member reach InvokeMember's caller wrapped in
                 // TargetInvocationException, so the inner message with the client's own text is
@@ -126,6 +128,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Folder.AddContact.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
                 return (null);
@@ -150,6 +154,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Folder.FindContact.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
                 return (null);
@@ -340,6 +346,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.Display.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
             }
@@ -363,6 +371,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.LinkAdd.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
             }
@@ -381,6 +391,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.Save.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
             }
@@ -399,6 +411,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.Send.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
             }
@@ -417,6 +431,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.Delete.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
             }
@@ -735,6 +751,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.RecipientsAdd.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
                 return null;
@@ -754,6 +772,8 @@ namespace ZenvaVia
             }
             catch (Exception e)
             {
+                if (internalObject != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(internalObject);
                 internalObject = null;
                 MercatorApi.Api.Stop(MercatorApi.Api.Iif_langue(OutlookApplication.Langue, "Verbindung mit Outlook : ", "Link with Outlook : ", "Verbinding met Outlook : ", "Liaison avec Outlook : ") + "Item.RecipientsResolveAll.\r\n" + e.Message + (e.InnerException != null ? "\r\n" + e.InnerException.Message : ""));
                 return false;
