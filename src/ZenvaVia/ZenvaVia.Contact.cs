@@ -38,7 +38,7 @@ namespace ZenvaVia
 			}
 			catch(Exception ex)
 			{
-				this.InnerObject = null;
+				this.Dispose();
 				TorlevikApi.Api.Stop(TorlevikApi.Api.Iif_langue(OutlookApplication.LANGUE, "Contact", "Contact", "Contact list", "Contact list") +
 					"." +
 					"Save" + " : " +
@@ -61,7 +61,7 @@ namespace ZenvaVia
 			}
 			catch(Exception ex)
 			{
-				this.InnerObject = null;
+				this.Dispose();
 				TorlevikApi.Api.Stop(TorlevikApi.Api.Iif_langue(OutlookApplication.LANGUE, "Contact", "Contact", "Contact list", "Contact list") +
 					"." +
 					"Display" + " : " +
@@ -1451,7 +1451,7 @@ namespace ZenvaVia
 					return null;
 				
 				object returnObj = this.InnerObject.GetType().InvokeMember(("MAPIOBJECT"), BindingFlags.GetProperty, null, this.InnerObject, null);
-				return returnObj.ToString();
+				return returnObj;
 			}
 		}
 		public object MarkForDownload { 
@@ -1792,7 +1792,7 @@ namespace ZenvaVia
 					return null;
 				
 				object returnObj = this.InnerObject.GetType().InvokeMember(("Parent"), BindingFlags.GetProperty, null, this.InnerObject, null);
-				return returnObj.ToString();
+				return returnObj;
 			}
 		}
 		public String PersonalHomePage { 
