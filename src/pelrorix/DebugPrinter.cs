@@ -32,6 +32,8 @@ namespace pelrorix
         /// midnight has passed and a new dated file is due.
         /// </summary>
         static int iLogHour = 25;
+        static DateTime dtLogDate = DateTime.MinValue;
+        static readonly object swLock = new object();
         static FileInfo? fi = null;
         /// <summary>
         /// Non-null only during a write, because PrintToFile closes it after every line; fi keeps
@@ -62,6 +64,7 @@ namespace pelrorix
 
             // The config file is looked up in the folder of the assembly's first module.
             string sFileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\eftclient.cfg";
+            string? sReadError = null;
             if (File.Exists(sFileName))
             {
                 enableClientLog = true;
@@ -108,7 +111,7 @@ namespace pelrorix
                 }
                 catch (Exception e)
                 {
-                    Print(1, "The config file could not be read: " + e.Message);
+                    sReadError = "The config file could not be read: " + e.Message;
                 }
             }
             // Without a config file no queue or thread is created, so every later Print ends in
@@ -124,12 +127,15 @@ namespace pelrorix
             printQueue = Queue.Synchronized(new Queue());
             printSignal = new AutoResetEvent(false);
             printThread = new Thread(new ThreadStart(PrintThreadProc));
+            printThread.IsBackground = true;
             printThread.Priority = ThreadPriority.BelowNormal;
             printThread.Start();
 
             Print(0, "*************************************");
             Print(0, $"* Start pelrorix Driver {verStr} *");
             Print(0, "*************************************");
+            if (sReadError != null)
+                Print(1, sReadError);
         }
 
         public static void Dispose()
@@ -183,12 +189,13 @@ namespace pelrorix
         /// </summary>
         public static void PrintToFile(string s)
         {
+            lock (swLock)
             try
             {
                 if (sw == null)
                 {
                     DateTime now = DateTime.Now;
-                    if (now.Hour < iLogHour)
+                    if (now.Hour < iLogHour || now.Date != dtLogDate)
                     {
                         fi = new FileInfo(sLogDir + "\\pelrorix_"
                                 + now.Year.ToString("D4") + now.Month.ToString("D2") + now.Day.ToString("D2") + ".log");
@@ -203,6 +210,7 @@ namespace pelrorix
                         }
                     }
                     iLogHour = now.Hour;
+                    dtLogDate = now.Date;
                     sw = fi.AppendText();
                 }
                 sw.WriteLine(s);
@@ -229,7 +237,8 @@ namespace pelrorix
             // Closes a writer still open from before midnight so the next write opens the new
             // day's file.
             if (now.Hour < iLogHour && sw != null)
-                FlushLogs();
+                lock (swLock)
+                    FlushLogs();
             PrintS(now.Hour.ToString("D2") + ":" + now.Minute.ToString("D2") + ":" + now.Second.ToString("D2") + "."
                     + now.Millisecond.ToString("D3") + sLogLevel((LogLevel)level) + s);
         }
@@ -269,6 +278,10 @@ namespace pelrorix
         public static void Print(int level, byte[] data, int size)
         {
             int buf_base = 4;
+            if (level > iLogLevel)
+            {
+                return;
+            }
             if (size == 0)
             {
                 return;
