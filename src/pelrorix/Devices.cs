@@ -32,6 +32,8 @@ namespace pelrorix
 
         public Device Item(int index)
         {
+            if (m_deviceList == null)
+                return null;
             XmlNodeList list = m_deviceList.ChildNodes;
             // Out-of-range indexes return null; each call builds a new Device with its own copy.
             if (index < 0 || index >= list.Count)
