@@ -84,6 +84,7 @@ namespace pelrorix
 
             DebugPrinter.Init();
             m_OnDeviceMsgThread = new Thread(OnDeviceMsgThreadProc);
+            m_OnDeviceMsgThread.IsBackground = true;
             
 
             try
@@ -113,7 +114,13 @@ namespace pelrorix
             if (m_OnDeviceMsgThread != null)
             {
                 cancellationTokenSource.Cancel(); // Request cancellation
-                m_signalDeviceMsg.Set();          // Unblock WaitOne so the thread can exit
+                try
+                {
+                    m_signalDeviceMsg.Set();          // Unblock WaitOne so the thread can exit
+                }
+                catch (ObjectDisposedException)
+                {
+                }
                 m_OnDeviceMsgThread = null;
             }
             CloseConnection();
@@ -598,7 +605,8 @@ namespace pelrorix
 				case EFT_STATUS_TRANSACTION_WAIT:
 					if(timeoutin == -1)
 					{
-						WaitForStateChange(timeout);
+						while(m_status == EFT_STATUS_TRANSACTION_WAIT)
+							WaitForStateChange(timeout);
 						if(m_status == EFT_STATUS_ERROR)
 						{
 							SetState(EFT_STATUS_CONNECTED);
@@ -730,10 +738,11 @@ namespace pelrorix
                 {
                     try
                     {
+                        bool signaled;
                         do
                         {
-                            m_signalDeviceMsg.WaitOne(200);
-                        } while (OnDeviceMsgEvent == null && !cancellationTokenSource.Token.IsCancellationRequested);
+                            signaled = m_signalDeviceMsg.WaitOne(200);
+                        } while ((!signaled || OnDeviceMsgEvent == null) && !cancellationTokenSource.Token.IsCancellationRequested);
                         if (cancellationTokenSource.Token.IsCancellationRequested) return;
                         OnDeviceMsgEvent(m_deviceMsgCode, m_deviceMsg);
                     }
@@ -1026,32 +1035,32 @@ namespace pelrorix
 					{
 						case EFT_PROP_RPT_ACCT_DEPT:
 							XmlElement n = m_extraXmlDoc.CreateElement("ep2sbb:AcctDept");
-							n.Value = value;
+							n.InnerText = value;
 							m_extraXmlRPT.AppendChild(n);
 							break;
 						case EFT_PROP_RPT_ACCT_PERIOD:
 							XmlElement n1 = m_extraXmlDoc.CreateElement("ep2sbb:AcctPrd");
-							n1.Value = value;
+							n1.InnerText = value;
 							m_extraXmlRPT.AppendChild(n1);
 							break;
 						case EFT_PROP_RPT_DEVICE_TYPE:
 							XmlElement n2 = m_extraXmlDoc.CreateElement("ep2sbb:DevType");
-							n2.Value = value;
+							n2.InnerText = value;
 							m_extraXmlRPT.AppendChild(n2);
 							break;
 						case EFT_PROP_RPT_KTU_CODE:
 							XmlElement n3 = m_extraXmlDoc.CreateElement("ep2sbb:KTUCde");
-							n3.Value = value;
+							n3.InnerText = value;
 							m_extraXmlRPT.AppendChild(n3);
 							break;
 						case EFT_PROP_RPT_STAT_CODE:
 							XmlElement n4 = m_extraXmlDoc.CreateElement("ep2sbb:StatCde");
-							n4.Value = value;
+							n4.InnerText = value;
 							m_extraXmlRPT.AppendChild(n4);
 							break;
 						case EFT_PROP_RPT_WS_NO:
 							XmlElement n5 = m_extraXmlDoc.CreateElement("ep2sbb:WSNo");
-							n5.Value = value;
+							n5.InnerText = value;
 							m_extraXmlRPT.AppendChild(n5);
 							break;
 					}
