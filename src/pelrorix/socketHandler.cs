@@ -72,15 +72,14 @@ namespace pelrorix
                     ipaddress = IPAddress.Parse(ip);
             }
             driverAddress = new IPEndPoint(ipaddress, port);
-            // The reader starts before sendQueue, sendSignal and the send thread are created
-            // below.
-            runThread = new Thread(new ThreadStart(Run));
-            runThread.Start();
+            // The reader starts after sendQueue, sendSignal and the send thread are created.
             sendQueue = System.Collections.Queue.Synchronized(new System.Collections.Queue());
             sendSignal = new AutoResetEvent(false);
             sendThread = new Thread(new ThreadStart(Send));
             sendThread.Priority = ThreadPriority.BelowNormal;
             sendThread.Start();
+            runThread = new Thread(new ThreadStart(Run));
+            runThread.Start();
         }
 
         /// <summary>
@@ -120,11 +119,11 @@ namespace pelrorix
             {
                 enabled = false;
                 socket.Shutdown(SocketShutdown.Both);
-                socket.Close();
             }
             catch
             {
             }
+            socket.Close();
         }
 
         public void SendData(string data)
@@ -226,7 +225,7 @@ namespace pelrorix
         /// Each outer pass connects, reads single bytes until a five-byte header is complete, then
         /// reads the whole payload and hands it to the client as ASCII text. A failed connect ends
         /// the thread, reporting FD_CLOSE unless Disconnect or Dispose caused it; a connection lost
-        /// while enabled sets reconnect, so Connect is tried again on the same socket object.
+        /// while enabled sets reconnect, so Connect is tried again on a new socket object.
         /// </summary>
         public void run()
         {
@@ -383,6 +382,8 @@ namespace pelrorix
                                 {
                                     byte[] tmp2 = new byte[ln - rcv_idx];
                                     ln2 = socket.Receive(tmp2, ln - rcv_idx, SocketFlags.None);
+                                    if (ln2 <= 0)
+                                        throw new SocketException((int)SocketError.ConnectionReset);
 
                                     if (DebugPrinter.enableClientLog)
                                         DebugPrinter.Print((int)DebugPrinter.LogLevel.Debug, "socket.Receive: received bytes2: {0}", ln2);
@@ -399,6 +400,12 @@ namespace pelrorix
 
                             client.OnReceiveData(System.Text.Encoding.ASCII.GetString(data));
                         }
+                    }
+
+                    if (enabled)
+                    {
+                        socket.Close();
+                        socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     }
 
                     if (reconnect)
