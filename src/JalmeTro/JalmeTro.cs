@@ -214,6 +214,7 @@ namespace JalmeTro
   /// </summary>
   public List<String> GetFileList(string ftpDir)
   {
+    _lastError = "";
     if (!ftpDir.StartsWith("/")) ftpDir = "/" + ftpDir;
     if (!ftpDir.EndsWith("/")) ftpDir = ftpDir + "/";
     
@@ -630,7 +631,7 @@ namespace JalmeTro
       // The caller's completion handler is not subscribed directly. The internal handler forwards
       // to it and then cleans up, so the worker is always disposed after the caller's code has
       // run.
-      ftpAsyncUploader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ftpAsyncUploader_RunWorkerCompleted);
+      ftpAsyncUploader.RunWorkerCompleted += (sender, e) => ftpAsyncUploader_RunWorkerCompleted(sender, e, progressChangedEventHandler, runWorkerCompletedEventHandler);
 
       ftpAsyncUploader.RunWorkerAsync();
     }
@@ -654,13 +655,13 @@ namespace JalmeTro
   /// Runs when the worker finishes, whether by completion, cancellation or error. It removes the
   /// progress subscription, calls the caller's completion handler, and then disposes the worker.
   /// </summary>
-  private void ftpAsyncUploader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+  private void ftpAsyncUploader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e, System.ComponentModel.ProgressChangedEventHandler progressChangedEventHandler, System.ComponentModel.RunWorkerCompletedEventHandler runWorkerCompletedEventHandler)
   {
     FtpAsyncUploader ftpAsyncUploader = (FtpAsyncUploader)sender;
 
-    if(_progressChangedEventHandler != null) ftpAsyncUploader.ProgressChanged -= _progressChangedEventHandler;
+    if(progressChangedEventHandler != null) ftpAsyncUploader.ProgressChanged -= progressChangedEventHandler;
     
-    _runWorkerCompletedEventHandler?.Invoke(sender, e);
+    runWorkerCompletedEventHandler?.Invoke(sender, e);
     ftpAsyncUploader.Dispose();
   }
   #endregion asynchronous fichiers transfert
@@ -760,20 +761,24 @@ public class FtpAsyncUploader : BackgroundWorker
 
           while (bytesRead > 0)
           {
-            // Cancellation is checked between chunks. Returning leaves the request stream to be
-            // closed by the using block, and the final response is never requested.
+            // Cancellation is checked between chunks. The request is aborted, so closing the
+            // request stream doesn't store a truncated file, and the final response is never
+            // requested.
             if (worker.CancellationPending)
             {
+              _ftpAsyncDescriptor._request.Abort();
               _ftpAsyncDescriptor._ftp._lastError = "Transfer canceled by the user !";
 
               return;
             }
 
             {
+              bool written = false;
               try
               {
                 // Perform local read / remote write on FTP Stream
                 fsFtp.Write(buffer, 0, bytesRead);
+                written = true;
 
                 // Record the number of bytes transfered...
                 cummulativeRead += bytesRead;
@@ -786,15 +791,17 @@ public class FtpAsyncUploader : BackgroundWorker
               }
               catch(Exception ex)
               { 
-                // After a failed write, the file position moves back by the chunk size, so the
-                // next Read returns the same chunk and it is written again. errorCount counts
-                // failures over the whole transfer, and after maxRetrys of them the message is
-                // stored in LastError instead.
+                // A chunk already written isn't sent again: after a failed progress report the
+                // transfer goes on, up to maxRetrys times. A failed write, or too many failures,
+                // aborts the request and stores the message in LastError.
                 System.Diagnostics.Debug.WriteLine("Exception: " + ex.ToString());
                 
-                // Attempt to recover from a transfer error
-                if(errorCount++ < maxRetrys) fsLocal.Position -= bytesRead;
-                else _ftpAsyncDescriptor._ftp._lastError = "Error occurred during upload, too many retries. \r\n" + ex.Message; // Quit... to many attempts
+                if(!written || errorCount++ >= maxRetrys)
+                {
+                  _ftpAsyncDescriptor._request.Abort();
+                  _ftpAsyncDescriptor._ftp._lastError = "Error occurred during upload, too many retries. \r\n" + ex.Message; // Quit... to many attempts
+                  return;
+                }
               }
             }
 
