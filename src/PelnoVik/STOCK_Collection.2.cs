@@ -44,7 +44,8 @@ namespace PelnoVik
                 s_id_ = s_id_.TrimEnd();
 
                 // check stock by cache
-                var r_stock = this.FirstOrDefault(s => s_id_.Equals(s.S_ID, StringComparison.InvariantCultureIgnoreCase));
+                STOCK r_stock;
+                lock (base.DataTable) { r_stock = this.FirstOrDefault(s => s_id_.Equals(s.S_ID, StringComparison.InvariantCultureIgnoreCase)); }
                 if (r_stock == null && mcmap.CurrentStockCollection != null && _stockMissing.Contains(s_id_) == false)
                 {
                     string stkFields = TorlevikController.Globals.CurrentStockCollection.SigStockFieldsListForSelectRtrimNoBytes;
