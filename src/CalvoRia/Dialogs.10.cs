@@ -35,11 +35,11 @@ namespace CalvoRia;
 
 public static partial class Dialogs
 {
-    private partial class BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP
+    private partial class FileDialog
     {
-        internal BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP(Page page, Button? b, string? file, string? title, bool cls, PenguinToTunnel.DelegateVoidNoParam? action, bool delete)
+        internal FileDialog(Page page, Button? b, string? file, string? title, bool cls, PenguinToTunnel.DelegateVoidNoParam? action, bool delete)
         {
-            HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<bool>();
+            Completion = new TaskCompletionSource<bool>();
             View v;
             if (MercatorApi.Api.JustExt(file, caseIgnore: true).Equals("txt", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -86,7 +86,7 @@ public static partial class Dialogs
             downloadToolbarItem.Clicked += async (s, e) =>
             {
                 await page.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+                Completion.SetResult(true);
                 var fileBytes = File.ReadAllBytes(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
                 var result = await FileSaver.Default.SaveAsync(file, new MemoryStream(fileBytes));
 
@@ -106,7 +106,7 @@ public static partial class Dialogs
             downloadToolbarItem2.Clicked += async (s, e) =>
             {
                 await page.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+                Completion.SetResult(true);
                 if (delete) DownloadThenDelete(file);
                 else
                 {
@@ -128,7 +128,7 @@ public static partial class Dialogs
                 if (delete) DeleteFile(file);
                 if (cls) await page.Navigation.PopAsync();
                 await page.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(true);
+                Completion.SetResult(true);
             }
 
             backButtonPage.ToolbarItems.Add(deleteToolbarItem);

@@ -7,32 +7,32 @@ namespace CalvoRia
 {
     public static partial class Dialogs
     {
-        private partial class FECIFDHPIFHAFAKEFEAABPDHAMFPEJIHGPJC
+        private partial class LargeStringDialog
         {
-            internal sealed partial class ck
+            internal sealed partial class DialogState
             {
                 internal async void ShareAndClose()
                 {
-                    await this.ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH.Navigation.PopModalAsync();
-                    this.GFBGDLOHGKCPACPDOAGLHJKIEKAKCIMBKEAC.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult();
-                    await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest(this.EHEAMFJKLIBKIDPADIOLNGJJGGFEBAPAFLDP, this.GPMMAOEOJINBFBFHEAGLJADGBMJOKLPPDOOG));
-                    if (this.CBNCFKBMOIOBPFCPKEPMMPFFKEMCMKEFMEOM)
+                    await this.Parent.Navigation.PopModalAsync();
+                    this.Dialog.Completion.SetResult();
+                    await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest(this.Message, this.Title));
+                    if (this.PopPageAfterClose)
                     {
-                        await this.ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH.Navigation.PopAsync();
+                        await this.Parent.Navigation.PopAsync();
                     }
                 }
             }
         }
 
-        class PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK
+        class StringDialog
         {
-            internal TaskCompletionSource<string> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new();
-            internal PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK(Page page, string message, string text, bool upperCase)
+            internal TaskCompletionSource<string> Completion = new();
+            internal StringDialog(Page page, string message, string text, bool upperCase)
             {
-                Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogState state = new Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogState();
+                Dialogs.StringDialog.DialogState state = new Dialogs.StringDialog.DialogState();
                 state.Parent = page;
                 state.Dialog = this;
-                Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogView view = new Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogView();
+                Dialogs.StringDialog.DialogView view = new Dialogs.StringDialog.DialogView();
                 view.State = state;
                 view.DialogPage = new BackButtonPage();
                 Label label = new Label() { Text = message, Margin = new Thickness(0, 0, 0, 15) };
@@ -92,12 +92,12 @@ namespace CalvoRia
             internal sealed class DialogState
             {
                 public Page Parent;
-                public Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK Dialog;
+                public Dialogs.StringDialog Dialog;
 
                 internal async void OnCancel(object? s, EventArgs e)
                 {
                     await this.Parent.Navigation.PopModalAsync();
-                    this.Dialog.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null);
+                    this.Dialog.Completion.SetResult(null);
                 }
             }
             internal sealed class DialogView
@@ -106,7 +106,7 @@ namespace CalvoRia
                 public BackButtonPage DialogPage;
                 public EventHandler AppearingHandler;
                 private bool Closing;
-                public Dialogs.PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK.DialogState State;
+                public Dialogs.StringDialog.DialogState State;
 
                 internal void OnInputUnfocused(object? s, FocusEventArgs e)
                 {
@@ -117,14 +117,14 @@ namespace CalvoRia
                     if (this.Closing) return;
                     this.Closing = true;
                     await this.State.Parent.Navigation.PopModalAsync();
-                    this.State.Dialog.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(this.Input.Text);
+                    this.State.Dialog.Completion.SetResult(this.Input.Text);
                 }
                 internal async void OnInputCompleted(object? s, EventArgs e)
                 {
                     if (this.Closing) return;
                     this.Closing = true;
                     await this.State.Parent.Navigation.PopModalAsync();
-                    this.State.Dialog.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(this.Input.Text);
+                    this.State.Dialog.Completion.SetResult(this.Input.Text);
                 }
                 internal void OnAppearing(object? s, EventArgs e)
                 {

@@ -15,11 +15,11 @@ namespace CalvoRia
 {
     public static partial class Dialogs
     {
-        private class TaskMagic
+        private class TwoStringsDialog
         {
-            internal TaskCompletionSource<string[]> ph = new TaskCompletionSource<string[]>();
+            internal TaskCompletionSource<string[]> Completion = new TaskCompletionSource<string[]>();
 
-            internal TaskMagic(Page page, String title, String value1, String value2, Boolean selectText)
+            internal TwoStringsDialog(Page page, String title, String value1, String value2, Boolean selectText)
             {
                 Page parent = page;
 
@@ -47,7 +47,7 @@ namespace CalvoRia
                {
                    await parent.Navigation.PopModalAsync();
 
-                   ph.SetResult(new string[] { firstEntry.Text, secondEntry.Text });
+                   Completion.SetResult(new string[] { firstEntry.Text, secondEntry.Text });
                };
 
                 firstEntry.Completed += (s, e) =>
@@ -73,7 +73,7 @@ namespace CalvoRia
                };
 
                 Button cancelButton = new CalvoRia.Controls.Button { Text = Api.Iif_langue(Api.ApiLangue, IifLangueEnum.Cancel), WidthRequest = 120, TextColor = Colors.White, BackgroundColor = BaseCustomPage.ThemeColor, HorizontalOptions = LayoutOptions.Start };
-                EventHandler onCancel = async (s, e) => { await parent.Navigation.PopModalAsync(); ph.SetResult(null); };
+                EventHandler onCancel = async (s, e) => { await parent.Navigation.PopModalAsync(); Completion.SetResult(null); };
                 cancelButton.Clicked += onCancel;
                 dialogPage.BackButtonPressed += onCancel;
 

@@ -11,41 +11,41 @@ namespace CalvoRia
 {
     public static partial class Dialogs
     {
-        private partial class JGKJNILGFNAHGKFLIPLDFCKBPLNOMIEODEBM
+        private partial class EditorDialog
         {
-            internal sealed partial class cr
+            internal sealed partial class DialogState
             {
                 internal void OnPageAppearing(object s, EventArgs e)
                 {
-                    NIBPLPNAKENLFECPEGHOLJACDEEPMPIDNAKM.Appearing -= KBANDDHCFKOFJKCONDFAMLFNHFNLBMBGGMMP;
-                    Api.TimerOneShot(NIBPLPNAKENLFECPEGHOLJACDEEPMPIDNAKM.Dispatcher, TimeSpan.FromMilliseconds(100), FocusEditor);
+                    DialogPage.Appearing -= AppearingHandler;
+                    Api.TimerOneShot(DialogPage.Dispatcher, TimeSpan.FromMilliseconds(100), FocusEditor);
                 }
 
                 internal void FocusEditor()
                 {
-                    EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.Focus();
-                    if (EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.Text.Length > 0)
+                    Input.Focus();
+                    if (Input.Text.Length > 0)
                     {
-                        EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.CursorPosition = 0;
-                        EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.SelectionLength = EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.Text.Length;
+                        Input.CursorPosition = 0;
+                        Input.SelectionLength = Input.Text.Length;
                     }
                 }
 
                 internal async void OnOkClicked(object s, EventArgs e)
                 {
-                    await HLLGLJPDLPLAEICBKCEDPCNOGGMACINICMKN.ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH.Navigation.PopModalAsync();
-                    HLLGLJPDLPLAEICBKCEDPCNOGGMACINICMKN.GFBGDLOHGKCPACPDOAGLHJKIEKAKCIMBKEAC.HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK.Text);
+                    await State.Parent.Navigation.PopModalAsync();
+                    State.Dialog.Completion.SetResult(Input.Text);
                 }
             }
         }
 
-        private class FENDIFKMBCJGKLEDIGGAGGKDKMGMIAAMIIOC
+        private class DateTimeDialog
         {
-            internal TaskCompletionSource<DateTime?> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+            internal TaskCompletionSource<DateTime?> Completion;
 
-            internal FENDIFKMBCJGKLEDIGGAGGKDKMGMIAAMIIOC(Page page, string title, DateTime value, bool withTime)
+            internal DateTimeDialog(Page page, string title, DateTime value, bool withTime)
             {
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<DateTime?>();
+                Completion = new TaskCompletionSource<DateTime?>();
 
                 if (value == new DateTime(1900, 1, 1) || value == new DateTime(1, 1, 1))
                     value = DateTime.Now;
@@ -89,7 +89,7 @@ namespace CalvoRia
                 okButton.Clicked += async (s, e) =>
                 {
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(withTime ? datePicker.Date?.Add(timePicker.Time.Value) : datePicker.Date);
+                    Completion.SetResult(withTime ? datePicker.Date?.Add(timePicker.Time.Value) : datePicker.Date);
                 };
 
                 CalvoRia.Controls.Button cancelButton = new CalvoRia.Controls.Button
@@ -103,7 +103,7 @@ namespace CalvoRia
                 EventHandler cancel = async (s, e) =>
                 {
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null);
+                    Completion.SetResult(null);
                 };
                 cancelButton.Clicked += cancel;
                 dialogPage.BackButtonPressed += cancel;
@@ -156,9 +156,9 @@ namespace CalvoRia
             }
         }
 
-        private partial class ILODKCCAENFHOMNBCPDBLNJNCPDILPDLNBAN
+        private partial class DecimalDialog
         {
-            internal TaskCompletionSource<decimal?> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+            internal TaskCompletionSource<decimal?> Completion;
         }
     }
 }

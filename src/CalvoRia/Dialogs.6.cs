@@ -13,7 +13,7 @@ public static partial class Dialogs
                     decimal pDefault
                     )
         {
-            HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new();
+            Completion = new();
 
             string lDecimalSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             BackButtonPage lPopup = new();
@@ -49,7 +49,7 @@ public static partial class Dialogs
             async void HandleOnCancel(object? s, EventArgs e)
             {
                 await pPage.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null);
+                Completion.SetResult(null);
             }
 
             async void HandleOK(object? s, EventArgs e)
@@ -58,7 +58,7 @@ public static partial class Dialogs
                     return;
                 lOkHandled = true;
                 await pPage.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(lDecimalEntry.Value);
+                Completion.SetResult(lDecimalEntry.Value);
             }
 
             lDecimalEntry.Completed += HandleOK;

@@ -10,11 +10,11 @@ namespace CalvoRia
 {
     public static partial class Dialogs
     {
-        private partial class FKMFFMLANNGOPGNKHNDLFLHPOIADDGPAFFND
+        private partial class TwoDecimalsDialog
         {
-            internal FKMFFMLANNGOPGNKHNDLFLHPOIADDGPAFFND(Page page, string title, int dLat, int dLng, decimal lat, decimal lng)
+            internal TwoDecimalsDialog(Page page, string title, int dLat, int dLng, decimal lat, decimal lng)
             {
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<decimal[]>();
+                Completion = new TaskCompletionSource<decimal[]>();
 
                 var separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
@@ -110,7 +110,7 @@ namespace CalvoRia
                 async void cancel(object s, EventArgs e)
                 {
                     await page.Navigation.PopModalAsync();
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(null);
+                    Completion.SetResult(null);
                 }
 
                 async void onClicked(object s, EventArgs e)
@@ -119,7 +119,7 @@ namespace CalvoRia
                     closed = true;
                     await page.Navigation.PopModalAsync();
 
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(new decimal[] 
+                    Completion.SetResult(new decimal[] 
                     { 
                         iifsaisieLatitude.Value, 
                         iifsaisieLongitude.Value
@@ -143,7 +143,7 @@ namespace CalvoRia
                     closed = true;
                     await page.Navigation.PopModalAsync();
 
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult(new decimal[] 
+                    Completion.SetResult(new decimal[] 
                     { 
                         iifsaisieLatitude.Value, 
                         iifsaisieLongitude.Value

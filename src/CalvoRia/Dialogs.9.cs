@@ -7,9 +7,9 @@ using CommunityToolkit.Maui.Views;
 namespace CalvoRia;
 
 public static partial class Dialogs {
-    private partial class KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK {
-        internal KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK(Page page, Button button, string? label) {
-            HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new TaskCompletionSource<byte[]>();
+    private partial class SignPadDialog {
+        internal SignPadDialog(Page page, Button button, string? label) {
+            Completion = new TaskCompletionSource<byte[]>();
             DrawingView drawingView = new() {
                 LineWidth = 3,
                 LineColor = Colors.DarkBlue,
@@ -60,14 +60,14 @@ public static partial class Dialogs {
             if (button is not null) {
                 contentPage.Disappearing += (o, ee) => button.IsEnabled = true;// Réactiver le bouton.
             }
-            contentPage.Disappearing += (o, ee) => HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
+            contentPage.Disappearing += (o, ee) => Completion.TrySetResult(null!);
             contentPage.SetUseSafeArea();
             ToolbarItem toolbarItemQuit = new() {
                 Text = Api.Iif_langue(Api.ApiLangue, IifLangueEnum.Cancel)
             };
             toolbarItemQuit.Clicked += async (s, e) => {
                 await page.Navigation.PopModalAsync(); // Fermer la feuille modale (Retirer du Stack)
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
+                Completion.TrySetResult(null!);
             };
             contentPage.ToolbarItems.Add(toolbarItemQuit);
             ToolbarItem toolbarItemOK = new() {
@@ -79,12 +79,12 @@ public static partial class Dialogs {
                 okClicked = true;
                 using Stream stream = await DrawingView.GetImageStream(ImageLineOptions.FullCanvas(drawingView.Lines, new Size(drawingView.Width, drawingView.Height), Colors.White.AsPaint(), new Size(drawingView.Width, drawingView.Height)));
                 if (stream is null) {
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(null!);
+                    Completion.TrySetResult(null!);
                     await page.Navigation.PopModalAsync();
                 } else {
                     using MemoryStream memoryStream = new();
                     stream.CopyTo(memoryStream);
-                    HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.TrySetResult(memoryStream.ToArray());
+                    Completion.TrySetResult(memoryStream.ToArray());
                     await page.Navigation.PopModalAsync();
                 }
             };
@@ -96,7 +96,7 @@ public static partial class Dialogs {
         }
     }
 
-    private partial class BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP {
-        internal TaskCompletionSource<bool> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+    private partial class FileDialog {
+        internal TaskCompletionSource<bool> Completion;
     }
 }

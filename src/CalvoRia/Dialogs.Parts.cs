@@ -31,34 +31,34 @@ public static partial class Dialogs
         page.DisplayAlert("", message, "OK", Api.Iif_langue(Api.ApiLangue, IifLangueEnum.Cancel));
 
     public static Task ShowLargeString(Page page, string title, string message, bool popPageAfterClose = false, bool allowShare = false) =>
-        new FECIFDHPIFHAFAKEFEAABPDHAMFPEJIHGPJC(page, title, message, popPageAfterClose, allowShare).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new LargeStringDialog(page, title, message, popPageAfterClose, allowShare).Completion.Task;
 
     public static Task<string> AskString(Page page, string message, string defaultText = "", bool upperCase = false) =>
-        new PGFBDMJOHJIFAMMBCCFGFFJCBHHACMPNNHOK(page, message, defaultText, upperCase).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new StringDialog(page, message, defaultText, upperCase).Completion.Task;
 
     public static Task<string[]> Ask2Strings(Page page, string message, string defaultText1 = "", string defaultText2 = "", bool upperCase = false) =>
-        new TaskMagic(page, message, defaultText1, defaultText2, upperCase).ph.Task;
+        new TwoStringsDialog(page, message, defaultText1, defaultText2, upperCase).Completion.Task;
 
     public static Task<string> AskMemo(Page page, string message, string defaultText = "") =>
         new LargePromptDialog(page, message, defaultText).Completion.Task;
 
     public static Task<DateTime?> AskDateTime(Page page, string message, DateTime defaultValue, bool withTime = false) =>
-        new FENDIFKMBCJGKLEDIGGAGGKDKMGMIAAMIIOC(page, message, defaultValue, withTime).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new DateTimeDialog(page, message, defaultValue, withTime).Completion.Task;
 
     public static Task<decimal?> AskDecimal(Page page, string message, int decimals, decimal defaultValue = 0) =>
-        new DecimalEntryDialog(page, message, decimals, defaultValue).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new DecimalEntryDialog(page, message, decimals, defaultValue).Completion.Task;
 
     public static Task<decimal[]> Ask2Decimals(Page page, string message, int decimals1, int decimals2, decimal defaultValue1 = 0, decimal defaultValue2 = 0) =>
-        new FKMFFMLANNGOPGNKHNDLFLHPOIADDGPAFFND(page, message, decimals1, decimals2, defaultValue1, defaultValue2).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new TwoDecimalsDialog(page, message, decimals1, decimals2, defaultValue1, defaultValue2).Completion.Task;
 
     public static Task<T> AskList<T>(Page page, string message, IEnumerable<T> itemsSource, string bindedProperty = ".", T defaultValue = default) =>
         Choose(page, message, itemsSource, bindedProperty, defaultValue);
 
     public static Task<byte[]> ShowSignPad(Page page, Button button, string msg = null) =>
-        new KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK(page, button, msg).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new SignPadDialog(page, button, msg).Completion.Task;
 
     public static Task<bool> ShowFile(Page page, Button button, string fileName, string forcedTitle = null, bool popPageAfterClose = false, PenguinToTunnel.DelegateVoidNoParam delegateDisappearing = null, bool deleteFileAfter = false) =>
-        new BMDKDKDBODOOJLNFGBBJIKKBEOBGDABNMAIP(page, button, fileName, forcedTitle, popPageAfterClose, delegateDisappearing, deleteFileAfter).HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.Task;
+        new FileDialog(page, button, fileName, forcedTitle, popPageAfterClose, delegateDisappearing, deleteFileAfter).Completion.Task;
 
     internal static System.Collections.Concurrent.ConcurrentBag<string> filesPdfToDelete = new();
 
@@ -70,32 +70,32 @@ public static partial class Dialogs
 
     private partial class DecimalEntryDialog
     {
-        internal TaskCompletionSource<decimal?> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+        internal TaskCompletionSource<decimal?> Completion;
     }
 
-    private partial class FKMFFMLANNGOPGNKHNDLFLHPOIADDGPAFFND
+    private partial class TwoDecimalsDialog
     {
-        internal TaskCompletionSource<decimal[]> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+        internal TaskCompletionSource<decimal[]> Completion;
     }
 
-    private partial class KMNKKGEKMEKFJHJAOBIDCJNCHCBAEDAPJOIK
+    private partial class SignPadDialog
     {
-        internal TaskCompletionSource<byte[]> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+        internal TaskCompletionSource<byte[]> Completion;
     }
 
-    private partial class FECIFDHPIFHAFAKEFEAABPDHAMFPEJIHGPJC
+    private partial class LargeStringDialog
     {
-        internal TaskCompletionSource HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC = new();
+        internal TaskCompletionSource Completion = new();
 
         /// <summary>The text on a page of its own, closed by its toolbar or back, shared when allowed.</summary>
-        internal FECIFDHPIFHAFAKEFEAABPDHAMFPEJIHGPJC(Page page, string title, string message, bool popPageAfterClose, bool allowShare)
+        internal LargeStringDialog(Page page, string title, string message, bool popPageAfterClose, bool allowShare)
         {
-            var state = new ck { ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH = page, GFBGDLOHGKCPACPDOAGLHJKIEKAKCIMBKEAC = this, EHEAMFJKLIBKIDPADIOLNGJJGGFEBAPAFLDP = message, GPMMAOEOJINBFBFHEAGLJADGBMJOKLPPDOOG = title, CBNCFKBMOIOBPFCPKEPMMPFFKEMCMKEFMEOM = popPageAfterClose };
+            var state = new DialogState { Parent = page, Dialog = this, Message = message, Title = title, PopPageAfterClose = popPageAfterClose };
             var textPage = new BackButtonPage { Title = title, Content = new ScrollView { Content = new Label { Text = message, Margin = new Thickness(10) } } };
             EventHandler close = async (_, _) =>
             {
                 await page.Navigation.PopModalAsync();
-                HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC.SetResult();
+                Completion.SetResult();
                 if (popPageAfterClose)
                     await page.Navigation.PopAsync();
             };
@@ -112,28 +112,28 @@ public static partial class Dialogs
             page.Navigation.PushModalAsync(new NavigationPage(textPage) { BarTextColor = Colors.White, BarBackgroundColor = Colors.Black });
         }
 
-        internal sealed partial class ck
+        internal sealed partial class DialogState
         {
-            internal Page ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH;
-            internal FECIFDHPIFHAFAKEFEAABPDHAMFPEJIHGPJC GFBGDLOHGKCPACPDOAGLHJKIEKAKCIMBKEAC;
-            internal string EHEAMFJKLIBKIDPADIOLNGJJGGFEBAPAFLDP;
-            internal string GPMMAOEOJINBFBFHEAGLJADGBMJOKLPPDOOG;
-            internal bool CBNCFKBMOIOBPFCPKEPMMPFFKEMCMKEFMEOM;
+            internal Page Parent;
+            internal LargeStringDialog Dialog;
+            internal string Message;
+            internal string Title;
+            internal bool PopPageAfterClose;
         }
     }
 
-    private partial class JGKJNILGFNAHGKFLIPLDFCKBPLNOMIEODEBM
+    private partial class EditorDialog
     {
-        internal TaskCompletionSource<string> HFIIICBMBNDFBKCHCPECGDINIEENMPJACJNC;
+        internal TaskCompletionSource<string> Completion;
 
-        internal sealed partial class cr
+        internal sealed partial class DialogState
         {
-            internal Page NIBPLPNAKENLFECPEGHOLJACDEEPMPIDNAKM;
-            internal EventHandler KBANDDHCFKOFJKCONDFAMLFNHFNLBMBGGMMP;
-            internal Editor EFKDALIEMPPNLHOKNCMDOLHKFKOIPGCNOKCK;
-            internal cr HLLGLJPDLPLAEICBKCEDPCNOGGMACINICMKN;
-            internal Page ODIHJJLIILABGHBMEKHAJAFOEJDLEJLFKKGH;
-            internal JGKJNILGFNAHGKFLIPLDFCKBPLNOMIEODEBM GFBGDLOHGKCPACPDOAGLHJKIEKAKCIMBKEAC;
+            internal Page DialogPage;
+            internal EventHandler AppearingHandler;
+            internal Editor Input;
+            internal DialogState State;
+            internal Page Parent;
+            internal EditorDialog Dialog;
         }
     }
 
