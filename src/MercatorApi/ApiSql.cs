@@ -58,12 +58,6 @@ namespace MercatorApi
             return AskString(Iif_langue(ApiLangue, "SQL server :", "SQL-server :", "Serveur SQL :"), MercatorSqlConnection.LastSqlServer);
         }
 
-        /// <summary>
-        /// Name kept as written by its caller (WelmeVik/ApnsNotificationClient.cs), which deletes its
-        /// refused tokens there as the Firebase client does on GetServer(): the same server.
-        /// </summary>
-        internal static string PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ() => GetServer();
-
         private static bool isConnectionString(string s) => s.Contains("=") && s.Contains(";");
 
         /// <summary>

@@ -60,7 +60,7 @@ public class ApnsNotificationClient
                     command.Parameters.AddWithValue("@token" + i, (object)tokensToDeactivate[i] ?? DBNull.Value);
                 }
                 command.CommandText = $"delete from {ini.TokensTable} where {ini.TokenIdColumn} in ({string.Join(",", parameterNames)})";
-                var result = Api.SqlExec(Api.PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ(), command);
+                var result = Api.SqlExec(Api.GetServer(), command);
             }
         }
 
@@ -115,7 +115,7 @@ public class ApnsNotificationClient
                     command.Parameters.AddWithValue("@token" + i, (object)tokensToDeactivate[i] ?? DBNull.Value);
                 }
                 command.CommandText = $"delete from {ini.TokensTable} where {ini.TokenIdColumn} in ({string.Join(",", parameterNames)})";
-                var result = await Api.SqlExecAsync(Api.PGPDHIDGGHPPCMPFOKFLEKAKFABDGMEOCOEJ(), command, null);
+                var result = await Api.SqlExecAsync(Api.GetServer(), command, null);
             }
         }
 
