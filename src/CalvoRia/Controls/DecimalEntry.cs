@@ -63,17 +63,17 @@ public class DecimalEntry : Entry
     {
         _Decimals = 2;
         _LastMinus = false;
-        ((VisualElement)(object)this).BackgroundColor = Colors.White;
-        ((InputView)(object)this).TextColor = Colors.Black;
+        this.BackgroundColor = Colors.White;
+        this.TextColor = Colors.Black;
         SetKeyboard(this, Decimals);
-        ((VisualElement)(object)this).Unfocused += new EventHandler<FocusEventArgs>(DecimalEntry_Unfocused);
-        ((VisualElement)(object)this).Focused += new EventHandler<FocusEventArgs>(OnFocused);
+        this.Unfocused += new EventHandler<FocusEventArgs>(DecimalEntry_Unfocused);
+        this.Focused += new EventHandler<FocusEventArgs>(OnFocused);
     }
 
     private void DecimalEntry_Unfocused(object sender, FocusEventArgs e)
     {
-        decimal num = Api.ValSafeDecimal(((InputView)(object)this).Text);
-        if (num != _OldValue || ((InputView)(object)this).Text == Api.Transform(num, Decimals))
+        decimal num = Api.ValSafeDecimal(this.Text);
+        if (num != _OldValue || this.Text == Api.Transform(num, Decimals))
         {
             Value = num;
         }
@@ -92,26 +92,26 @@ public class DecimalEntry : Entry
     {
         string currencyDecimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         string PostTextChange;
-        if (!((InputView)(object)entry).Text.StartsWith("-"))
+        if (!entry.Text.StartsWith("-"))
         {
             PostTextChange = Regex.Replace(entry.Text, "[^0-9_]", currencyDecimalSeparator);
         }
         else
         {
-            PostTextChange = "-" + Regex.Replace(((InputView)(object)entry).Text.Substring(1), "[^0-9_]", currencyDecimalSeparator);
+            PostTextChange = "-" + Regex.Replace(entry.Text.Substring(1), "[^0-9_]", currencyDecimalSeparator);
         }
-        if (PostTextChange != ((InputView)(object)entry).Text)
+        if (PostTextChange != entry.Text)
         {
-            ((InputView)(object)entry).Text = PostTextChange;
+            entry.Text = PostTextChange;
         }
-        else if (((InputView)(object)entry).Text != "-")
+        else if (entry.Text != "-")
         {
             bool LastDecimalChar = PostTextChange.EndsWith(currencyDecimalSeparator) && decimals > 0;
             decimal valSafeDecimal = Api.ValSafeDecimal(PostTextChange);
             valSafeDecimal = Math.Round(valSafeDecimal, decimals);
-            if (PostTextChange != "" && ((InputView)(object)entry).Text != valSafeDecimal.ToString().Replace(".", currencyDecimalSeparator) + (LastDecimalChar ? currencyDecimalSeparator : ""))
+            if (PostTextChange != "" && entry.Text != valSafeDecimal.ToString().Replace(".", currencyDecimalSeparator) + (LastDecimalChar ? currencyDecimalSeparator : ""))
             {
-                ((InputView)(object)entry).Text = PostTextChange.Substring(0, PostTextChange.Length - 1);
+                entry.Text = PostTextChange.Substring(0, PostTextChange.Length - 1);
             }
         }
     }
@@ -120,32 +120,32 @@ public class DecimalEntry : Entry
     {
         if (DeviceInfo.Platform == DevicePlatform.iOS || decimals == 0)
         {
-            ((InputView)(object)entry).Keyboard = (Keyboard)(object)Keyboard.Numeric;
+            entry.Keyboard = Keyboard.Numeric;
         }
         else
         {
-            ((InputView)(object)entry).Keyboard = (Keyboard)(object)Keyboard.Telephone;
+            entry.Keyboard = Keyboard.Telephone;
         }
     }
 
     public void ApplyMinus()
     {
-        if (!(((InputView)(object)this).Text ?? "").StartsWith("-"))
+        if (!(this.Text ?? "").StartsWith("-"))
         {
-            ((InputView)(object)this).Text = "-" + ((InputView)(object)this).Text;
+            this.Text = "-" + this.Text;
             _LastMinus = true;
-            ((VisualElement)(object)this).Dispatcher.Dispatch((Action)delegate
+            this.Dispatcher.Dispatch(delegate
             {
-                ((Entry)this).CursorPosition = 1;
-                if (((InputView)(object)this).Text.Length > 1)
+                this.CursorPosition = 1;
+                if (this.Text.Length > 1)
                 {
-                    base.SelectionLength = ((InputView)(object)this).Text.Length - 1;
+                    base.SelectionLength = this.Text.Length - 1;
                 }
             });
         }
         else
         {
-            ((VisualElement)(object)this).Focus();
+            this.Focus();
         }
     }
 
@@ -157,16 +157,16 @@ public class DecimalEntry : Entry
         }
         else
         {
-            ((VisualElement)(object)this).Dispatcher.Dispatch((Action)delegate
+            this.Dispatcher.Dispatch(delegate
             {
-                ((Entry)this).CursorPosition = 0;
-                base.SelectionLength = ((InputView)(object)this).Text?.Length ?? 0;
+                this.CursorPosition = 0;
+                base.SelectionLength = this.Text?.Length ?? 0;
             });
         }
     }
 
     static DecimalEntry()
     {
-        ValueProperty = BindableProperty.Create("Value", typeof(decimal), typeof(DecimalEntry), (object)decimal.Zero, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate)null, (BindableProperty.BindingPropertyChangedDelegate)OnValuePropertyChanged, (BindableProperty.BindingPropertyChangingDelegate)null, (BindableProperty.CoerceValueDelegate)null, (BindableProperty.CreateDefaultValueDelegate)null);
+        ValueProperty = BindableProperty.Create("Value", typeof(decimal), typeof(DecimalEntry), decimal.Zero, BindingMode.OneWay, null, OnValuePropertyChanged);
     }
 }

@@ -266,7 +266,7 @@ namespace CalvoRia.Controls
       DataSet ds2 = null;
       this.ActivityIndicator?.SetActive(true);
       Entry.BeforeTargetSigSearchEventArgs beforeArgs = new Entry.BeforeTargetSigSearchEventArgs();
-      this.BeforeTargetSigSearch?.Invoke((object) this, beforeArgs);
+      this.BeforeTargetSigSearch?.Invoke(this, beforeArgs);
       await this.OnBeforeTargetSigSearchAsync(beforeArgs);
       TargetSigDescriptor descriptor = new TargetSigDescriptor()
       {
@@ -421,7 +421,7 @@ namespace CalvoRia.Controls
 
     public void OnBeforeTargetSigSearch(Entry.BeforeTargetSigSearchEventArgs beforeTargetSigSearchEventArgs)
     {
-      this.BeforeTargetSigSearch?.Invoke((object) this, beforeTargetSigSearchEventArgs);
+      this.BeforeTargetSigSearch?.Invoke(this, beforeTargetSigSearchEventArgs);
     }
 
     public async Task OnBeforeTargetSigSearchAsync(Entry.BeforeTargetSigSearchEventArgs beforeTargetSigSearchEventArgs)
@@ -429,7 +429,7 @@ namespace CalvoRia.Controls
       Entry.BeforeTargetSigSearchAsyncEventHandler handler = this.BeforeTargetSigSearchAsync;
       if (handler == null)
         return;
-      await handler((object) this, beforeTargetSigSearchEventArgs);
+      await handler(this, beforeTargetSigSearchEventArgs);
     }
 
     public event Entry.AfterTargetSigSearchEventHandler AfterTargetSigSearch;
@@ -438,11 +438,11 @@ namespace CalvoRia.Controls
 
     protected async Task OnAfterTargetSigSearch(Entry.AfterTargetSigSearchEventArgs e)
     {
-      this.AfterTargetSigSearch?.Invoke((object) this, e);
+      this.AfterTargetSigSearch?.Invoke(this, e);
       Entry.AfterTargetSigSearchAsyncEventHandler handler = this.AfterTargetSigSearchAsync;
       if (handler == null)
         return;
-      await handler((object) this, e);
+      await handler(this, e);
     }
 
     protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
@@ -450,7 +450,7 @@ namespace CalvoRia.Controls
       base.OnPropertyChanged(propertyName);
       if (!(propertyName == "IsEnabled"))
         return;
-      this.IsEnabledChanged?.Invoke((object) this, EventArgs.Empty);
+      this.IsEnabledChanged?.Invoke(this, EventArgs.Empty);
     }
 
     private void SelectAllText()
