@@ -99,14 +99,6 @@ namespace JalmeTro
   FtpWebRequest request = null;
 
   
-  //objects used in an asynchronous file transfer
-  private System.ComponentModel.ProgressChangedEventHandler _progressChangedEventHandler = null;
-  /// <summary>
-  /// Both handler fields keep the handlers from the most recent PutFileAsync call, so the
-  /// completion callback can unsubscribe and forward them.
-  /// </summary>
-  private System.ComponentModel.RunWorkerCompletedEventHandler _runWorkerCompletedEventHandler = null;
-  
   public Ftp(string host, string login, string password, bool passiveMode)
   {
     General.TestDll(0);
@@ -196,16 +188,9 @@ namespace JalmeTro
     }
   }
 
-  /// <summary>
-  /// Dropping the handler references lets a form that subscribed be collected, even if this object
-  /// stays alive.
-  /// </summary>
   public void Dispose()
   {
     Disconnect();
-    
-    _progressChangedEventHandler = null;
-    _runWorkerCompletedEventHandler = null;
   }
 
   /// <summary>
@@ -595,8 +580,6 @@ namespace JalmeTro
   public bool PutFileAsync(string localFile, string ftpFile, System.ComponentModel.ProgressChangedEventHandler progressChangedEventHandler, System.ComponentModel.RunWorkerCompletedEventHandler runWorkerCompletedEventHandler, out JalmeTro.FtpAsyncUploader ftpAsyncUploader)
   {
     _lastError = "";
-    _progressChangedEventHandler = progressChangedEventHandler;
-    _runWorkerCompletedEventHandler = runWorkerCompletedEventHandler;
     ftpAsyncUploader = null;
 
     if(!_connected)
