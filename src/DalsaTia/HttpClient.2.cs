@@ -502,7 +502,7 @@ namespace DalsaTia {
                                 if (read == 0) break;
                                 await fileStream.WriteAsync(bytes, 0, read);
                                 totalBytesRead += read;
-                                this.DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs((int)System.Math.Round(100m * totalBytesRead / totalBytes, 0), 100));
+                                this.DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs(totalBytesRead, totalBytes));
                             }
                         }
                     }
@@ -547,7 +547,7 @@ namespace DalsaTia {
 
             public System.Int32 ProgressPercentage { get; private set; }
 
-            internal DownloadProgressChangedEventArgs(int totalBytesRead, int totalBytes) : base() {
+            internal DownloadProgressChangedEventArgs(long totalBytesRead, long totalBytes) : base() {
                 this.ProgressPercentage = System.Convert.ToInt32(System.Math.Round((new decimal(100) * System.Convert.ToDecimal(totalBytesRead)) / System.Convert.ToDecimal(totalBytes), 0));
             }}
         #endregion

@@ -716,7 +716,7 @@ namespace DalsaTia
                                 await fs.WriteAsync(buffer, 0, read);
                                 totalBytesRead += read;
                                 // For example, 512 bytes read out of 2048 reports 25.
-                                DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs((int)Math.Round(100m * totalBytesRead / totalBytes, 0), 100));
+                                DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs(totalBytesRead, totalBytes));
                             }
                         }
                     }
@@ -836,7 +836,7 @@ namespace DalsaTia
             // Download progress as percentage
             public int ProgressPercentage { get; private set; }
 
-            internal DownloadProgressChangedEventArgs(int totalBytesRead, int totalBytes)
+            internal DownloadProgressChangedEventArgs(long totalBytesRead, long totalBytes)
             {
                 // Decimal division keeps the fraction before rounding, and Math.Round on a decimal
                 // rounds halves to even: 333 of 1000 gives 33, and 125 of 1000 (12.5) gives 12.
