@@ -83,14 +83,19 @@ public static partial class Dialogs
                 IconImageSource = "download2.png"
             };
 
-            downloadToolbarItem.Clicked += async (s, e) =>
+            async Task saveFile()
             {
-                await page.Navigation.PopModalAsync();
-                Completion.SetResult(true);
                 var fileBytes = File.ReadAllBytes(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
                 var result = await FileSaver.Default.SaveAsync(file, new MemoryStream(fileBytes));
 
                 if (result.Exception != null) StopException(page,result.Exception);
+            }
+
+            downloadToolbarItem.Clicked += async (s, e) =>
+            {
+                await page.Navigation.PopModalAsync();
+                Completion.SetResult(true);
+                await saveFile();
 
                 if (delete) filesPdfToDelete.Add(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file));
                 if (cls) await page.Navigation.PopAsync();
@@ -108,11 +113,7 @@ public static partial class Dialogs
                 await page.Navigation.PopModalAsync();
                 Completion.SetResult(true);
                 if (delete) DownloadThenDelete(file);
-                else
-                {
-                    var saveResult = await FileSaver.Default.SaveAsync(file, new MemoryStream(File.ReadAllBytes(System.IO.Path.Combine(ZalvoVex.PlatformMaui.Api.DefaultDirectory, file))));
-                    if (saveResult.Exception != null) StopException(page, saveResult.Exception);
-                }
+                else await saveFile();
                 if (cls) await page.Navigation.PopAsync();
             };
 
