@@ -80,8 +80,8 @@ namespace ZenmeRio
                 try
                 {
                     _payTermIngenico.mConnectionHandler.SendMessage(_requestMessage);
-                    MelraTec.TlvCashRegisterLib.ConnectionHandler.WriteToFile(_requestMessage,"TransactionRequest.msg");
                     please_abort_if_cancel = true;
+                    MelraTec.TlvCashRegisterLib.ConnectionHandler.WriteToFile(_requestMessage,"TransactionRequest.msg");
                     display("Request sent...");
                 }
                 catch (Exception ex)

@@ -148,6 +148,24 @@ namespace Mercator.Tests
         }
 
         [Fact]
+        public void Cancel_aborts_the_payment_on_the_terminal_when_the_request_log_cant_be_written()
+        {
+            string log = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TransactionRequest.msg");
+            System.IO.File.Delete(log);
+            System.IO.Directory.CreateDirectory(log);
+            try
+            {
+                Connect("10000", "8000", false);
+                PayTermTests.WhenOpen("IngenicoForm", form => PayTermTests.Click(form, "Cancel"));
+                Assert.Null(terminal.RequestDebit(12.5, 0, "", "", (m, owner, k) => throw new InvalidOperationException(m), null, 0));
+            }
+            finally { System.IO.Directory.Delete(log); }
+            terminal.ToolsMenu(new MercatorUi.MenuElement(host.ToolsMenu));
+            host.ToolsMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Last Transaction").PerformClick();
+            Assert.True(Until(() => Api.GetLastError().Contains("Transaction result: Cancelled")), Api.GetLastError());
+        }
+
+        [Fact]
         public void The_licence_stays_in_force_for_the_terminal_and_its_start()
         {
             Assert.Null(PayTermIngenico.Init(new System.Data.DataTable()));
