@@ -184,8 +184,8 @@ namespace QualaLor
                     string urlAdd = "customer/" + _groupid;
                     // The identity and address data are sent base64-encoded, so the service
                     // receives the card's raw files rather than parsed fields.
-                    string requestBody = "groupid=" + _groupid + "&identity=" + dataFile + "&adress=" + addressFile;
-                    if (!string.IsNullOrEmpty(pictureFile)) requestBody += "&picture=" + pictureFile;
+                    string requestBody = "groupid=" + _groupid + "&identity=" + Uri.EscapeDataString(dataFile) + "&adress=" + Uri.EscapeDataString(addressFile);
+                    if (!string.IsNullOrEmpty(pictureFile)) requestBody += "&picture=" + Uri.EscapeDataString(pictureFile);
 
                     retFreedelityCustomer retVal = new retFreedelityCustomer();
                     using (var httpResp = SendRequest(urlAdd, "POST", requestBody))

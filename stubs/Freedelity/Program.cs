@@ -3,7 +3,7 @@
  * 127.0.0.1 keeping customers, sales and vouchers in memory, under /api/fidel/ and /api/vouchers/,
  * answering in the XML shapes the client reads. Every request carries ?key=KEY; another key is
  * refused (401). The key is the account of one group of stores: a path naming another group is
- * refused (403). Bodies are name=value pairs joined by "&"; amounts use a decimal comma. A sale
+ * refused (403). Bodies are form-encoded name=value pairs joined by "&"; amounts use a decimal comma. A sale
  * earns a point per whole euro of its total; the rewards (from the rewards file: lines
  * id;lang;description;points;value;reference) a customer's points reach are listed for him, and
  * applying a reward's voucher takes its points.
@@ -32,7 +32,7 @@ while (true)
     HttpListenerContext context = await listener.GetContextAsync();
     var request = context.Request;
     string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-    var form = body.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
+    var form = body.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? WebUtility.UrlDecode(p[1]) : "");
     string[] path = request.Url!.AbsolutePath.Trim('/').Split('/').Skip(2).ToArray(); // after api/fidel or api/vouchers
     (int status, string answer) reply;
     lock (customers)

@@ -65,7 +65,7 @@ namespace Mercator.Tests
             return card;
         }
 
-        static readonly byte[] chip = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+        static readonly byte[] chip = Enumerable.Range(0xF0, 16).Select(i => (byte)i).ToArray(); // its base64 holds "+" and "/"
         static readonly byte[] identity = Tlv(1, "592123456789", 2, chip, 3, "01.02.2020", 4, "01.02.2030", 5, "Gent", 6, "80051512345",
             7, "Peeters", 8, "Jan Pieter", 9, "K", 10, "Belg", 11, "Brugge", 12, "15 MEI 1980", 13, "M");
         static readonly byte[] address = Tlv(1, "Kerkstraat 12", 2, "9000", 3, "Gent");
@@ -104,7 +104,7 @@ namespace Mercator.Tests
                     Assert.Equal("Jan", eid.FirstName1);
                     Assert.Equal("Pieter", eid.FirstName2);
                     Assert.Equal("592123456789", eid.CardNumber);
-                    Assert.Equal("0102030405060708090A0B0C0D0E0F10", eid.ChipNumber);
+                    Assert.Equal("F0F1F2F3F4F5F6F7F8F9FAFBFCFDFEFF", eid.ChipNumber);
                     Assert.Equal(new DateTime(1980, 5, 15), eid.BirthDate);
                     Assert.Equal(new DateTime(2030, 2, 1), eid.EndValidityDate);
                     Assert.Equal("M", eid.Gender);
