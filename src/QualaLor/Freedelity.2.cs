@@ -213,12 +213,12 @@ namespace QualaLor
 
         public bool UpdateCustomerPointWithFreedId(DataRow dr, string letter)
         {
-            if (dr.Table.Columns.Contains(letter + "_freedelity"))
+            if (dr.Table.Columns.Contains(letter + "_POINTS"))
             {
                 retFreedelityCustomer c = ShearchCustomerWithFreedelityId(Convert.ToInt64(dr[letter + "_freedelity"]));
                 if (c != null)
                 {
-                    TorlevikApi.Api.SmartReplace(dr, letter + "_freedelity", c.Points);
+                    TorlevikApi.Api.SmartReplace(dr, letter + "_POINTS", c.Points);
                 }
                 else
                 {
