@@ -45,14 +45,14 @@ public class IniFile
                 var lines = File.ReadAllLines(Path, encoding);
 
                 // All INI files... whatever name... are allways encrypted when a certificate is offered
-                if (lines.Length > 0 && CertificateDescriptor != null && !lines[0].StartsWith("["))
+                if (lines.Length > 0 && CertificateDescriptor != null && CryptorEngine.IsMercatorEncrypted(File.ReadAllBytes(Path)))
                 {
                     byte[] encryptedData = File.ReadAllBytes(Path);
                     var decryptedData = CryptorEngine.MercatorDecryptRsaAes(encryptedData, CertificateDescriptor.MercatorCertificate);
                     string csvContent = Encoding.UTF8.GetString(decryptedData);
                     lines = csvContent.Split('\n');
                 }
-                else if (lines.Length > 0 && CertificateDescriptor != null && lines[0].StartsWith("["))
+                else if (lines.Length > 0 && CertificateDescriptor != null)
                 {
                     lock (_fileLock)
                     {

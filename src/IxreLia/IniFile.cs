@@ -176,16 +176,15 @@ namespace IxreLia
                 if (File.Exists(path))
                 {
                     string[] lines = File.ReadAllLines(path, encoding);
-                    // With a certificate, a first line not starting with "[" is taken as
-                    // ciphertext. The raw bytes are decrypted, read as UTF-8 and split on LF,
-                    // replacing the lines just read.
-                    if (lines.Length > 0 && CertificateDescriptor != null && !lines[0].StartsWith("["))
+                    // With a certificate, a file in the encrypted format is decrypted, read as
+                    // UTF-8 and split on LF, replacing the lines just read.
+                    if (lines.Length > 0 && CertificateDescriptor != null && JalreDex.CryptorEngine.IsMercatorEncrypted(File.ReadAllBytes(path)))
                     {
                         var buff = JalreDex.CryptorEngine.MercatorDecryptRsaAes(File.ReadAllBytes(path), CertificateDescriptor.certificate);
                         string txt = System.Text.Encoding.UTF8.GetString(buff);
                         lines = txt.Split('\n');
                     }
-                    else if (lines.Length > 0 && this.CertificateDescriptor != null && lines[0].StartsWith("["))
+                    else if (lines.Length > 0 && this.CertificateDescriptor != null)
                     {
                         // A plaintext file opened with a certificate is encrypted in place here,
                         // and the plaintext lines already read are still parsed below.
