@@ -403,11 +403,13 @@ namespace JalreDex
         public static string[] TorlevikEncryptRsaAes(string[] clearMessages, X509Certificate2 certificate = null)
         {
             if (certificate == null && loadedCertificate == null) throw new ApplicationException("No certificate provided for encryption!");
-            byte[] ba3 = GenerateAesKey();
-            string heading = StartMarker + Convert.ToBase64String(RsaEncrypt(certificate ?? loadedCertificate, ba3)) + SeparatorMarker;
             string[] encryptedMessages = new string[clearMessages.Length];
             for (int i = 0; i < clearMessages.Length; i++)
             {
+                // Each message gets its own key: with the fixed IV, a shared key would give equal
+                // messages equal ciphertexts.
+                byte[] ba3 = GenerateAesKey();
+                string heading = StartMarker + Convert.ToBase64String(RsaEncrypt(certificate ?? loadedCertificate, ba3)) + SeparatorMarker;
                 if (clearMessages[i].StartsWith(StartMarker) && clearMessages[i].EndsWith(EndMarker) && clearMessages[i].Contains(SeparatorMarker))
                      throw new ApplicationException("Message is already encrypted!");
 

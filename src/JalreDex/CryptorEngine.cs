@@ -371,16 +371,18 @@ namespace JalreDex
             if (certificate == null && mercatorCertificate == null)
                 throw new ApplicationException("No certificate provided for encryption!");
 
-            byte[] keyBytes = createKey();
-
-            string preAmble =
-                chr1 +
-                Convert.ToBase64String(CryptorEngine.EncryptRsa(certificate ?? mercatorCertificate, keyBytes)) +
-                chr2;
-
             string[] ret = new string[clearMessages.Length];
             for (int i = 0; i < clearMessages.Length; i++)
             {
+                // Each message gets its own key: with the fixed IV, a shared key would give equal
+                // messages equal ciphertexts.
+                byte[] keyBytes = createKey();
+
+                string preAmble =
+                    chr1 +
+                    Convert.ToBase64String(CryptorEngine.EncryptRsa(certificate ?? mercatorCertificate, keyBytes)) +
+                    chr2;
+
                 if (clearMessages[i].StartsWith(chr1) && clearMessages[i].EndsWith(chr3) && clearMessages[i].Contains(chr2))
                     throw new ApplicationException("Message is already encrypted!");
                 ret[i] =
