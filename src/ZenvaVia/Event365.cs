@@ -79,7 +79,7 @@ namespace ZenvaVia
 
 
             var request = OutlookStatic.CreateRequest365(endpoint, tkn);
-            request.Headers.Add("Prefer: outlook.timezone=\"" + TimeZoneInfo.Local.StandardName + "\"");
+            request.Headers.Add("Prefer: outlook.timezone=\"UTC\"");
 
             string json = JsonConvert.SerializeObject(this, Formatting.None,
                             new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
