@@ -408,7 +408,7 @@ namespace ZenroFen
                         dc.DataType == typeof(int) ||
                         dc.DataType == typeof(long))
                     {
-                        sb.Append(Convert.ToDecimal(row[dc.ColumnName]).ToString().TrimStart(new char[] { }));
+                        sb.Append(row[dc.ColumnName] == DBNull.Value ? "" : Convert.ToDecimal(row[dc.ColumnName]).ToString().TrimStart(new char[] { }));
                     }
                     else
                     {
@@ -419,7 +419,7 @@ namespace ZenroFen
                         }
                         else
                         {
-                            sb.Append(Encoding.Default.GetString(Api.Array("22")) + row[dc.ColumnName].ToString().TrimEnd(new char[] { }).Replace(RuptureChar, "") + Encoding.Default.GetString(Api.Array("22")));
+                            sb.Append(Encoding.Default.GetString(Api.Array("22")) + row[dc.ColumnName].ToString().TrimEnd(new char[] { }).Replace(RuptureChar, "").Replace("\"", "\"\"") + Encoding.Default.GetString(Api.Array("22")));
                         }
                     }
                     if (column < dt.Columns.Count)
