@@ -528,9 +528,9 @@ namespace pelrorix
 		public String 	PARTerminalID       { get => ReadProperty(EFT_TABLE_PAR, 0); set => WriteProperty(EFT_TABLE_PAR, 0, value); }
 		public String 	PARECRId            { get => ReadProperty(EFT_TABLE_PAR, 1); set => WriteProperty(EFT_TABLE_PAR, 1, value); }
 		public String 	PARRefNum           { get => ReadProperty(EFT_TABLE_PAR, 2); set => WriteProperty(EFT_TABLE_PAR, 2, value); }
-		public Int32  	PARAmount           { get => Convert.ToInt32(ReadProperty(EFT_TABLE_PAR, 3)); set => WriteProperty(EFT_TABLE_PAR, 3, value.ToString()); }
+		public Int32  	PARAmount           { get => int.TryParse(ReadProperty(EFT_TABLE_PAR, 3), out int v) ? v : 0; set => WriteProperty(EFT_TABLE_PAR, 3, value.ToString()); }
 		public String 	PARCurrC            { get => ReadProperty(EFT_TABLE_PAR, 4); set => WriteProperty(EFT_TABLE_PAR, 4, value); }
-		public Int32  	PARCurrE            { get => Convert.ToInt32(ReadProperty(EFT_TABLE_PAR, 5)); set => WriteProperty(EFT_TABLE_PAR, 5, value.ToString()); }
+		public Int32  	PARCurrE            { get => int.TryParse(ReadProperty(EFT_TABLE_PAR, 5), out int v) ? v : 0; set => WriteProperty(EFT_TABLE_PAR, 5, value.ToString()); }
 		public String 	PARActor            { get => ReadProperty(EFT_TABLE_PAR, 6); set => WriteProperty(EFT_TABLE_PAR, 6, value); }
 		public String 	PARActorPwd         { get => ReadProperty(EFT_TABLE_PAR, 7); set => WriteProperty(EFT_TABLE_PAR, 7, value); }
 		public Int32  	PARCPMethod         { set =>	WriteProperty(EFT_TABLE_PAR, 8, value.ToString()); }
@@ -544,15 +544,15 @@ namespace pelrorix
         public Int32    IFSFSuccessIndicator { set => WriteProperty(EFT_TABLE_IFSF, 7, value.ToString()); }
         public Int32    IFSFLastTry          { set => WriteProperty(EFT_TABLE_IFSF, 6, value.ToString()); }
 		// DATAWIN TABLE
-		public Int32  	DvErrCode           { get => Convert.ToInt32(ReadProperty(EFT_TABLE_DATAWIN, 0)); }
+		public Int32  	DvErrCode           { get => int.TryParse(ReadProperty(EFT_TABLE_DATAWIN, 0), out int v) ? v : 0; }
 		public String 	DvPPSer             { get => ReadProperty(EFT_TABLE_DATAWIN, 1); }
 		public String 	DvPPProd            { get => ReadProperty(EFT_TABLE_DATAWIN, 2); }
 		public String 	DvRfsVers           { get => ReadProperty(EFT_TABLE_DATAWIN, 3); }
 		public String 	DvMcrSer            { get => ReadProperty(EFT_TABLE_DATAWIN, 4); }
 		public String 	DvMcrProd           { get => ReadProperty(EFT_TABLE_DATAWIN, 5); }
 		public String 	DvMcrSW             { get => ReadProperty(EFT_TABLE_DATAWIN, 6); }
-		public Int32  	DvMcrRdCyc          { get => Convert.ToInt32(ReadProperty(EFT_TABLE_DATAWIN, 7)); }
-		public Int32  	DvPPKeyOKCnt        { get => Convert.ToInt32(ReadProperty(EFT_TABLE_DATAWIN, 8)); }
+		public Int32  	DvMcrRdCyc          { get => int.TryParse(ReadProperty(EFT_TABLE_DATAWIN, 7), out int v) ? v : 0; }
+		public Int32  	DvPPKeyOKCnt        { get => int.TryParse(ReadProperty(EFT_TABLE_DATAWIN, 8), out int v) ? v : 0; }
 		// RPT TABLE
 		public Int32  	RPTAcctDept         { set =>	WriteProperty(EFT_TABLE_RPT, 0, value.ToString()); }
 		public Int32  	RPTAcctPrd          { set =>	WriteProperty(EFT_TABLE_RPT, 1, value.ToString()); }

@@ -39,6 +39,7 @@ namespace Mercator.Tests
         [Fact]
         public void Open_shift_pay_with_commit_balance_and_close_shift()
         {
+            Assert.Equal(0, driver.DvErrCode); // no receipt yet
             Assert.Equal(0, driver.Open());
             Assert.Equal(TerminalId, driver.TerminalId);
             Assert.Equal(1, driver.ActivationState);
